@@ -1,0 +1,12 @@
+namespace MyTrax.Controls
+{
+    /// <summary>
+    /// Preview buttons for a track point; adds Edit between Info and Go.
+    /// </summary>
+    public enum PreviewTrackPointButton
+    {
+        Info,
+        Edit,
+        Go
+    }
+}

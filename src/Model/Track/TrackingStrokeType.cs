@@ -1,0 +1,10 @@
+namespace MyTrax.Model.Track
+{
+    /// <summary>
+    /// SingleLine is 0, so a default TrackingStrokeType is SingleLine.
+    /// </summary>
+    public enum TrackingStrokeType
+    { 
+        SingleLine, WhiteBorderline, DirectionVisible 
+    }
+}
