@@ -7,5 +7,6 @@ namespace MyTrax
     {
         Metrical=0,
         Imperial=1,
+        English = Imperial, Metric = Metrical, German = Metrical,
     }
 }

@@ -17,7 +17,7 @@ namespace MyTrax.Model
             Sunset = new DateTime();
             bool bIsSunriseValid = false;
             bool bIsSunsetValid = false;
-            SunTimes.Instance.CalculateSunRiseSetTimes(Latitude, Longtitude, DateTime.Now,
+            SunTimes.Instance.CalculateSunRiseSetTimes(Latitude, Longtitude, new DateTime(year, month, day),
                 ref Sunrise, ref Sunset, ref bIsSunriseValid, ref bIsSunsetValid);
         }
     }

@@ -1,4 +1,3 @@
-using MyTrax.Common;
 
 namespace MyTrax.Model
 {

@@ -5,6 +5,7 @@ namespace MyTrax.Model.Track
     /// </summary>
     public enum SegmentType
     { 
-        StartPoint, EndPoint, StartSegment, EndSegment, TrackPoint
+        StartPoint, EndPoint, StartSegment, EndSegment, TrackPoint,
+        Straight = StartPoint
     }
 }

@@ -5,6 +5,7 @@ namespace MyTrax.Model.Track
     /// </summary>
     public enum SignalType
     { 
-        NoComment, VoiceGuide
+        NoComment, VoiceGuide,
+        None = NoComment, Display = VoiceGuide
     }
 }

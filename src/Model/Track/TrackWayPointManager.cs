@@ -6,7 +6,6 @@ using Microsoft.Devices.Sensors;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Maps.Services;
 using Microsoft.Phone.Shell;
-using MyTrax.Common;
 using MyTrax.Model.WayPoint;
 using System.Windows.Controls;
 using Microsoft.Phone.Maps.Controls;

@@ -5,6 +5,7 @@ namespace MyTrax.Model.Track
     /// </summary>
     public enum TrackingState
     { 
-        None, Stopped, Paused, Recording 
+        None, Stopped, Paused, Recording,
+        Unknown = None
     }
 }

@@ -5,6 +5,7 @@ namespace MyTrax.Model.Track
     /// </summary>
     public enum TrackingStrokeType
     { 
-        SingleLine, WhiteBorderline, DirectionVisible 
+        SingleLine, WhiteBorderline, DirectionVisible,
+        Default = SingleLine
     }
 }

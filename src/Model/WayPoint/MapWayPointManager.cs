@@ -7,7 +7,6 @@ using Microsoft.Devices.Sensors;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Maps.Services;
 using Microsoft.Phone.Shell;
-using MyTrax.Common;
 using MyTrax.Model.Track;
 using System.Windows.Controls;
 using Microsoft.Phone.Maps.Controls;

@@ -6,7 +6,6 @@ using System.IO.IsolatedStorage;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Maps.Controls;
-using MyTrax.Common;
 using Polenter.Serialization;
 
 namespace MyTrax.Model.WayPoint
