@@ -5,8 +5,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 
 namespace MyTrax.GCLiveV6 {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class LiveClient : System.ServiceModel.ClientBase<MyTrax.GCLiveV6.ILive>, MyTrax.GCLiveV6.ILive {
         
         private void OnGetGeocacheTypesCompleted(object state) {

@@ -2,8 +2,6 @@
 
 namespace MyTrax.GCLiveV6 {
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class LiveClient : System.ServiceModel.ClientBase<ILive>, ILive {
         public void GetUsersTrackablesAsync(GetTrackablesByUserRequest request, object userState) {
             if ((this.onBeginGetUsersTrackablesDelegate == null)) {

@@ -179,15 +179,19 @@ namespace MyTrax.GCLiveV6 {
         }
         
         public LiveClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(new System.ServiceModel.Description.ServiceEndpoint(System.ServiceModel.Description.ContractDescription.GetContract(typeof(ILive)), LiveBinding(), null)) {
         }
         
         public LiveClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(LiveBinding(), new System.ServiceModel.EndpointAddress(remoteAddress)) {
         }
         
         public LiveClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(LiveBinding(), remoteAddress) {
+        }
+        
+        private static System.ServiceModel.BasicHttpBinding LiveBinding() {
+            return new System.ServiceModel.BasicHttpBinding() { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue, ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max };
         }
         
         public LiveClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 

@@ -2,8 +2,6 @@ namespace MyTrax.GCLiveV6 {
     using System;
     
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class LiveClient : System.ServiceModel.ClientBase<ILive>, ILive {
         
         public event System.EventHandler<AddFavoritePointToCacheCompletedEventArgs> AddFavoritePointToCacheCompleted;
