@@ -451,7 +451,7 @@ namespace MyTrax
             // screen to remain active until the application is ready to render.
             RootFrame = new PhoneApplicationFrame();
             RootFrame.Navigated += CompleteInitializePhoneApplication;
-            RootFrame.UriMapper = new AssociationUriMapper();
+            RootFrame.UriMapper = new MyTrax.Model.SDCard.SDCardUriMapper();
             
             // Handle navigation failures
             RootFrame.NavigationFailed += RootFrame_NavigationFailed;

@@ -376,4 +376,36 @@ namespace MyTrax
 
 		#endregion
 	}
+
+	/// <summary>
+	/// Backgrounds of list items, plain and selected, in the colours of the light or dark theme's
+	/// buttons. The string forms are for bindings.
+	/// </summary>
+	public static class ColorSettings
+	{
+		public static Color ListItemBackgroundColor { get; private set; }
+		public static Color ListItemBackgroundActiveColor { get; private set; }
+
+		public static string ListItemBackground
+		{
+			get { return ListItemBackgroundColor.ToString(); }
+		}
+
+		public static string ListItemBackgroundActive
+		{
+			get { return ListItemBackgroundActiveColor.ToString(); }
+		}
+
+		public static void ActivateLightThemeColors()
+		{
+			ListItemBackgroundColor = Color.FromArgb(255, 211, 205, 201);
+			ListItemBackgroundActiveColor = Color.FromArgb(255, 173, 158, 134);
+		}
+
+		public static void ActivateDarkThemeColors()
+		{
+			ListItemBackgroundColor = Color.FromArgb(255, 55, 55, 55);
+			ListItemBackgroundActiveColor = Color.FromArgb(255, 85, 74, 68);
+		}
+	}
 }

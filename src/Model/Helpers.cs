@@ -453,4 +453,105 @@ namespace MyTrax.Model
             mWebClient.DownloadStringCompleted -= new DownloadStringCompletedEventHandler(mWebClient_DownloadStringCompleted);
         }
     }
+
+    /// <summary>
+    /// The user's notes, one per key (a cache code or a title), kept in notes.bin.
+    /// </summary>
+    public class Notes : ObservableCollection<Note>
+    {
+        protected Note mCurrent = null;
+
+        public Note this[string key]
+        {
+            get
+            {
+                foreach (Note note in this)
+                    if (note.Key.Equals(key))
+                        return note;
+                return null;
+            }
+        }
+
+        public Note Current
+        {
+            get { return mCurrent; }
+            set
+            {
+                if (mCurrent != null)
+                    mCurrent.IsSelected = false;
+                mCurrent = value;
+                if (mCurrent != null)
+                    mCurrent.IsSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// Tries up to retry_counter times, 100 ms apart, and never returns null.
+        /// </summary>
+        public static Notes Load(int retry_counter = 3)
+        {
+            Notes notes = null;
+            try
+            {
+                Polenter.Serialization.SharpSerializer mSerializer = new Polenter.Serialization.SharpSerializer(true);
+                using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    if (isf.FileExists("notes.bin"))
+                    {
+                        using (IsolatedStorageFileStream isfs = new IsolatedStorageFileStream("notes.bin", FileMode.Open, isf))
+                        {
+                            notes = (Notes)mSerializer.Deserialize(isfs);
+                        }
+                    }
+                    else
+                    {
+                        notes = new Notes();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {}
+
+            if (notes == null)
+            {
+                System.Threading.Thread.Sleep(100);
+                if (retry_counter > 1)
+                    return Load(retry_counter - 1);
+                else
+                    notes = new Notes();
+            }
+            return notes;
+        }
+
+        public bool Save()
+        {
+            try
+            {
+                Polenter.Serialization.SharpSerializer mSerializer = new Polenter.Serialization.SharpSerializer(true);
+                using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFileStream isfs = new IsolatedStorageFileStream("notes.bin", FileMode.Create, isf))
+                {
+                    mSerializer.Serialize(this, isfs);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Error while writing notes to local storage.");
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Newest first.
+        /// </summary>
+        public void SortByDate()
+        {
+            System.Collections.Generic.List<Note> sorted = new System.Collections.Generic.List<Note>(this);
+            sorted.Sort((a, b) => b.CreationDate.CompareTo(a.CreationDate));
+            Clear();
+            foreach (Note note in sorted)
+                Add(note);
+        }
+    }
 }

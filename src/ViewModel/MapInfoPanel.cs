@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using MyTrax.Model;
 using MyTrax.Model.MapPresentation;
+using NavigationState = MyTrax.Model.Track.TrackNavigationState;
 
 namespace MyTrax.ViewModel
 {

@@ -18,7 +18,7 @@ namespace MyTrax.Model.SDCard
                 int fileIDIndex = tempUri.IndexOf("fileToken=") + 10;
                 string sdCardFileName = tempUri.Substring(fileIDIndex);
 
-                return new Uri("/PageFileAssociation.xaml?fileToken=" + sdCardFileName, UriKind.Relative);
+                return new Uri("/Pages/PageFileAssociation.xaml?fileToken=" + sdCardFileName, UriKind.Relative);
             }
             else
             {

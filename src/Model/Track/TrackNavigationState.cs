@@ -5,6 +5,6 @@ namespace MyTrax.Model.Track
     /// </summary>
     public enum TrackNavigationState
     { 
-        OnRoute, Offroad, Unknown 
+        OnRoute, Offroad, Unknown, Active = OnRoute
     }
 }
