@@ -63,6 +63,11 @@ namespace Polenter.Serialization
 				return element;
 			}
 			Type type = value.GetType();
+			if (!type.IsValueType && ids.TryGetValue(value, out int id))
+			{
+				element.Add(new XAttribute("ref", id));
+				return element;
+			}
 			if (type != (Nullable.GetUnderlyingType(declared) ?? declared))
 				element.Add(new XAttribute("type", type.FullName + ", " + type.Assembly.GetName().Name));
 			if (type == typeof(byte[]))
@@ -75,11 +80,6 @@ namespace Polenter.Serialization
 			{
 				if (!type.IsValueType)
 				{
-					if (ids.TryGetValue(value, out int id))
-					{
-						element.Add(new XAttribute("ref", id));
-						return element;
-					}
 					ids[value] = ids.Count;
 					element.Add(new XAttribute("id", ids.Count - 1));
 				}
