@@ -7,10 +7,7 @@ using Microsoft.Phone.Tasks;
 
 namespace MyTrax.Controls
 {
-    /// <summary>
-    /// Pop-up of what can be done with a target. Cancel and the outside navigation app are handled
-    /// here; every other entry is reported through MenuSelected.
-    /// </summary>
+    // Cancel and the outside navigation app are handled here; every other entry goes to MenuSelected.
     public partial class GoMenu : UserControl
     {
         protected GoMenuSettings mSettings = new GoMenuSettings();

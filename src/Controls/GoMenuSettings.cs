@@ -2,9 +2,7 @@ using MyTrax.Model;
 
 namespace MyTrax.Controls
 {
-    /// <summary>
-    /// What GoMenu.FadeIn offers for one target.
-    /// </summary>
+    // What GoMenu.FadeIn offers for one target.
     public class GoMenuSettings
     {
         public bool TargetEnabled { get; set; }

@@ -5,10 +5,7 @@ using MyTrax.Model.WayPoint;
 
 namespace MyTrax.Controls
 {
-    /// <summary>
-    /// Bubble with the coordinates of a tapped map position and its distance from the observer.
-    /// A tap on it toggles ButtonIsPressed and raises ButtonPressed.
-    /// </summary>
+    // Coordinates of a tapped map position and its distance from the observer; a tap toggles ButtonIsPressed.
     public partial class MapPositionInfo : UserControl
     {
         public bool ButtonIsPressed { get; set; }

@@ -15,11 +15,7 @@ using MyTrax.Model.WayPoint;
 
 namespace MyTrax.Model.GPX
 {
-    /// <summary>
-    /// Reads GPX 1.0 and 1.1 files: tracks (with the maneuver extension GPXWriter writes) into
-    /// Tracks, waypoints into WayPoints, geocaches with their Groundspeak extension as
-    /// GeocacheWayPoint. Every load replaces the results of the previous one.
-    /// </summary>
+    // GPX 1.0/1.1 tracks (with GPXWriter's maneuvers), waypoints and Groundspeak caches; each load replaces the last results.
     public class GPXReader
     {
         protected WayPointTypes mWayPointTypes;
@@ -52,10 +48,7 @@ namespace MyTrax.Model.GPX
             }
         }
 
-        /// <summary>
-        /// Reads on a worker thread; LoadDone comes on the UI thread, also when the file could not
-        /// be read (then with empty results).
-        /// </summary>
+        // LoadDone comes on the UI thread, also after a failed read (then with empty results).
         public void LoadAsync(string isoFile)
         {
             ThreadPool.QueueUserWorkItem(state =>
@@ -181,10 +174,7 @@ namespace MyTrax.Model.GPX
             return wp;
         }
 
-        /// <summary>
-        /// Fills a geocache from its groundspeak:cache element the way GeocachingManager fills it
-        /// from the Live API.
-        /// </summary>
+        // Filled as GeocachingManager.SetCacheProperties fills a cache from the Live API.
         protected void ReadCache(GeocacheWayPoint gc, XElement cache, XNamespace gs)
         {
             gc.Available = GetAttribute(cache, "available", "True").Equals("True", StringComparison.OrdinalIgnoreCase);
@@ -228,10 +218,7 @@ namespace MyTrax.Model.GPX
             gc.ExtractPicturesFromDescription();
         }
 
-        /// <summary>
-        /// Plain text of an HTML fragment: line-breaking tags become '\n', other tags are dropped
-        /// and entities decoded. A null text gives an empty string.
-        /// </summary>
+        // Line-breaking tags become '\n', other tags are dropped, entities decoded.
         public static string HtmlToAscii(string html)
         {
             if (html == null)
@@ -243,9 +230,7 @@ namespace MyTrax.Model.GPX
             return WebUtility.HtmlDecode(text).Trim();
         }
 
-        /// <summary>
-        /// GPX 1.1 link (href attribute, text element) or GPX 1.0 url/urlname.
-        /// </summary>
+        // GPX 1.1 link (href, text) or GPX 1.0 url/urlname.
         protected Link GetLink(XElement parent, XNamespace ns)
         {
             Link link = new Link();
