@@ -3,7 +3,6 @@ using System.Windows.Media.Imaging;
 
 namespace MyTrax.Model
 {
-    public enum FileContentType { LocalUrl, ImageFile, ByteArray };
 
     /// <summary>
     /// Starts as LocalUrl with nothing loaded. FileLoader.Start refuses an order whose content is

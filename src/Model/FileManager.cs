@@ -198,7 +198,7 @@ namespace MyTrax.Model
                     {
                         try
                         {
-                            if (order.Content.Type == FileContentType.bitmap)
+                            if (order.Content.Type == FileContentType.Bitmap)
                             {
                                 var bi = new BitmapImage();
                                 bi.CreateOptions = BitmapCreateOptions.None;                                

@@ -59,7 +59,7 @@ namespace MyTrax.Model
                 MyTrax.Model.MapPresentation.MapProjection mp = new MapPresentation.MapProjection();
 
                 MapTileCollector mtc = new MapTileCollector();
-                foreach (Range r in gemf_reader.Ranges)
+                foreach (MyTrax.Model.GEMF.Range r in gemf_reader.Ranges)
                 {
                     if ((long)r.Zoom < z)
                     {

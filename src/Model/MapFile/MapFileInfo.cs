@@ -171,7 +171,7 @@ namespace MyTrax.Model.MapFile
 
             for(int i=0; i<gemfReader.Ranges.Count; i++)
             {
-                Range r = gemfReader.Ranges[i];
+                MyTrax.Model.GEMF.Range r = gemfReader.Ranges[i];
 
                 AddDetailInfo(string.Format("Zoom[{0}]", i), r.Zoom.ToString());
                 AddDetailInfo(string.Format("XMin[{0}]", i), r.XMin.ToString());

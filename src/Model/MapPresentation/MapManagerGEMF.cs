@@ -305,7 +305,7 @@ namespace MyTrax.Model.MapPresentation
             // Takes the middle zoom with integer division and the centre of that zoom's first
             // range. For zooms 5..12 that gives 8, and for X 10..20 it gives 15.
             m.Zoom = (mReader.GetMaxZoom() + mReader.GetMinZoom()) / 2;
-            List<Range> r = mReader.RangesByZoomIndex[m.Zoom];
+            List<MyTrax.Model.GEMF.Range> r = mReader.RangesByZoomIndex[m.Zoom];
             if (r.Count > 0)
             {
                 m.X = (int)(r[0].XMin + r[0].XMax) / 2;
@@ -322,8 +322,8 @@ namespace MyTrax.Model.MapPresentation
                 // reader is built, also return false.
                 if (zoom <= 20)
                 {
-                    List<Range> r = mReader.RangesByZoomIndex[zoom];
-                    foreach (Range rm in r)
+                    List<MyTrax.Model.GEMF.Range> r = mReader.RangesByZoomIndex[zoom];
+                    foreach (MyTrax.Model.GEMF.Range rm in r)
                     {
                         if (rm.IsInRange((uint)zoom, (uint)x, (uint)y))
                             return true;
