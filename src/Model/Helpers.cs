@@ -10,7 +10,6 @@ using System.Globalization;
 using System.Diagnostics;
 using System.Xml.Linq;
 using Coding4Fun.Phone.Controls;
-using MyTrax.Util;
 
 namespace MyTrax.Model
 {

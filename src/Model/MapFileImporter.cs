@@ -5,7 +5,6 @@ using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Windows.Controls;
 using MyTrax.Model.MapPresentation;
-using MyTrax.Util;
 using MyTrax.Model.GEMF;
 
 namespace MyTrax.Model

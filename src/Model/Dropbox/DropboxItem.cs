@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using MyTrax.Localization;
 using Microsoft.Phone.Controls;
 using System.ComponentModel;
 
