@@ -5,7 +5,6 @@ using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Windows.Controls;
 using MyTrax.Model.MapPresentation;
-using MyTrax.Util;
 using MyTrax.Model.GEMF;
 
 namespace MyTrax.Model
@@ -59,7 +58,7 @@ namespace MyTrax.Model
                 MyTrax.Model.MapPresentation.MapProjection mp = new MapPresentation.MapProjection();
 
                 MapTileCollector mtc = new MapTileCollector();
-                foreach (Range r in gemf_reader.Ranges)
+                foreach (MyTrax.Model.GEMF.Range r in gemf_reader.Ranges)
                 {
                     if ((long)r.Zoom < z)
                     {
