@@ -8,8 +8,6 @@ using MyTrax.Model.MapVector.Types;
 using System.Diagnostics;
 using System.Text;
 using Windows.Storage.Streams;
-using MyTrax.Model.MapVector.FileFormat.Iso;
-using MyTrax.Model.MapVector.FileFormat;
 
 
 namespace MyTrax.Model.MapPresentation

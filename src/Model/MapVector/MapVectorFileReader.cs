@@ -184,7 +184,8 @@ namespace MyTrax.Model.MapVector
                 mvf.MetaData.FileVersion = GetUInt32(isfs);
                 mvf.MetaData.FileSize = GetUInt64(isfs);
                 mvf.MetaData.DateOfCreation = GetDateTime(isfs);
-                mvf.MetaData.BoundingBox.Set(GetInt32(isfs), GetInt32(isfs), GetInt32(isfs), GetInt32(isfs));
+                int minLat = GetInt32(isfs), minLon = GetInt32(isfs);
+                mvf.MetaData.BoundingBox.Set(minLat * 0.000001, GetInt32(isfs) * 0.000001, minLon * 0.000001, GetInt32(isfs) * 0.000001);
                 mvf.MetaData.TileSize = GetUInt16(isfs);
                 mvf.MetaData.Projection = GetString(isfs);
                 // Bit 0x80 marks a debug file with signature strings. Bits 0x40 down to 0x04 each
@@ -193,7 +194,8 @@ namespace MyTrax.Model.MapVector
                 isDebug = ((mvf.MetaData.Flags & 0x80) == 0x80);
                 if ((mvf.MetaData.Flags & 0x40) == 0x40)
                 {
-                    mvf.MetaData.MapStartPosition.Set(GetInt32(isfs), GetInt32(isfs));
+                    int startLat = GetInt32(isfs);
+                    mvf.MetaData.MapStartPosition.Set(GetInt32(isfs) * 0.000001, startLat * 0.000001);
                 }
                 if ((mvf.MetaData.Flags & 0x20) == 0x20)
                 {
