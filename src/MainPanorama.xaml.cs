@@ -317,7 +317,8 @@ namespace MyTrax
             RectProfile.Fill = new SolidColorBrush(mProfileFader.FirstColor);
             if (NetworkInterface.GetIsNetworkAvailable())
             {
-                NavigationService.Navigate(new Uri("/Pages/PageGCLive.xaml", UriKind.Relative));
+                App.GCUsername = App.GCLiveSettings.UserName;
+                NavigationService.Navigate(new Uri(App.GCLiveSettings.AccessToken.Length == 0 ? "/Pages/PageGCLiveOAuth.xaml" : "/Pages/PageGCUser.xaml", UriKind.Relative));
                 return;
             }
             MessageBox.Show(AppResources.String_No_Internet, AppResources.String_Hint, MessageBoxButton.OK);
@@ -355,7 +356,7 @@ namespace MyTrax
 
         private void NotesButton_Click(object sender, RoutedEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/Pages/PageNotesLogs.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Pages/PageSyncNotesLogs.xaml", UriKind.Relative));
         }
 
         private void Settings_Click(object sender, RoutedEventArgs e)

@@ -572,7 +572,7 @@ namespace MyTrax.Pages
                     }
                     else
                     {
-                        NavigationService.Navigate(new Uri("/Pages/PageCompass.xaml", UriKind.Relative));
+                        NavigationService.Navigate(new Uri("/Pages/PageMonitor.xaml", UriKind.Relative));
                     }
                 }
                 AppBar_ShowActivationState();

@@ -242,7 +242,7 @@ namespace MyTrax.Pages
             HideButtonsMenu();
             global::MyTrax.App.SearchPageStartedByMap = true;
             // goto search page
-            NavigationService.Navigate(new Uri("/Pages/PageSearch.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Pages/PageSearch2.xaml", UriKind.Relative));
         }
 
         private void AppBarButton_StopGo(object sender, EventArgs e)

@@ -1757,7 +1757,7 @@ namespace MyTrax.Pages
         {
             HideButtonsMenu();
             App.SearchPageStartedByMap = true;
-            NavigationService.Navigate(new Uri("/Pages/PageSearch.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Pages/PageSearch2.xaml", UriKind.Relative));
         }
 
         private void AppBarButton_StopGo(object sender, EventArgs e)

@@ -389,7 +389,7 @@ namespace MyTrax.Pages
 
         private void AppBar_Search(object sender, EventArgs e)
         {
-            NavigationService.Navigate(new Uri("/Pages/PageSearch3.xaml?OnlyGPSies=true", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Pages/PageSearch2.xaml?OnlyGPSiesAndAddress=true", UriKind.Relative));
         }
 
         private void AppBar_Delete(object sender, EventArgs e)
