@@ -139,6 +139,7 @@ namespace MyTrax.GCLiveV6 {
     
     [DataContract(Namespace=DataNamespaces.Types)]
     public class PQData {
+        [DataMember] public Guid GUID { get; set; }
         [DataMember] public string Name { get; set; }
         [DataMember] public int PQCount { get; set; }
         [DataMember] public DateTime DateLastGenerated { get; set; }

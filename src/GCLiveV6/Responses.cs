@@ -66,7 +66,10 @@ namespace MyTrax.GCLiveV6 {
     public class GetMembershipTypesResponse { }
     
     [DataContract(Namespace=DataNamespaces.Live)]
-    public class GetPocketQueryListResponse { }
+    public class GetPocketQueryListResponse {
+        [DataMember] public StatusResponse Status { get; set; }
+        [DataMember] public ObservableCollection<PQData> PocketQueryList { get; set; }
+    }
     
     [DataContract(Namespace=DataNamespaces.Live)]
     public class GetPocketQueryUrlsResponse { }
