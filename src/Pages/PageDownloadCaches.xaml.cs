@@ -74,21 +74,16 @@ namespace MyTrax.Pages
         protected void SaveGPX()
         {
             string fileName = App.GPXFilenameForDownload + ".gpx";
-            long length;
+            string gpx = new GPXWriter().BuildGPX(App.MapWaypointsForDownload);
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream("gpx\\" + fileName, FileMode.Create, store))
+            using (StreamWriter writer = new StreamWriter(store.CreateFile("gpx\\" + fileName)))
             {
-                using (StreamWriter writer = new StreamWriter(fileStream))
-                {
-                    writer.Write(new GPXWriter().BuildGPX(App.MapWaypointsForDownload));
-                    writer.Flush();
-                    length = fileStream.Length;
-                }
+                writer.Write(gpx);
             }
 
             DropboxItem item = new DropboxItem();
             item.FileName = fileName;
-            item.FileSize = string.Format("{0:0.0} KB", length / 1024.0);
+            item.FileSize = string.Format("{0:0.0} KB", gpx.Length / 1024.0);
             item.DateTimeText = DateTime.Now.ToShortDateString();
             if (App.DropboxLocalFiles[fileName] != null)
             {

@@ -74,7 +74,7 @@ namespace MyTrax.Pages
 
             long length;
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream("gpx\\" + mFileName, FileMode.Create, store))
+            using (Stream fileStream = store.CreateFile("gpx\\" + mFileName))
             {
                 e.Result.CopyTo(fileStream);
                 length = fileStream.Length;
