@@ -1,0 +1,109 @@
+// Stands in for Silverlight's control bases: ButtonBase (Click), ToggleButton (IsChecked and its events),
+// RangeBase (Value and ValueChanged) and Selector (SelectedIndex/SelectedItem and SelectionChanged).
+namespace System.Windows.Controls.Primitives
+{
+	public class ButtonBase : ContentControl
+	{
+		public event RoutedEventHandler Click;
+
+		// The host's part: a tap on the button.
+		public void PerformClick()
+		{
+			if (IsEnabled)
+				OnClick();
+		}
+
+		protected virtual void OnClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+	}
+
+	public class ToggleButton : ButtonBase
+	{
+		bool? isChecked = false;
+
+		public bool? IsChecked
+		{
+			get { return isChecked; }
+			set
+			{
+				if (value == isChecked)
+					return;
+				isChecked = value;
+				if (value == true)
+					OnChecked();
+				else if (value == false)
+					Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+			}
+		}
+
+		public event RoutedEventHandler Checked;
+		public event RoutedEventHandler Unchecked;
+
+		protected virtual void OnChecked() => Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+
+		protected override void OnClick()
+		{
+			IsChecked = this is RadioButton ? true : IsChecked != true;
+			base.OnClick();
+		}
+	}
+
+	public class RangeBase : Control
+	{
+		double value;
+
+		public double Minimum { get; set; }
+		public double Maximum { get; set; } = 1;
+
+		public double Value
+		{
+			get { return value; }
+			set
+			{
+				double old = this.value;
+				if (old == value)
+					return;
+				this.value = value;
+				ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(old, value));
+			}
+		}
+
+		public event RoutedPropertyChangedEventHandler<double> ValueChanged;
+	}
+
+	public class Selector : ItemsControl
+	{
+		int selectedIndex = -1;
+		internal bool SelectsFirst;
+
+		public int SelectedIndex
+		{
+			get { return selectedIndex; }
+			set
+			{
+				if (value == selectedIndex)
+					return;
+				object old = SelectedItem;
+				selectedIndex = value;
+				object now = SelectedItem;
+				SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new object[0] : new[] { old }, now == null ? new object[0] : new[] { now }) { OriginalSource = this });
+			}
+		}
+
+		public object SelectedItem
+		{
+			get { return selectedIndex >= 0 && selectedIndex < Items.Count ? Items[selectedIndex] : null; }
+			set { SelectedIndex = Items.IndexOf(value); }
+		}
+
+		public event SelectionChangedEventHandler SelectionChanged;
+
+		// Pivot, Panorama and ListPicker always show an item: the first one once there is any.
+		internal override void OnItemsChanged()
+		{
+			if (selectedIndex >= Items.Count)
+				SelectedIndex = Items.Count - 1;
+			if (SelectsFirst && selectedIndex < 0 && Items.Count > 0)
+				SelectedIndex = 0;
+		}
+	}
+}
