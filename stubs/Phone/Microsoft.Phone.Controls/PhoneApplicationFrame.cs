@@ -81,7 +81,7 @@ namespace Microsoft.Phone.Controls
 				var failed = new NavigationFailedEventArgs(uri, ex is TargetInvocationException ? ex.InnerException : ex);
 				NavigationFailed?.Invoke(this, failed);
 				if (!failed.Handled)
-					throw failed.Exception;
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed.Exception).Throw();
 				return;
 			}
 			if (mode == NavigationMode.Back)

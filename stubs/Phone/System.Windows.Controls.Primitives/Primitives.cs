@@ -97,13 +97,14 @@ namespace System.Windows.Controls.Primitives
 
 		public event SelectionChangedEventHandler SelectionChanged;
 
-		// Pivot, Panorama and ListPicker always show an item: the first one once there is any.
+		// Pivot, Panorama and ListPicker always show an item: the first one once there is any (taken without
+		// SelectionChanged, so that no handler runs while InitializeComponent is still filling the fields).
 		internal override void OnItemsChanged()
 		{
 			if (selectedIndex >= Items.Count)
 				SelectedIndex = Items.Count - 1;
 			if (SelectsFirst && selectedIndex < 0 && Items.Count > 0)
-				SelectedIndex = 0;
+				selectedIndex = 0;
 		}
 	}
 }

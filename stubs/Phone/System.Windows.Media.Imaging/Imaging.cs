@@ -46,6 +46,7 @@ namespace System.Windows.Media.Imaging
 	{
 		public WriteableBitmap(int pixelWidth, int pixelHeight) { PixelWidth = pixelWidth; PixelHeight = pixelHeight; }
 		public WriteableBitmap(BitmapSource source) { PixelWidth = source.PixelWidth; PixelHeight = source.PixelHeight; }
+		public WriteableBitmap(UIElement element, Transform transform) { PixelWidth = (int)((element as FrameworkElement)?.ActualWidth ?? 0); PixelHeight = (int)((element as FrameworkElement)?.ActualHeight ?? 0); }
 		public void Render(UIElement element, Transform transform) { }
 		public void Invalidate() { }
 	}
