@@ -7,13 +7,12 @@ using System.Windows.Media;
 
 namespace Coding4Fun.Phone.Controls
 {
-	public enum PopUpResult { Cancelled, Ok, NoResponse, UserDismissed }
+	public enum PopUpResult { Cancelled, Ok }
 
 	public class PopUpEventArgs<T, TPopUpResult> : EventArgs
 	{
 		public T Result { get; set; }
 		public TPopUpResult PopUpResult { get; set; }
-		public Exception Error { get; set; }
 	}
 
 	public class InputPrompt

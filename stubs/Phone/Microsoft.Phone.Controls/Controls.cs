@@ -12,7 +12,7 @@ namespace Microsoft.Phone.Controls
 {
 	public enum SupportedPageOrientation { Portrait = 1, Landscape = 2, PortraitOrLandscape = 3 }
 
-	public enum PageOrientation { None = 0, Portrait = 1, Landscape = 2, PortraitUp = 5, PortraitDown = 9, LandscapeLeft = 18, LandscapeRight = 34 }
+	public enum PageOrientation { None = 0, Portrait = 1, Landscape = 2 }
 
 	public class PhoneApplicationPage : Page
 	{
@@ -57,14 +57,13 @@ namespace Microsoft.Phone.Controls
 	{
 		public Uri Source { get; set; }
 		public bool IsScriptEnabled { get; set; }
-		public string Html { get; private set; }
 
 		public event LoadCompletedEventHandler LoadCompleted;
 		public event EventHandler<NotifyEventArgs> ScriptNotify;
 		public event NavigationFailedEventHandler NavigationFailed;
 
-		public void Navigate(Uri uri) { Source = uri; Html = null; }
-		public void NavigateToString(string html) { Source = null; Html = html; }
+		public void Navigate(Uri uri) => Source = uri;
+		public void NavigateToString(string html) => Source = null;
 		public Task ClearCookiesAsync() => Task.CompletedTask;
 		public Task ClearInternetCacheAsync() => Task.CompletedTask;
 	}

@@ -21,7 +21,6 @@ namespace Microsoft.Phone.Controls
 		public PhoneApplicationFrame() { service = new NavigationService(this); }
 
 		public UriMapperBase UriMapper { get; set; }
-		public IEnumerable<JournalEntry> BackStack => backStack;
 
 		public event NavigatingCancelEventHandler Navigating;
 		public event NavigatedEventHandler Navigated;

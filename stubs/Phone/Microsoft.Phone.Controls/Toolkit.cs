@@ -72,11 +72,7 @@ namespace Microsoft.Phone.Controls
 		public double VerticalChange { get; set; }
 	}
 
-	public class FlickGestureEventArgs : GestureEventArgs
-	{
-		public double HorizontalVelocity { get; set; }
-		public double VerticalVelocity { get; set; }
-	}
+	public class FlickGestureEventArgs : GestureEventArgs { }
 
 	public class MultiTouchGestureEventArgs : GestureEventArgs { }
 

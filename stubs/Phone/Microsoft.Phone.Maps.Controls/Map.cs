@@ -8,9 +8,9 @@ using System.Windows.Controls;
 
 namespace Microsoft.Phone.Maps.Controls
 {
-	public enum MapCartographicMode { Road, Aerial, Hybrid, Terrain }
+	public enum MapCartographicMode { Road, Hybrid }
 	public enum MapColorMode { Light, Dark }
-	public enum MapWatermarkMode { Automatic, On, Off, None }
+	public enum MapWatermarkMode { None }
 
 	public class MapCenterChangedEventArgs : EventArgs { }
 	public class MapZoomLevelChangedEventArgs : EventArgs { }

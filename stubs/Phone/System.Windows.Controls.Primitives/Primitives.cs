@@ -13,7 +13,7 @@ namespace System.Windows.Controls.Primitives
 				OnClick();
 		}
 
-		protected virtual void OnClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+		protected virtual void OnClick() => Click?.Invoke(this, new RoutedEventArgs());
 	}
 
 	public class ToggleButton : ButtonBase
@@ -30,15 +30,12 @@ namespace System.Windows.Controls.Primitives
 				isChecked = value;
 				if (value == true)
 					OnChecked();
-				else if (value == false)
-					Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
 			}
 		}
 
 		public event RoutedEventHandler Checked;
-		public event RoutedEventHandler Unchecked;
 
-		protected virtual void OnChecked() => Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+		protected virtual void OnChecked() => Checked?.Invoke(this, new RoutedEventArgs());
 
 		protected override void OnClick()
 		{
@@ -63,7 +60,7 @@ namespace System.Windows.Controls.Primitives
 				if (old == value)
 					return;
 				this.value = value;
-				ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(old, value));
+				ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>());
 			}
 		}
 
@@ -82,10 +79,8 @@ namespace System.Windows.Controls.Primitives
 			{
 				if (value == selectedIndex)
 					return;
-				object old = SelectedItem;
 				selectedIndex = value;
-				object now = SelectedItem;
-				SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new object[0] : new[] { old }, now == null ? new object[0] : new[] { now }) { OriginalSource = this });
+				SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
 			}
 		}
 

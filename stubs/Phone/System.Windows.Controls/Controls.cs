@@ -134,7 +134,7 @@ namespace System.Windows.Controls
 				if (value == text)
 					return;
 				text = value;
-				TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this });
+				TextChanged?.Invoke(this, new TextChangedEventArgs());
 			}
 		}
 
@@ -189,7 +189,6 @@ namespace System.Windows.Controls
 	public class ScrollViewer : ContentControl
 	{
 		public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Visible;
-		public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; } = ScrollBarVisibility.Disabled;
 	}
 
 	public class Slider : RangeBase
@@ -198,8 +197,6 @@ namespace System.Windows.Controls
 	}
 
 	public class ListBox : Selector { }
-
-	public class ListBoxItem : ContentControl { }
 
 	public class ItemsControl : Control
 	{
@@ -307,12 +304,7 @@ namespace System.Windows.Controls
 		}
 	}
 
-	public class SelectionChangedEventArgs : RoutedEventArgs
-	{
-		public SelectionChangedEventArgs(IList removedItems, IList addedItems) { RemovedItems = removedItems; AddedItems = addedItems; }
-		public IList AddedItems { get; }
-		public IList RemovedItems { get; }
-	}
+	public class SelectionChangedEventArgs : RoutedEventArgs { }
 
 	public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 

@@ -48,13 +48,11 @@ namespace System.Windows.Input
 	public class ManipulationDeltaEventArgs : RoutedEventArgs
 	{
 		public ManipulationDelta DeltaManipulation { get; set; } = new ManipulationDelta();
-		public ManipulationDelta CumulativeManipulation { get; set; } = new ManipulationDelta();
 		public bool Handled { get; set; }
 	}
 
 	public class ManipulationCompletedEventArgs : RoutedEventArgs
 	{
-		public ManipulationDelta TotalManipulation { get; set; } = new ManipulationDelta();
 		public bool Handled { get; set; }
 	}
 

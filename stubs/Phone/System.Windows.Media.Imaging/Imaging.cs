@@ -4,7 +4,7 @@ using System.IO;
 
 namespace System.Windows.Media.Imaging
 {
-	public enum BitmapCreateOptions { None = 0, DelayCreation = 2, IgnoreImageCache = 8, BackgroundCreation = 16 }
+	public enum BitmapCreateOptions { None = 0, DelayCreation = 2 }
 
 	public abstract class BitmapSource : ImageSource
 	{

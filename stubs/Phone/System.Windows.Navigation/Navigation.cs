@@ -30,7 +30,7 @@ namespace System.Windows.Navigation
 		public IDictionary<string, string> QueryString { get; }
 	}
 
-	public enum NavigationMode { New, Back, Forward, Refresh, Reset }
+	public enum NavigationMode { New, Back }
 
 	public class NavigationEventArgs : EventArgs
 	{
@@ -38,7 +38,6 @@ namespace System.Windows.Navigation
 		public object Content { get; }
 		public Uri Uri { get; }
 		public NavigationMode NavigationMode { get; }
-		public bool IsNavigationInitiator => true;
 	}
 
 	public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
@@ -49,7 +48,6 @@ namespace System.Windows.Navigation
 		public NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
 		public Uri Uri { get; }
 		public NavigationMode NavigationMode { get; }
-		public bool IsCancelable => true;
 	}
 
 	public delegate void NavigatingCancelEventHandler(object sender, NavigatingCancelEventArgs e);

@@ -18,11 +18,7 @@ namespace System.Windows.Shapes
 
 	public sealed class Ellipse : Shape { }
 
-	public sealed class Rectangle : Shape
-	{
-		public double RadiusX { get; set; }
-		public double RadiusY { get; set; }
-	}
+	public sealed class Rectangle : Shape { }
 
 	public sealed class Line : Shape
 	{

@@ -46,7 +46,7 @@ namespace System.Windows
 		public static Deployment Current { get; } = new Deployment();
 	}
 
-	public class ResourceDictionary : DependencyObject, IEnumerable
+	public class ResourceDictionary : DependencyObject
 	{
 		readonly Dictionary<object, object> items = new Dictionary<object, object>();
 
@@ -59,7 +59,5 @@ namespace System.Windows
 		public void Add(object key, object value) => items.Add(key, value);
 		public bool Contains(object key) => items.ContainsKey(key);
 		public void Remove(object key) => items.Remove(key);
-		public int Count => items.Count;
-		public IEnumerator GetEnumerator() => items.GetEnumerator();
 	}
 }

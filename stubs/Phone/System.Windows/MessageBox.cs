@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace System.Windows
 {
 	public enum MessageBoxButton { OK, OKCancel }
-	public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+	public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2 }
 
 	public static class MessageBox
 	{

@@ -78,9 +78,7 @@ namespace System.Windows
 		public Thickness Margin { get; set; }
 		public double Width { get; set; } = double.NaN;
 		public double Height { get; set; } = double.NaN;
-		public double MinWidth { get; set; }
 		public double MinHeight { get; set; }
-		public double MaxWidth { get; set; } = double.PositiveInfinity;
 		public double MaxHeight { get; set; } = double.PositiveInfinity;
 		// No layout: an element is as large as it was told to be.
 		public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
@@ -145,9 +143,9 @@ namespace System.Windows
 		{
 			IsLoaded = loaded;
 			if (loaded)
-				Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+				Loaded?.Invoke(this, new RoutedEventArgs());
 			else
-				Unloaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+				Unloaded?.Invoke(this, new RoutedEventArgs());
 			foreach (FrameworkElement child in LogicalChildren.ToArray())
 				if (child.IsLoaded != loaded)
 					child.SetLoaded(loaded);

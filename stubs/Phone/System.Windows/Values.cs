@@ -64,7 +64,7 @@ namespace System.Windows
 	public enum Visibility { Visible, Collapsed }
 	public enum HorizontalAlignment { Left, Center, Right, Stretch }
 	public enum VerticalAlignment { Top, Center, Bottom, Stretch }
-	public enum TextAlignment { Center, Left, Right, Justify }
+	public enum TextAlignment { Center, Left, Right }
 	public enum TextWrapping { NoWrap, Wrap }
 	public enum TextTrimming { None, WordEllipsis }
 }
