@@ -24,7 +24,14 @@ namespace System.Windows
 					FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 					if (f != null && typeof(Delegate).IsAssignableFrom(f.FieldType))
 					{
-						(f.GetValue(target) as Delegate)?.DynamicInvoke(target, e);
+						try
+						{
+							(f.GetValue(target) as Delegate)?.DynamicInvoke(target, e);
+						}
+						catch (TargetInvocationException x)
+						{
+							System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(x.InnerException).Throw();
+						}
 						break;
 					}
 				}
