@@ -11,8 +11,8 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace MyTrax.Services
@@ -88,9 +88,8 @@ namespace MyTrax.Services
         public static void Main(string[] args)
         {
             ServicesHost host = Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
-            Console.WriteLine("Services: proxy " + host.ProxyUri);
-            Console.ReadLine();
-            host.Stop();
+            Console.WriteLine("Services: proxy " + host.ProxyUri + " (Ctrl+C stops)");
+            host.app.WaitForShutdown();
         }
 
         void Run(int port)
@@ -119,9 +118,7 @@ namespace MyTrax.Services
             app = builder.Build();
             app.Run(Serve);
             app.StartAsync().Wait();
-            string address = app.Services.GetService(typeof(Microsoft.AspNetCore.Hosting.Server.IServer)) is Microsoft.AspNetCore.Hosting.Server.IServer server
-                ? server.Features.Get<IServerAddressesFeature>().Addresses.First() : null;
-            ProxyUri = new Uri(address.Replace("[::]", "127.0.0.1") + "/");
+            ProxyUri = new Uri(app.Urls.First() + "/");
         }
 
         async Task Serve(HttpContext context)

@@ -60,7 +60,7 @@ namespace MyTrax.Services
         {
             string key = r.Get("app") + "/" + r.Get("evt") + "/" + r.Get("val");
             events[key] = events.GetValueOrDefault(key) + 1;
-            return "OK";
+            return "OK " + events[key];
         }
 
         /// <summary>The asked service while its daily quota for the device lasts, else another with quota left, else EXCEED.</summary>
