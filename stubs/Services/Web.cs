@@ -179,6 +179,12 @@ namespace MyTrax.Services
             List<XElement> photos = Load("panoramio.xml").Elements("photo").ToList();
             if (r.Path.StartsWith("/photos/"))
                 return photos.Any(p => r.Path.EndsWith("/" + (string)p.Attribute("id") + ".jpg")) ? Reply.Bytes(Placeholder, "image/png") : Reply.NotFound();
+            if (r.Path.StartsWith("/user/"))
+            {
+                List<XElement> own = photos.Where(p => "/user/" + (string)p.Attribute("owner_id") == r.Path).ToList();
+                return own.Count == 0 ? Reply.NotFound() : Reply.Text("<html><body><h1>" + (string)own[0].Attribute("owner") + "</h1><ul>"
+                    + string.Concat(own.Select(p => "<li>" + (string)p.Attribute("title") + "</li>")) + "</ul></body></html>", "text/html; charset=utf-8");
+            }
             if (r.Path != "/map/get_panoramas.php")
                 return Reply.NotFound();
             List<XElement> inBox = photos.Where(p => D(p, "lon") >= r.Number("minx") && D(p, "lon") <= r.Number("maxx") && D(p, "lat") >= r.Number("miny") && D(p, "lat") <= r.Number("maxy"))
