@@ -22,6 +22,15 @@ namespace MyTrax.Services
         public List<string> Trackables { get; set; } = new List<string>();
         public Dictionary<string, string> Notes { get; set; } = new Dictionary<string, string>();
         public List<GeocacheLog> FieldNotes { get; set; } = new List<GeocacheLog>();
+        public List<PocketQuery> PocketQueries { get; set; } = new List<PocketQuery>();
+    }
+
+    public class PocketQuery
+    {
+        public Guid GUID { get; set; }
+        public string Name { get; set; }
+        public DateTime DateLastGenerated { get; set; }
+        public SearchForGeocachesRequest Search { get; set; }
     }
 
     public class GcData
@@ -69,6 +78,9 @@ namespace MyTrax.Services
                         case "UploadImageToGeocacheLog": result = Upload(Read<UploadImageToGeocacheLogRequest>(request), user); break;
                         case "CreateTrackableLog": result = TrackableLog(Read<CreateTrackableLogRequest>(request), user); break;
                         case "UpdateCacheNote": result = Note(Read<UpdateCacheNoteRequest>(request), user); break;
+                        case "GetPocketQueryList": result = new GetPocketQueryListResponse { Status = Ok(), PocketQueryList = new ObservableCollection<PQData>(user.PocketQueries.Select(pq =>
+                            new PQData { GUID = pq.GUID, Name = pq.Name, DateLastGenerated = pq.DateLastGenerated, PQCount = Search(pq.Search, user).Geocaches.Count })) }; break;
+                        case "GetPocketQueryData": result = PocketQueryData(user, Guid.Parse(Param(call, "pocketQueryGuid")), int.Parse(Param(call, "startItem")), int.Parse(Param(call, "maxItems")), Param(call, "gcListOnly") == "true"); break;
                         default: return Fault("The operation " + op + " is not served here.");
                     }
             }
@@ -174,6 +186,18 @@ namespace MyTrax.Services
                 result.Add(c);
             }
             return new GetGeocacheDataResponse { Status = Ok(), Geocaches = result };
+        }
+
+        /// <summary>A pocket query is a saved search of the user's; gcListOnly answers lite caches.</summary>
+        GetGeocacheDataResponse PocketQueryData(GcUser user, Guid guid, int start, int count, bool listOnly)
+        {
+            PocketQuery pq = user.PocketQueries.FirstOrDefault(q => q.GUID == guid);
+            if (pq == null)
+                return (GetGeocacheDataResponse)Status("GetPocketQueryData", NotFound, "No pocket query " + guid);
+            pq.Search.IsLite = listOnly;
+            GetGeocacheDataResponse all = Search(pq.Search, user);
+            all.Geocaches = new ObservableCollection<Geocache>(all.Geocaches.Skip(start).Take(count));
+            return all;
         }
 
         GetTrackableResponse Trackables(IEnumerable<Trackable> trackables, int start, int count)
