@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
 using Windows.ApplicationModel.Store;
-using MyTrax.tools;
 
 namespace MyTrax
 {

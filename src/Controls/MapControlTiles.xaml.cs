@@ -1,7 +1,6 @@
 using Microsoft.Phone.Controls;
 using MyTrax.Model;
 using MyTrax.Model.MapPresentation;
-using MyTrax.Model.MapProvider;
 using MyTrax.Model.WayPoint;
 using System;
 using System.Windows;

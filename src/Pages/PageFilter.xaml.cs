@@ -1,8 +1,8 @@
-using MyTrax.Resources;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;

@@ -17,9 +17,7 @@ using System.IO.IsolatedStorage;
 using Microsoft.Phone.Tasks;
 using MyTrax.Model.GPX;
 using System.Device.Location;
-using GeoCoordinateLib;
 using Microsoft.Phone.Shell;
-using MyTrax.Model.Views;
 
 namespace MyTrax.Pages
 {

@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone.Controls;
 using MyTrax.Model;
-using MyTrax.Model.DropBox;
 using DropNet;
 using System.Net.NetworkInformation;
 using Microsoft.Phone.Shell;
@@ -23,7 +22,6 @@ using System.Windows.Resources;
 using System.Windows.Navigation;
 using Microsoft.Phone.Maps.Toolkit;
 using System.Device.Location;
-using GeoCoordinateLib;
 using System.Windows.Threading;
 using GeocacheLog = MyTrax.Model.WayPoint.GeocacheLog;
 

@@ -5,8 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.Device.Location;
-using ReverseGeocodeWP7;
-using MyTrax.DataManager;
 using System.Windows.Threading;
 using Microsoft.Phone.Shell;
 

@@ -6,8 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.Device.Location;
-using ReverseGeocodeWP7;
-using MyTrax.DataManager;
 using System.Runtime.Serialization.Json;
 using Microsoft.Phone.Net.NetworkInformation;
 

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.IO.IsolatedStorage;
 using System.Windows.Resources;
-using MyTrax.DataManager;
 using System.Windows.Threading;
 using System.Device.Location;
 using System.Windows.Navigation;

@@ -9,14 +9,10 @@ using Microsoft.Devices.Sensors;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Info;
 using Microsoft.Phone.Maps.Controls;
-using MyTrax.Converter;
-using MyTrax.DropNet;
-using MyTrax.Logging;
 using MyTrax.Model;
 using MyTrax.Model.MapPresentation;
 using MyTrax.Model.Track;
 using MyTrax.Model.WayPoint;
-using MyTrax.View.Gestures;
 using MyTrax.ViewModel;
 using Polenter.Serialization;
 using System.Windows.Threading;
@@ -24,7 +20,6 @@ using AmCharts.Windows.QuickCharts;
 using System.Windows.Resources;
 using System.Runtime.Serialization.Json;
 using Coding4Fun.Phone.Controls;
-using MyTrax.Model.Filter;
 using System.Windows.Navigation;
 
 namespace MyTrax.Pages

@@ -16,7 +16,6 @@ using System.Windows.Threading;
 using MyTrax.Controls;
 using MyTrax.Model;
 using MyTrax.Model.Track;
-using MyTrax.Model.RouteService;
 using MyTrax.Model.MapPresentation;
 using MyTrax.Model.WayPoint;
 

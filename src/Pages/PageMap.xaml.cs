@@ -3,7 +3,6 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
 using MyTrax.Controls;
-using MyTrax.DataManagement;
 using MyTrax.Model;
 using MyTrax.Model.MapPresentation;
 using MyTrax.Model.Track;

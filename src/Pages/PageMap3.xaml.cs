@@ -12,7 +12,6 @@ using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using MyTrax.ViewModel;
-using MyTrax.Glob;
 using MyTrax.Model;
 using MyTrax.Model.WayPoint;
 using MyTrax.Model.Track;

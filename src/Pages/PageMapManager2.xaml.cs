@@ -22,17 +22,12 @@ namespace MyTrax.Pages
   using Polenter.Serialization;
   using System.ServiceModel;
   using Microsoft.Devices.Sensors;
-  using System.Runtime.InteropServices.WindowsRuntime;
   using System.Net.NetworkInformation;
-  using MyTrax.Extensions;
-  using MyTrax.Data;
   using MyTrax.Model.Dropbox;
   using DropNet;
   using DropNet.Models;
-  using HtmlAgilityPack;
   using MyTrax.Model.MapFile;
   using MyTrax.Model;
-  using ICSharpCode.SharpZipLib.Zip;
   using Microsoft.Phone.Maps.Toolkit;
   using System.ComponentModel;
 

@@ -17,7 +17,6 @@ using Newtonsoft.Json;
 using MyTrax.ViewModel;
 using Windows.Devices.Geolocation;
 using Microsoft.Phone.Maps;
-using MyTrax.Model.LiveApi;
 using System.Device.Location;
 #pragma warning disable 1591
 

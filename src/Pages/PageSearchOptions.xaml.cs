@@ -17,7 +17,6 @@ using System.IO.IsolatedStorage;
 using DropNet;
 using DropNet.Exceptions;
 using System.Security.Cryptography;
-using MyTrax.Shell;
 
 
 namespace MyTrax.Pages

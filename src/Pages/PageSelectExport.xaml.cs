@@ -7,8 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.Threading;
-using MyTrax.Model.File;
-using MyTrax.Manager;
 using Microsoft.Phone.Tasks;
 
 namespace MyTrax.Pages

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using System.Threading;
-using MyTrax.Manager;
 using Microsoft.Phone.Tasks;
 
 namespace MyTrax.Pages

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 
-using MyTrax.Manager;
 using MyTrax.Model;
 
 namespace MyTrax.Pages

@@ -17,7 +17,6 @@ using Microsoft.Phone.Shell;
 using MyTrax.Model;
 using MyTrax.Model.Skydrive;
 using MyTrax.Model.Dropbox;
-using MyTrax.Resources;
 using Microsoft.Live;
 using Coding4Fun.Phone.Controls;
 

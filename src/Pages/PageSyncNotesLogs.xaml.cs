@@ -1,4 +1,3 @@
-using MyTrax.Data;
 using MyTrax.GCLiveV6;
 using MyTrax.Model;
 using MyTrax.Model.GCLiveAPI;

@@ -4,13 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Phone.Controls;
 
-using MyTrax.Classes;
 using System.Windows.Ink;
 using Microsoft.Phone.Tasks;
 using System.Device.Location;
 using MyTrax.Model.WayPoint;
-using MyTrax.Datasource.Settings;
-using MyTrax.Datasource.WayPoint;
 using Microsoft.Phone.Shell;
 
 namespace MyTrax.Pages

@@ -1,6 +1,5 @@
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using MyTrax.Data;
 using MyTrax.GCLiveV6;
 using MyTrax.Model.GCLiveAPI;
 using System.Device.Location;

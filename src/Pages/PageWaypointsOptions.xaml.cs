@@ -3,14 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using MyTrax.Resources;
 using System.Collections.Generic;
 using MyTrax.Model;
-using MyTrax.Model.DropNet;
-using DropNetAPI.Model;
 using MyTrax.Model.Dropbox;
-using MyTrax.Model.Trax;
-using MyTrax.Model.LogBook;
 using System.Device;
 
 namespace MyTrax.Pages

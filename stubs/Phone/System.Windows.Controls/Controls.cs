@@ -154,6 +154,7 @@ namespace System.Windows.Controls
 	}
 
 	public class Button : ButtonBase { }
+	public class HyperlinkButton : ButtonBase { }
 
 	public class CheckBox : ToggleButton { }
 
