@@ -11,6 +11,7 @@ namespace MyTrax.Controls
         Add = 3,
         Speak = 4,
         Cancel = 5,
-        Accept = 6
+        Accept = 6,
+        Info = 7
     }
 }

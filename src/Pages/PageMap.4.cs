@@ -100,7 +100,7 @@ namespace MyTrax.Pages
 		/// Passing null hides every preview and restores the night-mode overlay; wasPreviewVisible
 		/// keeps the previous state for callers.
 		/// </summary>
-		protected void ShowWaypointPreview(MapWaypoint wp)
+		protected void ShowWaypointPreview(MapWaypoint wp = null)
 		{
 			// wp may be null!
 			App.MapProjection.View.SelectedWayPoint = wp;
@@ -245,7 +245,7 @@ namespace MyTrax.Pages
 			}
 		}
 
-		protected void ShowPositionInfo(PointD wp)
+		protected void ShowPositionInfo(PointD wp = null)
 		{
 			// Position info exists only in the outdoor version; otherwise the call does nothing.
 			if (!App.IsOutdoorVersion)

@@ -416,7 +416,7 @@ namespace MyTrax.Pages
         /// whether bitmaps are refreshed and the scale reset. The timer merges bursts of requests
         /// into one draw.
         /// </summary>
-        protected void TriggerDrawMap(bool update_bitmaps, bool reset_scale = false)
+        protected void TriggerDrawMap(bool update_bitmaps = true, bool reset_scale = false)
         {
             mRedrawMapBitmaps = update_bitmaps;
             mRedrawScale = reset_scale;

@@ -1719,7 +1719,7 @@ namespace MyTrax.Pages
             }
             else
             {
-                MessageBox.Show(MyTrax.Glob.AppResources.String_no_caches_on_map, MyTrax.Glob.AppResources.String_Hint, MessageBoxButton.OK);
+                MessageBox.Show(MyTrax.AppResources.String_no_caches_on_map, MyTrax.AppResources.String_Hint, MessageBoxButton.OK);
             }
         }
 
@@ -1763,16 +1763,16 @@ namespace MyTrax.Pages
         {
             if (App.MapProjection.View.TargetWayPoint != null)
             {
-                if (MessageBox.Show(MyTrax.Glob.AppResources.String_Want_cancel_target, 
-                    MyTrax.Glob.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                if (MessageBox.Show(MyTrax.AppResources.String_Want_cancel_target, 
+                    MyTrax.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     StopTarget();
                 }
             }
             else if (App.TrackNavigation.ActiveTrack != null)
             {
-                if (MessageBox.Show(MyTrax.Glob.AppResources.String_Want_cancel_Navigation, 
-                    MyTrax.Glob.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                if (MessageBox.Show(MyTrax.AppResources.String_Want_cancel_Navigation, 
+                    MyTrax.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     StopNavigation();
                 }

@@ -72,7 +72,7 @@ namespace MyTrax.Pages
         {
             lblName.Text = App.MapFileInfo.FileName;
             lblSize.Text = App.MapFileInfo.FileSizeMB;
-            lblType.Text = Enum.GetName(typeof(MapFile.MapFileType), App.MapFileInfo.MapFileType);
+            lblType.Text = Enum.GetName(typeof(Model.MapFile.MapFileType), App.MapFileInfo.MapFileType);
             DetailsListBox.DataContext = App.MapFileInfo.InfoItems;
         }
         #endregion

@@ -515,7 +515,7 @@ namespace MyTrax.Pages
 				}
 				else
 				{
-					MessageBox.Show(AppResources.String_Error_upload, MyTrax.Resources.AppResources.String_Error, MessageBoxButton.OK);
+					MessageBox.Show(AppResources.String_Error_upload, MyTrax.AppResources.String_Error, MessageBoxButton.OK);
 				}
 			}
 			catch (Exception e)

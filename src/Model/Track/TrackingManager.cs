@@ -1006,7 +1006,7 @@ namespace MyTrax.Model.Track
         /// Colours repeat every 4 slots, e.g. slot 5 gets the same colour as slot 1. A negative
         /// index gives a negative remainder and falls through to Black.
         /// </summary>
-        public static Color GetColorOfActiveIndex(int index, bool selected)
+        public static Color GetColorOfActiveIndex(int index, bool selected = false)
         {
             if (selected)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the launchers of Microsoft.Phone.Tasks (e-mail, SMS, web browser, marketplace): each holds what it was asked and records its Show.
+// Stand-in for the launchers of Microsoft.Phone.Tasks (e-mail, SMS, web browser, marketplace, maps directions): each holds what it was asked and records its Show.
 using System;
 
 namespace Microsoft.Phone.Tasks
@@ -33,5 +33,10 @@ namespace Microsoft.Phone.Tasks
 	{
 		public MarketplaceContentType ContentType { get; set; }
 		public string SearchTerms { get; set; }
+	}
+
+	public class MapsDirectionsTask : PhoneTask
+	{
+		public Microsoft.Phone.Maps.Services.LabeledMapLocation End { get; set; }
 	}
 }
