@@ -363,7 +363,7 @@ namespace MyTrax.Pages
                     // Ziel im Display zeichnen
                     if (App.MapProjection.View.TargetWayPoint != null)
                     {                        
-                        TextTargetName.Text = App.MapProjection.View.TargetWayPoint.ToString(WayPoint.WayPointToStringOption.InformativeName);
+                        TextTargetName.Text = App.MapProjection.View.TargetWayPoint.ToString(Model.WayPoint.WayPointToStringOption.InformativeName);
                         // Distance and the dial marker need a current fix. Without one the marker
                         // is hidden but the target name stays visible.
                         if (App.Geolocator.LocationStatus == Windows.Devices.Geolocation.PositionStatus.Ready)

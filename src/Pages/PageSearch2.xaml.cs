@@ -29,7 +29,7 @@ namespace MyTrax.Pages
         protected int mIndexGPSies = -1;
         protected int mIndexAddress = -1;
         protected int mLastPageAppBar = -1;
-        protected BingLocationManager location_manager = new BingLocationManager();
+        protected NominatimManager location_manager = new NominatimManager();
 
         #region Construction
 

@@ -234,6 +234,11 @@ namespace MyTrax.Model.WayPoint
             return list;
         }
 
+        public static MapWaypoints Load(string filepath, StartWayPointType type)
+        {
+            return Load(filepath);
+        }
+
         /// <summary>
         /// Save waypoints to the file which is result of the Load() call. 
         /// </summary>

@@ -15,6 +15,11 @@ namespace MyTrax.Model.WayPoint
         protected WebClient mWC;
         protected CultureInfo culEN = new CultureInfo("en-US");
 
+        /// <summary>
+        /// Raised when the results of a search are in the list.
+        /// </summary>
+        public event EventHandler<EventArgs> SearchDone;
+
         public NominatimManager()
         {
             mWC = new WebClient();
@@ -162,6 +167,15 @@ namespace MyTrax.Model.WayPoint
             }
             // Distances are measured from CenterPosition as it stands. Load does not set it.
             CalcDistanceText();
+            if (SearchDone != null) SearchDone(this, new EventArgs());
+        }
+
+        /// <summary>
+        /// Searches near CenterPosition (a box of one degree around it, not bounded to it).
+        /// </summary>
+        public void Load(String search_term)
+        {
+            Load(search_term, new BoundingBox(CenterPosition, 1), MaxListCount, false);
         }
 
         /// <summary>
