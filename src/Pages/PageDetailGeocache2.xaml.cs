@@ -1232,7 +1232,7 @@ namespace MyTrax.Pages
 
         private void GCOwner_Tap(object sender, GestureEventArgs e)
         {
-            int id = Geocache.OwnerID;
+            long id = Geocache.OwnerID;
         }
 
         private void Image_Tap_1(object sender, GestureEventArgs e)
