@@ -130,11 +130,6 @@ namespace MyTrax.Model.WayPoint
             }
         }
 
-        public override string ToString()
-        {
-            return ToString(WayPointToStringOption.Normal);
-        }
-
         public virtual string ToString(WayPointToStringOption option)
         {
             switch (option)
