@@ -80,10 +80,12 @@ namespace MyTrax.Model
             return Math.Sqrt(X * X + Y * Y);
         }
 
-        public void Normalize()
+        /// <summary>Makes the vector unit length and returns the length it had.</summary>
+        public double Normalize()
         {
             double length = Length();
             if (length > 0) Scale(1.0 / length);
+            return length;
         }
 
         /// <summary>Dot product.</summary>
