@@ -1,6 +1,5 @@
 using Microsoft.Phone.Maps.Controls;
 using Microsoft.Phone.Maps.Services;
-using MyTrax.Data;
 using MyTrax.Model.WayPoint;
 using MyTrax.ViewModel;
 using System;
