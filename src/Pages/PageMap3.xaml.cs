@@ -12,7 +12,6 @@ using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using MyTrax.ViewModel;
-using MyTrax.Glob;
 using MyTrax.Model;
 using MyTrax.Model.WayPoint;
 using MyTrax.Model.Track;
@@ -1720,7 +1719,7 @@ namespace MyTrax.Pages
             }
             else
             {
-                MessageBox.Show(MyTrax.Glob.AppResources.String_no_caches_on_map, MyTrax.Glob.AppResources.String_Hint, MessageBoxButton.OK);
+                MessageBox.Show(MyTrax.AppResources.String_no_caches_on_map, MyTrax.AppResources.String_Hint, MessageBoxButton.OK);
             }
         }
 
@@ -1757,23 +1756,23 @@ namespace MyTrax.Pages
         {
             HideButtonsMenu();
             App.SearchPageStartedByMap = true;
-            NavigationService.Navigate(new Uri("/Pages/PageSearch.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Pages/PageSearch2.xaml", UriKind.Relative));
         }
 
         private void AppBarButton_StopGo(object sender, EventArgs e)
         {
             if (App.MapProjection.View.TargetWayPoint != null)
             {
-                if (MessageBox.Show(MyTrax.Glob.AppResources.String_Want_cancel_target, 
-                    MyTrax.Glob.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                if (MessageBox.Show(MyTrax.AppResources.String_Want_cancel_target, 
+                    MyTrax.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     StopTarget();
                 }
             }
             else if (App.TrackNavigation.ActiveTrack != null)
             {
-                if (MessageBox.Show(MyTrax.Glob.AppResources.String_Want_cancel_Navigation, 
-                    MyTrax.Glob.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                if (MessageBox.Show(MyTrax.AppResources.String_Want_cancel_Navigation, 
+                    MyTrax.AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     StopNavigation();
                 }

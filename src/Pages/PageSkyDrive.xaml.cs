@@ -17,7 +17,6 @@ using Microsoft.Phone.Shell;
 using MyTrax.Model;
 using MyTrax.Model.Skydrive;
 using MyTrax.Model.Dropbox;
-using MyTrax.Resources;
 using Microsoft.Live;
 using Coding4Fun.Phone.Controls;
 
@@ -516,7 +515,7 @@ namespace MyTrax.Pages
 				}
 				else
 				{
-					MessageBox.Show(AppResources.String_Error_upload, MyTrax.Resources.AppResources.String_Error, MessageBoxButton.OK);
+					MessageBox.Show(AppResources.String_Error_upload, MyTrax.AppResources.String_Error, MessageBoxButton.OK);
 				}
 			}
 			catch (Exception e)
