@@ -463,6 +463,7 @@ namespace MyTrax.GCLiveV6 {
         /// BeginInvoke and EndInvoke by operation name.
         /// </summary>
         protected override ILive CreateChannel() {
+            this.Endpoint.Address = this.Endpoint.Address ?? new System.ServiceModel.EndpointAddress(App.GCLiveSettings.ConnectionString);
             return new LiveClientChannel(this);
         }        
         

@@ -6,15 +6,17 @@ using Xunit;
 
 namespace MyTrax.Tests
 {
+    [Collection("Phone")]
     public class LiveServiceTests
     {
+        public LiveServiceTests(PhoneFixture phone)
+        {
+        }
+
         [Fact]
         public async Task LiveClientFindsNearbyGeocachesAndAWrongTokenIsRefused()
         {
-            ServicesHost server = ServicesHost.Start();
-            try
             {
-                server.UseAsDefaultProxy();
                 LiveClient client = new LiveClient("CustomBinding_ILive", Live.Endpoint);
                 async Task<GetGeocacheDataResponse> Search(string token)
                 {
@@ -34,10 +36,6 @@ namespace MyTrax.Tests
                 GetGeocacheDataResponse refused = await Search("no-such-token");
                 Assert.Equal(Live.NotAuthorized, refused.Status.StatusCode);
                 Assert.Null(refused.Geocaches);
-            }
-            finally
-            {
-                server.Stop();
             }
         }
     }
