@@ -52,6 +52,14 @@ namespace MyTrax.Host
             Deployment.Current.Dispatcher.Run(TimeSpan.FromSeconds(seconds));
         }
 
+        /// <summary>Opens a page of the app (its path and query) as a Navigate of the app's own code would.</summary>
+        public PhoneApplicationPage Open(string uri)
+        {
+            Frame.Navigate(new Uri(uri, UriKind.Relative));
+            Run(0.5);
+            return Page;
+        }
+
         public object Find(string name)
         {
             return Page.FindName(name) ?? throw new ArgumentException("no element named " + name);
