@@ -32,6 +32,8 @@ namespace System.Windows.Input
 		public bool Handled { get; set; }
 	}
 
+	public delegate void MouseEventHandler(object sender, MouseEventArgs e);
+
 	public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
 
 	public sealed class ManipulationDelta

@@ -58,6 +58,7 @@ namespace System.Windows
 		public event EventHandler<GestureEventArgs> Hold;
 		public event MouseButtonEventHandler MouseLeftButtonDown;
 		public event MouseButtonEventHandler MouseLeftButtonUp;
+		public event MouseEventHandler MouseMove;
 		public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
 		public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
 		public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
