@@ -42,6 +42,10 @@ namespace Microsoft.Phone.Controls
 	public class GestureListener : DependencyObject
 	{
 		public event EventHandler<GestureEventArgs> Tap;
+		public event EventHandler<GestureEventArgs> DoubleTap;
+		public event EventHandler<GestureEventArgs> Hold;
+		public event EventHandler<GestureEventArgs> GestureBegin;
+		public event EventHandler<GestureEventArgs> GestureCompleted;
 		public event EventHandler<DragStartedGestureEventArgs> DragStarted;
 		public event EventHandler<DragDeltaGestureEventArgs> DragDelta;
 		public event EventHandler<DragCompletedGestureEventArgs> DragCompleted;
