@@ -1309,7 +1309,7 @@ namespace MyTrax
             RouteManager = new RouteManager();
             try
             {
-                XElement settings = OnlineSettings.Settings.Element("maaloo");
+                XElement settings = OnlineSettings.Settings.Element("belteto");
                 if (settings != null)
                 {
                     XAttribute service = settings.Attribute("route_service");

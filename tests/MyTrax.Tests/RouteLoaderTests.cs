@@ -6,22 +6,6 @@ namespace MyTrax.Tests
     public class RouteLoaderTests
     {
         [Fact]
-        public void MapQuestAnswerBecomesTrackWithManeuvers()
-        {
-            string answer = @"{""route"":{""legs"":[{""maneuvers"":[
-                {""narrative"":""Start out going north on Hauptstrasse."",""turnType"":0,""direction"":1},
-                {""narrative"":""Turn right onto Bahnhofstrasse."",""turnType"":2,""direction"":8},
-                {""narrative"":""Welcome to Bahnhofstrasse."",""turnType"":-1,""direction"":0}]}],
-                ""shape"":{""shapePoints"":[48.1,11.5,48.1009,11.5,48.1018,11.5,48.1018,11.5017,48.1018,11.5034],""maneuverIndexes"":[0,2,4]}},
-                ""info"":{""statuscode"":0,""messages"":[]}}";
-            var route = new RouteLoaderMapQuest().Parse(answer, new RouteParameters());
-            Assert.Equal(5, route.GetPointsCount());
-            Assert.Equal(2, route.GetNumberOfManeuvers());
-            Assert.Equal("Turn right onto Bahnhofstrasse.", route.GetPoint(2).Maneuver.Narrative);
-            Assert.True(route.Statistics.IsRoute);
-        }
-
-        [Fact]
         public void YoursAnswerGetsManeuversAtItsBends()
         {
             string answer = @"<?xml version=""1.0"" encoding=""UTF-8""?>

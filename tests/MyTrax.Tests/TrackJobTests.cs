@@ -1,0 +1,290 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using Microsoft.Phone.Shell;
+using MyTrax.Host;
+using MyTrax.Model;
+using MyTrax.Model.Route;
+using MyTrax.Model.Track;
+using MyTrax.Model.WayPoint;
+using Xunit;
+
+namespace MyTrax.Tests
+{
+    [Collection("Phone")]
+    public class TrackJobTests
+    {
+        readonly PhoneHost host;
+
+        public TrackJobTests(PhoneFixture phone)
+        {
+            host = phone.Host;
+        }
+
+        // Walks north from 49.5/8.5 in steps of about 22 m, climbing by the given height a step.
+        void Walk(int from, int to, double climb = 0)
+        {
+            for (int i = from; i < to; i++)
+            {
+                host.Execute(string.Format(CultureInfo.InvariantCulture, "gps {0} 8.5 {1}", 49.5 + i * 0.0002, 100 + i * climb));
+            }
+        }
+
+        // Saves a straight track of the given number of points (about 111 m apart) through the tracking manager.
+        static Track SaveTrack(string name, int points)
+        {
+            var track = new Track { Name = name };
+            for (int i = 0; i < points; i++)
+            {
+                track.AddPoint(new PointD(8.6, 49.6 + i * 0.001), 100 + i * 10);
+            }
+            App.TrackingManager.SaveTrack(track);
+            return track;
+        }
+
+        void AppBar(string icon)
+        {
+            ((ApplicationBar)host.Page.ApplicationBar).Buttons.Cast<ApplicationBarIconButton>().First(b => b.IconUri.OriginalString.Contains(icon)).PerformClick();
+            host.Run(0.3);
+        }
+
+        void TapIn(string control, string name)
+        {
+            object element = ((FrameworkElement)host.Find(control)).FindName(name);
+            if (element is ButtonBase button)
+                button.PerformClick();
+            else
+                ((UIElement)element).RaiseEvent("Tap", new System.Windows.Input.GestureEventArgs());
+            host.Run(0.5);
+        }
+
+        void OpenTrackManagerAt(Track track)
+        {
+            host.Open("/Pages/PageTrackManager.xaml?FirstPageTracks=true");
+            host.Execute("select TracksListBox " + App.TrackingManager.Tracks.IndexOf(track));
+        }
+
+        [Fact]
+        public void RecordPauseContinueStopSavesTheTrack()
+        {
+            int before = App.TrackingManager.Tracks.Count;
+            // The host's fixes come faster than a walker's, so the speed-dependent minimum distance is switched off.
+            App.TrackingManager.RecordDynamicMinDistance = false;
+            Walk(0, 2);
+            host.Open("/Pages/PageTrackDetails2.xaml?ShowRecord=true");
+            host.Execute("tap CanvasRecordOff");
+            Walk(2, 6, 1);
+            host.Execute("tap CanvasRecordOn");
+            Assert.Equal(TrackingState.Paused, App.TrackingManager.TrackingState);
+            host.Execute("tap CanvasPause");
+            Walk(6, 9, 1);
+            Track recorded = App.TrackingManager.RecordTrack;
+            Assert.Equal(new[] { 4, 3 }, recorded.Path.Select(s => s.Points.Count));
+            host.Execute("answer ok");
+            host.Execute("tap CanvasStop");
+            Assert.Equal(TrackingState.Stopped, App.TrackingManager.TrackingState);
+            Assert.Equal(before + 1, App.TrackingManager.Tracks.Count);
+            Assert.Equal(7, recorded.Statistics.Points);
+            Assert.InRange(recorded.Statistics.Length, 110, 112);
+            host.Execute("back");
+            App.TrackingManager.DeleteTrack(recorded, false);
+            App.TrackingManager.RecordDynamicMinDistance = true;
+        }
+
+        [Fact]
+        public void StatisticsOfASmallTrack()
+        {
+            var track = new Track();
+            DateTime start = new DateTime(2024, 5, 1, 10, 0, 0);
+            double[] heights = { 100, 120, 110, 150 };
+            for (int i = 0; i < heights.Length; i++)
+            {
+                track.AddPoint(new PointD(8.6, 49.6 + i * 0.001), heights[i]).Timestamp = start.AddMinutes(i * 5);
+            }
+            track.Statistics.Calculate(track, -1);
+            Assert.InRange(track.Statistics.Length, 342, 344);
+            Assert.Equal(900, track.Statistics.Duration, 0);
+            Assert.Equal(60, track.Statistics.ClimbHeight, 0);
+            Assert.Equal(10, track.Statistics.DescentHeight, 0);
+            Assert.Equal(4, track.Statistics.Points);
+        }
+
+        [Fact]
+        public void TrackManagerSortsByLengthAndDeletesSeveral()
+        {
+            Track[] saved = { SaveTrack("sort long", 6), SaveTrack("sort short", 2), SaveTrack("sort middle", 4) };
+            TracksSortBy method = App.TrackingManager.SortMethod;
+            bool descend = App.TrackingManager.SortDescend;
+            App.TrackingManager.SortDescend = false;
+            host.Open("/Pages/PageTrackManager.xaml?FirstPageTracks=true");
+            host.Execute("appbar 0");
+            ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new System.Windows.Input.ManipulationCompletedEventArgs());
+            host.Execute("select SortBy 1");
+            Assert.Equal(new[] { "sort short", "sort middle", "sort long" }, App.TrackingManager.Tracks.Where(t => t.Name.StartsWith("sort ")).Select(t => t.Name));
+
+            host.Execute("menu 2");
+            foreach (Track t in saved)
+            {
+                host.Execute("select TracksListBox " + App.TrackingManager.Tracks.IndexOf(t));
+            }
+            host.Execute("answer ok");
+            host.Execute("appbar 0");
+            Assert.DoesNotContain(App.TrackingManager.Tracks, t => t.Name.StartsWith("sort "));
+            App.TrackingManager.SortMethod = method;
+            App.TrackingManager.SortDescend = descend;
+            App.TrackingManager.Sort();
+            host.Execute("back");
+        }
+
+        [Fact]
+        public void DetailsShowTheStatisticsAndKeepANewName()
+        {
+            Track track = SaveTrack("before rename", 3);
+            OpenTrackManagerAt(track);
+            host.Execute("appbar 1");
+            Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
+            Assert.Equal(track.Statistics.LengthString, ((System.Windows.Controls.TextBlock)host.Find("txtStatLength")).Text);
+            host.Execute("type txtName after rename");
+            host.Execute("back");
+            App.TrackingManager.LoadIndex();
+            Track reloaded = App.TrackingManager.Tracks[track.FileName];
+            Assert.Equal("after rename", reloaded.Name);
+            App.TrackingManager.DeleteTrack(reloaded, false);
+            host.Execute("back");
+        }
+
+        [Fact]
+        public void ReduceInDetailsIsSavedOnBack()
+        {
+            Track track = new Track { Name = "to reduce" };
+            for (int i = 0; i < 5; i++)
+            {
+                track.AddPoint(new PointD(8.6 + i * 0.00001, 49.6 + i * 0.001), 100);
+            }
+            App.TrackingManager.SaveTrack(track);
+            OpenTrackManagerAt(track);
+            host.Execute("appbar 1");
+            AppBar("edit");
+            TapIn("TrackEditMenu", "SPReduce");
+            host.Execute("answer ok");
+            host.Execute("back");
+            Assert.Equal(2, App.TrackingManager.Tracks[track.FileName].GetPointsCount());
+            App.TrackingManager.DeleteTrack(track, false);
+            host.Execute("back");
+        }
+
+        [Fact]
+        public void GoInTheTrackManagerShowsAndHidesTheTrack()
+        {
+            Track track = SaveTrack("shown", 3);
+            OpenTrackManagerAt(track);
+            host.Execute("appbar 2");
+            Assert.True(track.IsActive);
+            host.Execute("appbar 2");
+            Assert.False(track.IsActive);
+            host.Execute("answer ok");
+            host.Execute("menu 0");
+            Assert.Null(App.TrackingManager.Tracks[track.FileName]);
+            host.Execute("back");
+        }
+
+        [Fact]
+        public void PageGpsSwitchesTheGpsOffAndOn()
+        {
+            Walk(20, 21);
+            host.Open("/Pages/PageGPS.xaml");
+            host.Execute("check chkGPSEnable");
+            host.Execute("back");
+            Assert.False(App.MapOptions.GPSLocationServiceUse);
+            Walk(21, 22);
+            Assert.Equal(49.504, App.MapProjection.View.ObserverPosition.Latitude, 6);
+            host.Open("/Pages/PageGPS.xaml");
+            host.Execute("check chkGPSEnable");
+            host.Execute("back");
+            Assert.True(App.MapOptions.GPSLocationServiceUse);
+            Walk(22, 23);
+            Assert.Equal(49.5044, App.MapProjection.View.ObserverPosition.Latitude, 6);
+        }
+
+        [Fact]
+        public void CompassTargetFromFavoritesAlarmsNearAndIsCancelled()
+        {
+            var favorite = new MapWaypoint { Name = "compass target", Position = new PointD(8.5, 49.51) };
+            App.MapWaypointFavorites.Add(favorite);
+            Walk(40, 42);
+            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
+            host.Execute("appbar 3");
+            TapIn("GoMenu", "ButtonCompass");
+            Assert.Equal("PageMonitor", host.Page.GetType().Name);
+            Assert.Equal("compass target", App.MapProjection.View.TargetWayPoint.Name);
+            int vibrations = Microsoft.Devices.VibrateController.Default.Started.Count;
+            host.Execute("compass 90");
+            Walk(42, 50);
+            Assert.Equal("090°", ((System.Windows.Controls.TextBlock)host.Find("TextHeadingValue")).Text);
+            Assert.EndsWith("m", ((System.Windows.Controls.TextBlock)host.Find("TextDistanceValue")).Text);
+            Assert.True(Microsoft.Devices.VibrateController.Default.Started.Count > vibrations);
+            host.Execute("answer ok");
+            AppBar("nogo");
+            Assert.Null(App.MapProjection.View.TargetWayPoint);
+            App.MapWaypointFavorites.Remove(favorite);
+            host.Execute("back");
+            host.Execute("back");
+        }
+
+        const string Photo = "http://mw2.google.com/mw-panoramio/photos/thumbnail/1.jpg";
+
+        [Fact]
+        public void RouteFromAToBLoadsAsATrackWithManeuvers()
+        {
+            App.CurrentWaypointForDetail = new PanoramioWayPoint { Name = "A", PhotoFile = Photo, Position = new PointD(11.5, 48.1) };
+            host.Open("/Pages/PageDetailPanoramio.xaml");
+            AppBar("go");
+            TapIn("GoMenu", "ButtonRouteA");
+            host.Execute("back");
+            App.CurrentWaypointForDetail = new PanoramioWayPoint { Name = "B", PhotoFile = Photo, Position = new PointD(11.51, 48.11) };
+            host.Open("/Pages/PageDetailPanoramio.xaml");
+            AppBar("go");
+            TapIn("GoMenu", "ButtonRouteAB");
+            host.Run(2);
+            Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
+            Track route = App.RouteManager.ActiveRoute;
+            Assert.True(route.GetNumberOfManeuvers() > 0);
+            Assert.Equal(48.1, route.GetPoint(0).Position.Latitude, 4);
+            Assert.Equal(48.11, route.GetPoint(route.GetPointsCount() - 1).Position.Latitude, 4);
+            AppBar("save");
+            Assert.Same(route, App.TrackingManager.Tracks[route.FileName]);
+            App.TrackingManager.DeleteTrack(route, false);
+        }
+
+        [Fact]
+        public void NavigationAlongARouteSpeaksTheTurnAndIsStopped()
+        {
+            var route = new Track { Name = "route" };
+            route.AddPoint(new PointD(11.5, 48.1), 0);
+            route.AddPoint(new PointD(11.5, 48.103), 0).Maneuver = new Maneuver { TurnType = 2, Narrative = "Turn right" };
+            route.AddPoint(new PointD(11.503, 48.103), 0);
+            App.TrackingManager.SaveTrack(route);
+            App.TrackingManager.CurrentTrack = route;
+            host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
+            host.Execute("answer ok");
+            AppBar("go");
+            Assert.Same(route, App.TrackNavigation.ActiveTrack);
+            int spoken = Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Count;
+            for (int i = 0; i <= 6; i++)
+            {
+                host.Execute(string.Format(CultureInfo.InvariantCulture, "gps {0} 11.5 0", 48.1 + i * 0.0005));
+            }
+            Assert.True(Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Count > spoken);
+            host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
+            AppBar("nogo");
+            Assert.Null(App.TrackNavigation.ActiveTrack);
+            Assert.False(route.IsActive);
+            host.Execute("answer ok");
+            AppBar("delete");
+            Assert.Null(App.TrackingManager.Tracks[route.FileName]);
+        }
+    }
+}
