@@ -139,7 +139,7 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void DetailsShowTheStatisticsAndKeepANewName()
+        public void DetailsShowTheStatisticsAndKeepNameTypeAndColour()
         {
             Track track = SaveTrack("before rename", 3);
             OpenTrackManagerAt(track);
@@ -147,10 +147,16 @@ namespace MyTrax.Tests
             Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
             Assert.Equal(track.Statistics.LengthString, ((System.Windows.Controls.TextBlock)host.Find("txtStatLength")).Text);
             host.Execute("type txtName after rename");
+            host.Execute("select TrackTypeIcon 2");
+            host.Execute("tap RectColor");
+            host.Execute("tap Box1");
+            host.Execute("appbar 0");
             host.Execute("back");
             App.TrackingManager.LoadIndex();
             Track reloaded = App.TrackingManager.Tracks[track.FileName];
             Assert.Equal("after rename", reloaded.Name);
+            Assert.Equal(TrackType.Bike, reloaded.Statistics.Type);
+            Assert.Equal(System.Windows.Media.Colors.Red, reloaded.MapColor);
             App.TrackingManager.DeleteTrack(reloaded, false);
             host.Execute("back");
         }
@@ -227,11 +233,25 @@ namespace MyTrax.Tests
             Assert.EndsWith("m", ((System.Windows.Controls.TextBlock)host.Find("TextDistanceValue")).Text);
             Assert.True(Microsoft.Devices.VibrateController.Default.Started.Count > vibrations);
             host.Execute("answer ok");
+            ((UIElement)((FrameworkElement)host.Find("Info5")).Parent).RaiseEvent("Tap", new System.Windows.Input.GestureEventArgs());
+            Assert.Equal(0, App.MapProjection.View.TripCounter);
+            host.Execute("answer ok");
             AppBar("nogo");
             Assert.Null(App.MapProjection.View.TargetWayPoint);
             App.MapWaypointFavorites.Remove(favorite);
             host.Execute("back");
             host.Execute("back");
+        }
+
+        [Fact]
+        public void TrialRefusesTheTwentiethTarget()
+        {
+            int counter = App.TargetCounter;
+            App.TargetCounter = 20;
+            host.Execute("answer cancel");
+            App.SetTarget(new MapWaypoint { Name = "refused", Position = new PointD(8.5, 49.5) });
+            Assert.NotEqual("refused", App.MapProjection.View.TargetWayPoint?.Name);
+            App.TargetCounter = counter;
         }
 
         const string Photo = "http://mw2.google.com/mw-panoramio/photos/thumbnail/1.jpg";
@@ -278,6 +298,8 @@ namespace MyTrax.Tests
                 host.Execute(string.Format(CultureInfo.InvariantCulture, "gps {0} 11.5 0", 48.1 + i * 0.0005));
             }
             Assert.True(Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Count > spoken);
+            host.Execute("gps 48.1015 11.504 0");
+            Assert.Equal(AppResources.String_Navi_Offroad, Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Last());
             host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
             AppBar("nogo");
             Assert.Null(App.TrackNavigation.ActiveTrack);
