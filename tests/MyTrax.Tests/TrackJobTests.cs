@@ -94,6 +94,45 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void RecordingPausesOnItsOwnIsAutosavedAndResumedByTheStartPage()
+        {
+            TrackingManager manager = App.TrackingManager;
+            manager.RecordDynamicMinDistance = false;
+            manager.RecordAutoSegmentPauseDuration = 1;
+            manager.RecordAutoSaveIntervalSeconds = 0;
+            try
+            {
+                Walk(60, 62);
+                host.Open("/Pages/PageTrackDetails2.xaml?ShowRecord=true");
+                host.Execute("tap CanvasRecordOff");
+                Walk(62, 65);
+                host.Execute("wait 1.5");
+                Walk(64, 65);
+                Assert.Equal(TrackingState.Paused, manager.TrackingState);
+                Walk(66, 67);
+                Assert.Equal(TrackingState.Recording, manager.TrackingState);
+                Assert.True(manager.RecordTrackExists());
+
+                Track before = manager.RecordTrack;
+                host.Open("/MainPanorama.xaml");
+                Assert.NotSame(before, manager.RecordTrack);
+                Assert.Equal(new[] { 3, 1 }, manager.RecordTrack.Path.Select(seg => seg.Points.Count));
+                Assert.False(manager.RecordTrackExists());
+            }
+            finally
+            {
+                manager.RecordAutoSegmentPauseDuration = 300;
+                manager.RecordAutoSaveIntervalSeconds = 300;
+                manager.RecordDynamicMinDistance = true;
+                Track recorded = manager.RecordTrack;
+                manager.SetState(TrackingState.Stopped);
+                manager.DeleteTrack(recorded, false);
+                host.Execute("back");
+                host.Execute("back");
+            }
+        }
+
+        [Fact]
         public void StatisticsOfASmallTrack()
         {
             var track = new Track();
