@@ -185,6 +185,11 @@ namespace MyTrax.Tests
             host.Execute("appbar 1");
             Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
             Assert.Equal(track.Statistics.LengthString, ((System.Windows.Controls.TextBlock)host.Find("txtStatLength")).Text);
+            host.Execute("tap imgForwSlow");
+            Assert.Equal("1 / 3", ((System.Windows.Controls.TextBlock)host.Find("SliderLabel")).Text);
+            host.Execute("tap ButtonFullscreen");
+            Assert.Equal("PageTrackDetailMap", host.Page.GetType().Name);
+            host.Execute("back");
             host.Execute("type txtName after rename");
             host.Execute("select TrackTypeIcon 2");
             host.Execute("tap RectColor");
@@ -279,6 +284,33 @@ namespace MyTrax.Tests
             Assert.Null(App.MapProjection.View.TargetWayPoint);
             App.MapWaypointFavorites.Remove(favorite);
             host.Execute("back");
+            host.Execute("back");
+        }
+
+        [Fact]
+        public void GoOpensTheMapWithTheTargetWhichTheMapCancelsAndCenterMapCentresIt()
+        {
+            var favorite = new MapWaypoint { Name = "map target", Position = new PointD(8.52, 49.52) };
+            App.MapWaypointFavorites.Add(favorite);
+            App.IsComeFromCompass = false;
+            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
+            host.Execute("appbar 3");
+            TapIn("GoMenu", "ButtonGo");
+            Assert.StartsWith("PageMap", host.Page.GetType().Name);
+            Assert.Equal("map target", App.MapProjection.View.TargetWayPoint.Name);
+            host.Execute("answer ok");
+            AppBar("nogo");
+            Assert.Null(App.MapProjection.View.TargetWayPoint);
+
+            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
+            host.Execute("appbar 3");
+            TapIn("GoMenu", "ButtonCenter");
+            Assert.Equal(49.52, App.MapProjection.View.MapWorldCenterPosition.Latitude, 6);
+            Assert.False(App.MapProjection.View.ObserverCenterMap);
+            App.MapProjection.View.ObserverCenterMap = true;
+            App.MapWaypointFavorites.Remove(favorite);
             host.Execute("back");
         }
 
