@@ -314,6 +314,38 @@ namespace MyTrax.Tests
             host.Execute("back");
         }
 
+        void TapMap(double x, double y)
+        {
+            var map = (UIElement)host.Find("HereMap");
+            map.RaiseEvent("MouseLeftButtonDown", new System.Windows.Input.MouseButtonEventArgs { Position = new Point(x, y) });
+            map.RaiseEvent("MouseLeftButtonUp", new System.Windows.Input.MouseButtonEventArgs { Position = new Point(x, y) });
+            host.Run(1);
+        }
+
+        [Fact]
+        public void ANewTrackDrawnOnTheMapIsSavedAndShown()
+        {
+            int before = App.TrackingManager.Tracks.Count;
+            host.Open("/Pages/PageMap3.xaml");
+            TapMap(240, 300);
+            var info = (FrameworkElement)host.Find("MapPositionInfoButtons");
+            ((ButtonBase)((System.Windows.Controls.Canvas)info.FindName("CanvasButtonTrack")).Children[0]).PerformClick();
+            host.Run(0.5);
+            Assert.True(App.TrackingManager.IsEditMode);
+            TapMap(300, 200);
+            TapMap(350, 150);
+            host.Execute("answer ok");
+            AppBar("check");
+            Assert.False(App.TrackingManager.IsEditMode);
+            Assert.Equal(before + 1, App.TrackingManager.Tracks.Count);
+            Track drawn = App.TrackingManager.Tracks.Cast<Track>().Last(t => t.Name.StartsWith(AppResources.String_MyTrack));
+            Assert.Equal(3, drawn.GetPointsCount());
+            Assert.True(drawn.IsActive);
+            App.TrackingManager.DeactivateTrack(drawn);
+            App.TrackingManager.DeleteTrack(drawn, false);
+            host.Execute("back");
+        }
+
         [Fact]
         public void TrialRefusesTheTwentiethTarget()
         {
