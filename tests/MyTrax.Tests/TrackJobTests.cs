@@ -14,13 +14,24 @@ using Xunit;
 namespace MyTrax.Tests
 {
     [Collection("Phone")]
-    public class TrackJobTests
+    public class TrackJobTests : IDisposable
     {
         readonly PhoneHost host;
+        readonly object start;
 
         public TrackJobTests(PhoneFixture phone)
         {
             host = phone.Host;
+            start = host.Page;
+        }
+
+        // Back to the page the test started on, short of leaving the start page of the app.
+        public void Dispose()
+        {
+            for (int i = 0; i < 10 && host.Page != start && !(host.Page is MainPanorama); i++)
+            {
+                host.Execute("back");
+            }
         }
 
         // Walks north from 49.5/8.5 in steps of about 22 m, climbing by the given height a step.
@@ -88,7 +99,6 @@ namespace MyTrax.Tests
             Assert.Equal(before + 1, App.TrackingManager.Tracks.Count);
             Assert.Equal(7, recorded.Statistics.Points);
             Assert.InRange(recorded.Statistics.Length, 110, 112);
-            host.Execute("back");
             App.TrackingManager.DeleteTrack(recorded, false);
             App.TrackingManager.RecordDynamicMinDistance = true;
         }
@@ -127,8 +137,6 @@ namespace MyTrax.Tests
                 Track recorded = manager.RecordTrack;
                 manager.SetState(TrackingState.Stopped);
                 manager.DeleteTrack(recorded, false);
-                host.Execute("back");
-                host.Execute("back");
             }
         }
 
@@ -174,7 +182,6 @@ namespace MyTrax.Tests
             App.TrackingManager.SortMethod = method;
             App.TrackingManager.SortDescend = descend;
             App.TrackingManager.Sort();
-            host.Execute("back");
         }
 
         [Fact]
@@ -202,7 +209,6 @@ namespace MyTrax.Tests
             Assert.Equal(TrackType.Bike, reloaded.Statistics.Type);
             Assert.Equal(System.Windows.Media.Colors.Red, reloaded.MapColor);
             App.TrackingManager.DeleteTrack(reloaded, false);
-            host.Execute("back");
         }
 
         [Fact]
@@ -222,7 +228,6 @@ namespace MyTrax.Tests
             host.Execute("back");
             Assert.Equal(2, App.TrackingManager.Tracks[track.FileName].GetPointsCount());
             App.TrackingManager.DeleteTrack(track, false);
-            host.Execute("back");
         }
 
         [Fact]
@@ -237,7 +242,6 @@ namespace MyTrax.Tests
             host.Execute("answer ok");
             host.Execute("menu 0");
             Assert.Null(App.TrackingManager.Tracks[track.FileName]);
-            host.Execute("back");
         }
 
         [Fact]
@@ -283,8 +287,6 @@ namespace MyTrax.Tests
             AppBar("nogo");
             Assert.Null(App.MapProjection.View.TargetWayPoint);
             App.MapWaypointFavorites.Remove(favorite);
-            host.Execute("back");
-            host.Execute("back");
         }
 
         [Fact]
@@ -311,7 +313,6 @@ namespace MyTrax.Tests
             Assert.False(App.MapProjection.View.ObserverCenterMap);
             App.MapProjection.View.ObserverCenterMap = true;
             App.MapWaypointFavorites.Remove(favorite);
-            host.Execute("back");
         }
 
         void TapMap(double x, double y)
@@ -343,7 +344,6 @@ namespace MyTrax.Tests
             Assert.True(drawn.IsActive);
             App.TrackingManager.DeactivateTrack(drawn);
             App.TrackingManager.DeleteTrack(drawn, false);
-            host.Execute("back");
         }
 
         [Fact]
