@@ -290,7 +290,7 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void GoOpensTheMapWithTheTargetWhichTheMapCancelsAndCenterMapCentresIt()
+        public void GoOpensTheMapWhichOffersToCancelTheReachedTargetAndCenterMapCentresIt()
         {
             var favorite = new MapWaypoint { Name = "map target", Position = new PointD(8.52, 49.52) };
             App.MapWaypointFavorites.Add(favorite);
@@ -301,8 +301,12 @@ namespace MyTrax.Tests
             TapIn("GoMenu", "ButtonGo");
             Assert.StartsWith("PageMap", host.Page.GetType().Name);
             Assert.Equal("map target", App.MapProjection.View.TargetWayPoint.Name);
+            App.MapOptions.ShowTargetReachedMessage = true;
+            host.Execute("gps 49.5201 8.52");
             host.Execute("answer ok");
-            AppBar("nogo");
+            host.Execute("gps 49.52 8.52");
+            host.Execute("wait 0.5");
+            App.MapOptions.ShowTargetReachedMessage = false;
             Assert.Null(App.MapProjection.View.TargetWayPoint);
 
             host.Open("/Pages/PageWaypoints2.xaml");
