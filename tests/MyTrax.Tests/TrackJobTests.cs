@@ -128,15 +128,22 @@ namespace MyTrax.Tests
                 Assert.NotSame(before, manager.RecordTrack);
                 Assert.Equal(new[] { 3, 1 }, manager.RecordTrack.Path.Select(seg => seg.Points.Count));
                 Assert.False(manager.RecordTrackExists());
+
+                // Leaving the start page asks whether to stop the recording, and saves it.
+                Track resumed = manager.RecordTrack;
+                host.Execute("answer ok");
+                host.Execute("back");
+                Assert.Null(manager.RecordTrack);
+                Assert.Same(resumed, manager.Tracks[resumed.FileName]);
+                manager.DeleteTrack(resumed, false);
             }
             finally
             {
                 manager.RecordAutoSegmentPauseDuration = 300;
                 manager.RecordAutoSaveIntervalSeconds = 300;
                 manager.RecordDynamicMinDistance = true;
-                Track recorded = manager.RecordTrack;
-                manager.SetState(TrackingState.Stopped);
-                manager.DeleteTrack(recorded, false);
+                if (manager.RecordTrack != null)
+                    manager.SetState(TrackingState.Stopped);
             }
         }
 
@@ -242,6 +249,21 @@ namespace MyTrax.Tests
             host.Execute("answer ok");
             host.Execute("menu 0");
             Assert.Null(App.TrackingManager.Tracks[track.FileName]);
+        }
+
+        [Fact]
+        public void GoInTheDetailsOpensTheMapWithoutTheTrackManagerBehind()
+        {
+            Track track = SaveTrack("go from details", 3);
+            OpenTrackManagerAt(track);
+            host.Execute("appbar 1");
+            AppBar("go");
+            Assert.StartsWith("PageMap", host.Page.GetType().Name);
+            Assert.True(track.IsActive);
+            host.Execute("back");
+            Assert.Same(start, host.Page);
+            App.TrackingManager.DeactivateTrack(track);
+            App.TrackingManager.DeleteTrack(track, false);
         }
 
         [Fact]
