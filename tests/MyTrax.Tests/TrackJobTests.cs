@@ -151,11 +151,11 @@ namespace MyTrax.Tests
         public void StatisticsOfASmallTrack()
         {
             var track = new Track();
-            DateTime start = new DateTime(2024, 5, 1, 10, 0, 0);
+            DateTime t0 = new DateTime(2024, 5, 1, 10, 0, 0);
             double[] heights = { 100, 120, 110, 150 };
             for (int i = 0; i < heights.Length; i++)
             {
-                track.AddPoint(new PointD(8.6, 49.6 + i * 0.001), heights[i]).Timestamp = start.AddMinutes(i * 5);
+                track.AddPoint(new PointD(8.6, 49.6 + i * 0.001), heights[i]).Timestamp = t0.AddMinutes(i * 5);
             }
             track.Statistics.Calculate(track, -1);
             Assert.InRange(track.Statistics.Length, 342, 344);
