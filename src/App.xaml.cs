@@ -1309,7 +1309,7 @@ namespace MyTrax
             RouteManager = new RouteManager();
             try
             {
-                XElement settings = OnlineSettings.Settings.Element("maaloo");
+                XElement settings = OnlineSettings.Settings.Element("belteto");
                 if (settings != null)
                 {
                     XAttribute service = settings.Attribute("route_service");
@@ -1443,7 +1443,7 @@ namespace MyTrax
         {
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                string files_date = OnlineSettings.Settings.Element("maaloo").Attribute("system_files_date").Value;
+                string files_date = OnlineSettings.Settings.Element("belteto").Attribute("system_files_date").Value;
                 string filename = String.Format("system_files_{0}.txt", files_date);
                 return !store.FileExists(filename);
             }
@@ -1453,7 +1453,7 @@ namespace MyTrax
         {
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                string files_date = OnlineSettings.Settings.Element("maaloo").Attribute("system_files_date").Value;
+                string files_date = OnlineSettings.Settings.Element("belteto").Attribute("system_files_date").Value;
                 string filename = String.Format("system_files_{0}.txt", files_date);
                 if (!store.FileExists(filename))
                 {

@@ -499,7 +499,7 @@ namespace MyTrax.Pages
         else if (mSelectedOffline == 1) // Import
         {
           ((ApplicationBarIconButton)ApplicationBar.Buttons[0]).IsEnabled = App.ImportedMaps.Current != null;
-          ((ApplicationBarIconButton)ApplicationBar.Buttons[1]).IsEnabled = false;
+          ((ApplicationBarIconButton)ApplicationBar.Buttons[1]).IsEnabled = true;
           ((ApplicationBarIconButton)ApplicationBar.Buttons[2]).IsEnabled = true;
         }
         else if (mSelectedOffline == 2) // SD Card

@@ -76,13 +76,12 @@ namespace MyTrax.Tests
         [Fact]
         public void MapSourcesLoadsItsListFromTheOnlineSettings()
         {
-            // MapSources reads the root <maaloo>; OnlineSettings writes <belteto> (issue 14 decides).
             string map = "<map paratype='{0}' key='{1}' name='{1}' name_de='{1}' owner='o' copyright='c' path='{1}' url='http://{1}/{{z}}/{{x}}/{{y}}.png?a=1@@b=2' max_zoom='17' server_count='1' ext='png' icon_file='i.png' short_description='s' {2}/>";
             var settings = new OnlineSettings
             {
-                Settings = XDocument.Parse("<maaloo><maps>" + string.Format(map, "osm", "topo", "is_download='true'")
+                Settings = XDocument.Parse("<belteto><maps>" + string.Format(map, "osm", "topo", "is_download='true'")
                     + string.Format(map, "bing", "aerial", "") + string.Format(map, "osm", "hills", "is_overlay_only='true'")
-                    + string.Format(map, "unknown", "other", "") + "</maps></maaloo>")
+                    + string.Format(map, "unknown", "other", "") + "</maps></belteto>")
             };
             var sources = new MapSources();
 

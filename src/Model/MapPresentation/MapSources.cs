@@ -100,7 +100,7 @@ namespace MyTrax.Model.MapPresentation
 
                 Clear();
 
-                foreach (XElement map in settings.Settings.Element("maaloo").Element("maps").Elements("map"))
+                foreach (XElement map in settings.Settings.Element("belteto").Element("maps").Elements("map"))
                 {
                     MapSource ms = null;
 
@@ -189,7 +189,7 @@ namespace MyTrax.Model.MapPresentation
                             {
                                 // Comma-separated exclude_list on the root element; it is required
                                 // here, and a missing attribute throws and resets the list.
-                                string str_user_sources = settings.Settings.Element("maaloo").Attribute("exclude_list").Value;
+                                string str_user_sources = settings.Settings.Element("belteto").Attribute("exclude_list").Value;
                                 string[] user_sources = str_user_sources.Split(',');
                                 bool bCnt = false;
                                 foreach (string s in user_sources)

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Windows.Controls;
+using Microsoft.Phone.Shell;
+using MyTrax.Host;
+using MyTrax.Model.MapPresentation;
+using MyTrax.Pages;
+using Xunit;
+
+namespace MyTrax.Tests
+{
+    // Jobs of the map area (jobs.md D), driven through the phone host and the loopback services.
+    [Collection("Phone")]
+    public class MapJobTests : IDisposable
+    {
+        readonly PhoneHost host;
+
+        public MapJobTests(PhoneFixture phone)
+        {
+            host = phone.Host;
+            host.Run(1);
+        }
+
+        public void Dispose()
+        {
+            host.Open("/MainPanorama.xaml");
+            while (host.Frame.RemoveBackEntry() != null) { }
+        }
+
+        MapSources Listed(string name) => (MapSources)((ListBox)host.Find(name)).DataContext;
+
+        [Fact]
+        public void TheOnlineSettingsFillTheMapSourceList()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            Assert.Equal(new[] { "MQOSM", "OSM", "OCM", "BINGH", "GOOGLE" }, Listed("WorldListBox").Select(s => s.Key));
+            Assert.Equal("MAPY", Listed("RegionalListBox").Single().Key);
+            Assert.Equal("MAPQUEST", App.RouteManager.RouteService);
+            Assert.True(App.SystemFilesNeedUpdate());
+        }
+
+        [Fact]
+        public void AUserMapSourceIsListedAfterARestart()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            host.Execute("tap ButtonAddUser");
+            host.Execute("type txtName Hill shading");
+            host.Execute("type txtUrl http://tiles.example/{z}/{x}/{y}.png");
+            host.Execute("appbar 0");
+            try
+            {
+                App.MapSourcesUser = null;
+                PhoneApplicationService.Current.RaiseActivated(false);
+                host.Open("/Pages/PageMapManager2.xaml");
+                MapSource user = Listed("UserListBox").Single();
+                Assert.Equal("Hill shading", user.Name);
+                Assert.StartsWith("USER", user.Key);
+                Assert.Equal("http://tiles.example/{z}/{x}/{y}.png", user.UrlPattern);
+            }
+            finally
+            {
+                App.MapSourcesUser.Clear();
+                App.MapSourcesUser.Save("user_maps.xml");
+            }
+        }
+
+        [Fact]
+        public void ASmallAreaDownloadsThroughTheTileServiceAndTrialAllowsOnlyOne()
+        {
+            string code = App.MapOptions.MapCode;
+            host.Open("/Pages/PageMapManager2.xaml");
+            host.Execute("select Pivot 1");
+            host.Execute("select WorldListBox 0");
+            host.Execute("appbar 1");
+            Assert.IsType<PageMap>(host.Page);
+            try
+            {
+                host.Execute("appbar 0");
+                Assert.IsType<PageDownloadMap>(host.Page);
+                for (int i = 0; i < 60 && App.DownloadedMaps.Count == 0; i++)
+                    host.Run(0.5);
+                MapTileCollector area = App.DownloadedMaps.Single();
+                Assert.Equal("MQOSM", area.MapCode);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    Assert.NotEmpty(store.GetFileNames(App.MapSources["MQOSM"].Folder + "/" + area.Zoom + "/*"));
+
+                host.Open("/Pages/PageMapManager2.xaml");
+                host.Execute("select Pivot 1");
+                host.Execute("select WorldListBox 0");
+                host.Execute("appbar 1");
+                Assert.IsType<PageMapManager2>(host.Page);
+                Assert.EndsWith(AppResources.String_Trial_Download_Limit, System.Windows.MessageBox.Shown.Last());
+            }
+            finally
+            {
+                App.DownloadedMaps.Clear();
+                App.DownloadedMaps.Save();
+                App.ApplyMapSource(code, string.Empty, false, false);
+            }
+        }
+
+        [Fact]
+        public void TheImportSectionOpensTheMapFilePicker()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            host.Execute("tap CanvasImport");
+            host.Run(0.5);
+            Assert.True(((ApplicationBarIconButton)((ApplicationBar)host.Page.ApplicationBar).Buttons[1]).IsEnabled);
+            host.Execute("appbar 1");
+            Assert.IsType<PageSelectImportMap>(host.Page);
+        }
+    }
+}
