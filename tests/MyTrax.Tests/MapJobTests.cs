@@ -69,22 +69,19 @@ namespace MyTrax.Tests
         [Fact]
         public void ASmallAreaDownloadsThroughTheTileServiceAndTrialAllowsOnlyOne()
         {
-            string code = App.MapOptions.MapCode;
-            host.Open("/Pages/PageMapManager2.xaml");
-            host.Execute("select Pivot 1");
-            host.Execute("select WorldListBox 0");
-            host.Execute("appbar 1");
-            Assert.IsType<PageMap>(host.Page);
+            // The collector as the tile map's download mode fills it (PageMap itself is the page-opening helper's).
+            App.MapTileDownloader.Collector = new MapTileCollector { MapCode = "MQOSM", Zoom = 14, ZoomTo = 15, Name = App.DownloadedMaps.GetUniqueName("MapQuest OSM") };
+            App.MapTileDownloader.Collector.BoundingBox.Set(49.41, 49.42, 8.69, 8.70);
             try
             {
-                host.Execute("appbar 0");
-                Assert.IsType<PageDownloadMap>(host.Page);
+                host.Open("/Pages/PageDownloadMap.xaml");
                 for (int i = 0; i < 60 && App.DownloadedMaps.Count == 0; i++)
                     host.Run(0.5);
                 MapTileCollector area = App.DownloadedMaps.Single();
                 Assert.Equal("MQOSM", area.MapCode);
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-                    Assert.NotEmpty(store.GetFileNames(App.MapSources["MQOSM"].Folder + "/" + area.Zoom + "/*"));
+                    Assert.All(area.GetTiles(), tile => Assert.True(store.FileExists("mqosm\\" + tile + ".jpg")));
+                Assert.Equal(8, area.GetTiles().Count);
 
                 host.Open("/Pages/PageMapManager2.xaml");
                 host.Execute("select Pivot 1");
@@ -97,7 +94,6 @@ namespace MyTrax.Tests
             {
                 App.DownloadedMaps.Clear();
                 App.DownloadedMaps.Save();
-                App.ApplyMapSource(code, string.Empty, false, false);
             }
         }
 
