@@ -107,5 +107,27 @@ namespace MyTrax.Tests
             host.Execute("appbar 1");
             Assert.IsType<PageSelectImportMap>(host.Page);
         }
+
+        [Fact]
+        public void AGemfFileOpenedFromAnotherAppIsImported()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "valley.gemf");
+            File.WriteAllBytes(file, GemfFile.Write(new[] { 10, 535, 536, 356, 357 }, new[] { 11, 1070, 1071, 712, 713 }));
+            try
+            {
+                host.Execute("open " + file);
+                host.Run(1);
+                MapTileCollector map = App.ImportedMaps.GetByName("valley.gemf");
+                Assert.Equal("GEMF", map.MapCode);
+                Assert.Equal(10, map.Zoom);
+                Assert.Equal(11, map.ZoomTo);
+                Assert.Equal(8, map.TilesCount);
+            }
+            finally
+            {
+                App.ImportedMaps.Clear();
+                App.ImportedMaps.Save();
+            }
+        }
     }
 }
