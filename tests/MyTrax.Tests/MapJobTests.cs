@@ -129,5 +129,20 @@ namespace MyTrax.Tests
                 App.ImportedMaps.Save();
             }
         }
+
+        [Fact]
+        public void TheVectorStyleFilesDownloadAndSignTheSystemFilesDate()
+        {
+            host.Open("/Pages/PageFileDownloader.xaml");
+            for (int i = 0; i < 20 && App.SystemFilesNeedUpdate(); i++)
+                host.Run(0.5);
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                Assert.False(App.SystemFilesNeedUpdate());
+                Assert.True(store.FileExists("vfiles\\styles\\MTB.xml"));
+                Assert.True(store.FileExists("vfiles\\styles\\rule_reduction2.xml"));
+                store.DeleteFile("system_files_20260101.txt");
+            }
+        }
     }
 }
