@@ -144,7 +144,8 @@ namespace MyTrax.Host
                     return "";
                 case "quit":
                     PhoneApplicationService.Current.RaiseClosing();
-                    Services.Stop();
+                    // Off the UI thread: the server's shutdown must not wait on the UI thread's queue.
+                    System.Threading.Tasks.Task.Run(Services.Stop).Wait();
                     return "quit";
                 default:
                     return "unknown command: " + part[0];
