@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Windows.Controls;
+using Microsoft.Phone.Shell;
+using MyTrax.Host;
+using MyTrax.Model.MapPresentation;
+using MyTrax.Pages;
+using Xunit;
+
+namespace MyTrax.Tests
+{
+    // Jobs of the map area (jobs.md D), driven through the phone host and the loopback services.
+    [Collection("Phone")]
+    public class MapJobTests : IDisposable
+    {
+        readonly PhoneHost host;
+
+        public MapJobTests(PhoneFixture phone)
+        {
+            host = phone.Host;
+            host.Run(1);
+        }
+
+        public void Dispose()
+        {
+            host.Open("/MainPanorama.xaml");
+            while (host.Frame.RemoveBackEntry() != null) { }
+        }
+
+        MapSources Listed(string name) => (MapSources)((ListBox)host.Find(name)).DataContext;
+
+        [Fact]
+        public void TheOnlineSettingsFillTheMapSourceList()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            Assert.Equal(new[] { "MQOSM", "OSM", "OCM", "BINGH", "GOOGLE" }, Listed("WorldListBox").Select(s => s.Key));
+            Assert.Equal("MAPY", Listed("RegionalListBox").Single().Key);
+            Assert.Equal("MAPQUEST", App.RouteManager.RouteService);
+            Assert.True(App.SystemFilesNeedUpdate());
+        }
+
+        [Fact]
+        public void AUserMapSourceIsListedAfterARestart()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            host.Execute("tap ButtonAddUser");
+            host.Execute("type txtName Hill shading");
+            host.Execute("type txtUrl http://tiles.example/{z}/{x}/{y}.png");
+            host.Execute("appbar 0");
+            try
+            {
+                App.MapSourcesUser = null;
+                PhoneApplicationService.Current.RaiseActivated(false);
+                host.Open("/Pages/PageMapManager2.xaml");
+                MapSource user = Listed("UserListBox").Single();
+                Assert.Equal("Hill shading", user.Name);
+                Assert.StartsWith("USER", user.Key);
+                Assert.Equal("http://tiles.example/{z}/{x}/{y}.png", user.UrlPattern);
+            }
+            finally
+            {
+                App.MapSourcesUser.Clear();
+                App.MapSourcesUser.Save("user_maps.xml");
+            }
+        }
+
+        [Fact]
+        public void ASmallAreaDownloadsThroughTheTileServiceAndTrialAllowsOnlyOne()
+        {
+            // The collector as the tile map's download mode fills it (PageMap itself is the page-opening helper's).
+            App.MapTileDownloader.Collector = new MapTileCollector { MapCode = "MQOSM", Zoom = 14, ZoomTo = 15, Name = App.DownloadedMaps.GetUniqueName("MapQuest OSM") };
+            App.MapTileDownloader.Collector.BoundingBox.Set(49.41, 49.42, 8.69, 8.70);
+            try
+            {
+                host.Open("/Pages/PageDownloadMap.xaml");
+                for (int i = 0; i < 60 && App.DownloadedMaps.Count == 0; i++)
+                    host.Run(0.5);
+                MapTileCollector area = App.DownloadedMaps.Single();
+                Assert.Equal("MQOSM", area.MapCode);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    Assert.All(area.GetTiles(), tile => Assert.True(store.FileExists("mqosm\\" + tile + ".jpg")));
+                Assert.Equal(8, area.GetTiles().Count);
+
+                host.Open("/Pages/PageMapManager2.xaml");
+                host.Execute("select Pivot 1");
+                host.Execute("select WorldListBox 0");
+                host.Execute("appbar 1");
+                Assert.IsType<PageMapManager2>(host.Page);
+                Assert.EndsWith(AppResources.String_Trial_Download_Limit, System.Windows.MessageBox.Shown.Last());
+            }
+            finally
+            {
+                App.DownloadedMaps.Clear();
+                App.DownloadedMaps.Save();
+            }
+        }
+
+        [Fact]
+        public void TheImportSectionOpensTheMapFilePicker()
+        {
+            host.Open("/Pages/PageMapManager2.xaml");
+            host.Execute("tap CanvasImport");
+            host.Run(0.5);
+            Assert.True(((ApplicationBarIconButton)((ApplicationBar)host.Page.ApplicationBar).Buttons[1]).IsEnabled);
+            host.Execute("appbar 1");
+            Assert.IsType<PageSelectImportMap>(host.Page);
+        }
+
+        [Fact]
+        public void AGemfFileOpenedFromAnotherAppIsImported()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "valley.gemf");
+            File.WriteAllBytes(file, GemfFile.Write(new[] { 10, 535, 536, 356, 357 }, new[] { 11, 1070, 1071, 712, 713 }));
+            try
+            {
+                host.Execute("open " + file);
+                host.Run(1);
+                MapTileCollector map = App.ImportedMaps.GetByName("valley.gemf");
+                Assert.Equal("GEMF", map.MapCode);
+                Assert.Equal(10, map.Zoom);
+                Assert.Equal(11, map.ZoomTo);
+                Assert.Equal(8, map.TilesCount);
+            }
+            finally
+            {
+                App.ImportedMaps.Clear();
+                App.ImportedMaps.Save();
+            }
+        }
+
+        [Fact]
+        public void TheVectorStyleFilesDownloadAndSignTheSystemFilesDate()
+        {
+            host.Open("/Pages/PageFileDownloader.xaml");
+            for (int i = 0; i < 20 && App.SystemFilesNeedUpdate(); i++)
+                host.Run(0.5);
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                Assert.False(App.SystemFilesNeedUpdate());
+                Assert.True(store.FileExists("vfiles\\styles\\MTB.xml"));
+                Assert.True(store.FileExists("vfiles\\styles\\rule_reduction2.xml"));
+                store.DeleteFile("system_files_20260101.txt");
+            }
+        }
+    }
+}
