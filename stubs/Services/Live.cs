@@ -299,7 +299,7 @@ namespace MyTrax.Services
             }
         }
 
-        /// <summary>belteto.example: the login document and the sign-in page, which hands the token over by window.external.notify.</summary>
+        /// <summary>belteto.example: the login document and the sign-in page, which hands the token over by window.external.notify (the app takes what follows 'access token: ' after a first part).</summary>
         public Reply SignIn(Request r)
         {
             if (r.Path == "/gc_live1_6.xml")
@@ -310,7 +310,7 @@ namespace MyTrax.Services
             lock (data)
                 user = data.Users.FirstOrDefault(u => string.Equals(u.Member.UserName, r.Get("user"), StringComparison.OrdinalIgnoreCase) && u.Password == r.Get("password"));
             if (user != null)
-                return Reply.Text("<html><body onload=\"window.external.notify('access token: " + user.Token + "')\">Signed in as " + user.Member.UserName + ".</body></html>", "text/html; charset=utf-8");
+                return Reply.Text("<html><body onload=\"window.external.notify('" + user.Member.UserName + " signed in, access token: " + user.Token + "')\">Signed in as " + user.Member.UserName + ".</body></html>", "text/html; charset=utf-8");
             return Reply.Text("<html><body>" + (r.Get("user") == null ? "" : "<p>Wrong user name or password.</p>")
                 + "<form action=\"gc_oauth.php\" method=\"get\"><input name=\"user\"/><input name=\"password\" type=\"password\"/><input type=\"submit\" value=\"Sign in\"/></form></body></html>", "text/html; charset=utf-8");
         }

@@ -1,7 +1,9 @@
 // Stands in for the phone SDK's page, Pivot, Panorama and WebBrowser: they hold what the code and XAML set;
-// the WebBrowser loads nothing (its events fire only when the host raises them).
+// the WebBrowser loads a page through the default proxy and raises ScriptNotify for each window.external.notify('…') in it.
 using System;
 using System.ComponentModel;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -62,7 +64,17 @@ namespace Microsoft.Phone.Controls
 		public event EventHandler<NotifyEventArgs> ScriptNotify;
 		public event NavigationFailedEventHandler NavigationFailed;
 
-		public void Navigate(Uri uri) => Source = uri;
+		public async void Navigate(Uri uri)
+		{
+			Source = uri;
+			string html;
+			try { html = await new HttpClient().GetStringAsync(uri); }
+			catch (Exception ex) { NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(uri, ex)); return; }
+			LoadCompleted?.Invoke(this, new NavigationEventArgs(null, uri, NavigationMode.New));
+			if (IsScriptEnabled)
+				foreach (Match m in Regex.Matches(html, @"window\.external\.notify\('([^']*)'\)"))
+					ScriptNotify?.Invoke(this, new NotifyEventArgs(m.Groups[1].Value));
+		}
 		public void NavigateToString(string html) => Source = null;
 		public Task ClearCookiesAsync() => Task.CompletedTask;
 		public Task ClearInternetCacheAsync() => Task.CompletedTask;
