@@ -52,6 +52,67 @@ namespace MyTrax.Tests
             }
         }
 
+        // Taps the app bar button with this text on the current page.
+        void AppBar(string text)
+        {
+            var bar = (Microsoft.Phone.Shell.ApplicationBar)host.Page.ApplicationBar;
+            int i = Enumerable.Range(0, bar.Buttons.Count).First(n => ((Microsoft.Phone.Shell.ApplicationBarIconButton)bar.Buttons[n]).Text == text);
+            host.Execute("appbar " + i);
+        }
+
+        [Fact]
+        public void UnpaidTheLogButtonOnlyTellsOfTheGeocachingEdition()
+        {
+            App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB5", Name = "GC1HDB5" };
+            host.Open("/Pages/PageDetailGeocache2.xaml");
+            try
+            {
+                AppBar(AppResources.String_Log);
+                Assert.IsType<MyTrax.Pages.PageDetailGeocache2>(host.Page);
+            }
+            finally
+            {
+                host.Execute("back");
+            }
+        }
+
+        [Fact]
+        public void ALogSentForACacheIsReadBackWithTheUsersLogs()
+        {
+            Paid(() =>
+            {
+                string text = "No luck at the mystery " + Guid.NewGuid().ToString("N");
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB3", Name = "GC1HDB3" };
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                try
+                {
+                    AppBar(AppResources.String_Log);
+                    Assert.IsType<MyTrax.Pages.PageGeocacheLog2>(host.Page);
+                    host.Execute("select PivotLog 1");
+                    host.Execute("select LogType 1");
+                    host.Execute("type txtComment " + text);
+                    host.Execute("check chkSendImmediately");
+                    host.Execute("appbar 0");
+                    host.Run(1.5);
+                    Assert.IsType<MyTrax.Pages.PageDetailGeocache2>(host.Page);
+                    Assert.True(App.Logs.Cast<GCLog>().First(l => l.Comment.StartsWith(text)).IsUploaded);
+
+                    App.GCUsername = "anna";
+                    host.Open("/Pages/PageGCUser.xaml");
+                    host.Run(1);
+                    var logs = (System.Collections.Generic.IEnumerable<GeocacheLog>)((System.Windows.FrameworkElement)host.Find("CacheListBoxLogs")).DataContext;
+                    Assert.Contains(logs, l => l.CacheCode == "GC1HDB3" && l.Text.Contains(text) && l.Type == "Didn't find it");
+                    host.Execute("back");
+                }
+                finally
+                {
+                    host.Execute("back");
+                    App.Logs.Remove(App.Logs.Cast<GCLog>().FirstOrDefault(l => l.GCCode == "GC1HDB3" && l.LogType == 3));
+                    App.Logs.Save();
+                }
+            });
+        }
+
         [Fact]
         public void SigningInOnTheLoginPageStoresTheTokenAndTheProfile()
         {
