@@ -155,5 +155,42 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TheGeocacheFilterPageNarrowsTheNearbyListAndIsSavedWithTheViewState()
+        {
+            Paid(() =>
+            {
+                host.Open("/MainPanorama.xaml");
+                try
+                {
+                    host.Execute("gps 49.4135 8.7100");
+                    host.Execute("select Panorama 3");
+                    host.Run(1);
+                    host.Execute("tap Filter");
+                    Assert.IsType<MyTrax.Pages.PageFilter>(host.Page);
+                    host.Execute("type txtOwner carl");
+                    host.Execute("check chkInactiveCaches");
+                    host.Execute("appbar 0");
+                    host.Run(1.5);
+                    Assert.Equal(new[] { "GC1HDB1", "GC1HDB2" }, App.GeocachingManagerNearby.Cast<GeocacheWayPoint>().Select(c => c.Code));
+                    host.Execute("deactivate");
+                    host.Execute("activate");
+                    App.GeocacheFilter.Owner = "";
+                    App.GeocacheFilter.HideInactiveCaches = false;
+                    App.LoadViewState();
+                    Assert.Equal("carl", App.GeocacheFilter.Owner);
+                    Assert.True(App.GeocacheFilter.HideInactiveCaches);
+                }
+                finally
+                {
+                    App.GeocacheFilter.Owner = "";
+                    App.GeocacheFilter.HideInactiveCaches = false;
+                    host.Execute("deactivate");
+                    host.Execute("activate");
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
