@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
 using Microsoft.Phone.Controls;
 using MyTrax.Host;
@@ -188,6 +190,41 @@ namespace MyTrax.Tests
                     App.GeocacheFilter.HideInactiveCaches = false;
                     host.Execute("deactivate");
                     host.Execute("activate");
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void SavingTheNearbyListWritesTheFullCachesAsAGpxFile()
+        {
+            Paid(() =>
+            {
+                string name = string.Format("Nearby {0:yyyyMMdd}", DateTime.Now);
+                host.Open("/MainPanorama.xaml");
+                try
+                {
+                    host.Execute("gps 49.4135 8.7100");
+                    host.Execute("select Panorama 3");
+                    host.Run(1);
+                    host.Execute("tap SaveList");
+                    host.Run(3);
+                    Assert.IsType<MainPanorama>(host.Page);
+                    Assert.NotNull(App.DropboxLocalFiles[name + ".gpx"]);
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (var reader = new StreamReader(store.OpenFile("gpx\\" + name + ".gpx", FileMode.Open)))
+                    {
+                        string gpx = reader.ReadToEnd();
+                        Assert.Contains("GC1HDB5", gpx);
+                        Assert.Contains("magnetic micro", gpx);
+                    }
+                }
+                finally
+                {
+                    App.DropboxLocalFiles.Remove(App.DropboxLocalFiles[name + ".gpx"]);
+                    App.DropboxLocalFiles.Save("gpx_local_files.xml");
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                        store.DeleteFile("gpx\\" + name + ".gpx");
                     host.Execute("back");
                 }
             });
