@@ -229,5 +229,43 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void APocketQueryIsListedAndImportedAsAGpxFile()
+        {
+            Paid(() =>
+            {
+                const string name = "Heidelberg traditionals and multis.gpx";
+                host.Open("/Pages/PageSelectImport2.xaml");
+                try
+                {
+                    host.Execute("tap PanelPQ");
+                    host.Run(1);
+                    var list = (GCPQList)((System.Windows.FrameworkElement)host.Find("PQListBox")).DataContext;
+                    Assert.Equal(new[] { "Heidelberg traditionals and multis", "Not found yet" }, list.Select(pq => pq.Name));
+                    host.Execute("select PQListBox 0");
+                    host.Execute("appbar 0");
+                    host.Run(3);
+                    Assert.IsType<MyTrax.Pages.PagePocketQuery>(host.Page);
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (var reader = new StreamReader(store.OpenFile("gpx\\" + name, FileMode.Open)))
+                    {
+                        string gpx = reader.ReadToEnd();
+                        Assert.Contains("GC1HDB2", gpx);
+                        Assert.DoesNotContain("GC1HDB5", gpx);
+                    }
+                }
+                finally
+                {
+                    App.DropboxLocalFiles.Remove(App.DropboxLocalFiles[name]);
+                    App.DropboxLocalFiles.Save("gpx_local_files.xml");
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                        store.DeleteFile("gpx\\" + name);
+                    for (int i = 0; i < 3 && !(host.Page is MyTrax.Pages.PageSelectImport2); i++)
+                        host.Execute("back");
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
