@@ -267,5 +267,41 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void ATrackableLogIsKeptUntilTheNotesTileSendsIt()
+        {
+            Paid(() =>
+            {
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB1", Name = "GC1HDB1" };
+                host.Open("/Pages/PageGeocacheLog2.xaml");
+                GCTrackable log = null;
+                try
+                {
+                    host.Execute("select PivotLog 2");
+                    host.Execute("type txtID bert11");
+                    host.Execute("select TrType 5");
+                    host.Execute("type trComment Seen it travel");
+                    host.Execute("appbar 0");
+                    log = App.TrackableLogs.Cast<GCTrackable>().First(t => t.TrackingNumber == "BERT11" && t.GCCode == "GC1HDB1");
+                    Assert.Equal(48, log.LogTypeID);
+                    Assert.False(log.IsUploaded);
+
+                    host.Open("/MainPanorama.xaml");
+                    host.Execute("tap NotesButton");
+                    Assert.IsType<MyTrax.Pages.PageSyncNotesLogs>(host.Page);
+                    host.Execute("appbar 0");
+                    host.Run(4);
+                    Assert.True(log.IsUploaded);
+                    Assert.IsType<MainPanorama>(host.Page);
+                    host.Execute("back");
+                }
+                finally
+                {
+                    App.TrackableLogs.Remove(log);
+                    App.TrackableLogs.Save();
+                }
+            });
+        }
     }
 }
