@@ -303,5 +303,51 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TheSearchPageFindsCachesByNameAroundThePosition()
+        {
+            Paid(() =>
+            {
+                host.Execute("gps 49.4135 8.7100");
+                host.Open("/Pages/PageSearch2.xaml?GeocachesFirstPage=true");
+                try
+                {
+                    host.Execute("type txtName mystery");
+                    host.Execute("appbar " + (((Microsoft.Phone.Shell.ApplicationBar)host.Page.ApplicationBar).Buttons.Count - 1));
+                    host.Run(1.5);
+                    Assert.Equal(new[] { "GC1HDB3" }, App.GeocachingManager.Cast<GeocacheWayPoint>().Select(c => c.Code));
+                    Assert.Equal("", App.GeocacheFilter.Name);
+                }
+                finally
+                {
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void ABasicMemberLoadsTheFullCacheOnRequest()
+        {
+            Paid(() =>
+            {
+                var cache = new GeocacheWayPoint { Code = "GC1HDB2", Name = "GC1HDB2", IsLite = true };
+                App.CurrentWaypointForDetail = cache;
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                try
+                {
+                    Assert.True(App.GCLiveSettings.IsBasic);
+                    host.Execute("tap btnDetails");
+                    host.Run(1.5);
+                    Assert.Equal(System.Windows.Visibility.Collapsed, ((System.Windows.UIElement)host.Find("btnDetails")).Visibility);
+                    Assert.NotEqual("", ((System.Windows.Controls.TextBlock)host.Find("GCHint")).Text);
+                    Assert.False(string.IsNullOrEmpty(cache.LongDescription));
+                }
+                finally
+                {
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
