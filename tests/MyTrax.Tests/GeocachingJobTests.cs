@@ -177,7 +177,6 @@ namespace MyTrax.Tests
                     host.Run(1.5);
                     Assert.Equal(new[] { "GC1HDB1", "GC1HDB2" }, App.GeocachingManagerNearby.Cast<GeocacheWayPoint>().Select(c => c.Code));
                     host.Execute("deactivate");
-                    host.Execute("activate");
                     App.GeocacheFilter.Owner = "";
                     App.GeocacheFilter.HideInactiveCaches = false;
                     App.LoadViewState();
@@ -189,7 +188,6 @@ namespace MyTrax.Tests
                     App.GeocacheFilter.Owner = "";
                     App.GeocacheFilter.HideInactiveCaches = false;
                     host.Execute("deactivate");
-                    host.Execute("activate");
                     host.Execute("back");
                 }
             });
@@ -321,7 +319,9 @@ namespace MyTrax.Tests
                 }
                 finally
                 {
-                    host.Execute("back");
+                    // Back first leaves the results for the search options.
+                    for (int i = 0; i < 3 && host.Page is MyTrax.Pages.PageSearch2; i++)
+                        host.Execute("back");
                 }
             });
         }
