@@ -349,5 +349,84 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void ARefusedTokenShowsTheServicesMessageAndListsNoCache()
+        {
+            Paid(() =>
+            {
+                App.GCLiveSettings.AccessToken = "no-such-token";
+                host.Open("/MainPanorama.xaml");
+                try
+                {
+                    host.Execute("gps 49.4135 8.7100");
+                    host.Execute("select Panorama 3");
+                    host.Run(1.5);
+                    Assert.Empty(App.GeocachingManagerNearby);
+                    Assert.StartsWith("Geocaching.com: Not Authorized", System.Windows.MessageBox.Shown.Last());
+                }
+                finally
+                {
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void TheLogTextDefaultsAreSavedAndFillTheLogPage()
+        {
+            Paid(() =>
+            {
+                GCLogSettings s = App.LogSettings;
+                string[] before = { s.DefaultLogText, s.AppendLogText };
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB1", Name = "GC1HDB1" };
+                host.Open("/Pages/PageGeocacheLog2.xaml");
+                try
+                {
+                    host.Execute("menu 0");
+                    host.Execute("type txtComment TFTC, find number [COUNT]");
+                    host.Execute("type txtAppend Logged on the phone");
+                    host.Execute("appbar 0");
+                    Assert.IsType<MyTrax.Pages.PageGeocacheLog2>(host.Page);
+                    Assert.Equal("TFTC, find number [COUNT]", ((System.Windows.Controls.TextBox)host.Find("txtComment")).Text);
+                    GCLogSettings saved = new GCLogSettings();
+                    saved.Load();
+                    Assert.Equal("Logged on the phone", saved.AppendLogText);
+                }
+                finally
+                {
+                    s.DefaultLogText = before[0];
+                    s.AppendLogText = before[1];
+                    s.Save();
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void ACacherFromTheLogsBecomesAFriend()
+        {
+            Paid(() =>
+            {
+                // The data's logs are older than the page's 360 days: bert logs a visit first.
+                App.LiveClient.CreateFieldNoteAndPublishAsync(new MyTrax.GCLiveV6.CreateFieldNoteAndPublishRequest { AccessToken = "bert-7d21a4", CacheCode = "GC1HDB4",
+                    WptLogTypeId = 3, UTCDateLogged = DateTime.UtcNow, Note = "Too steep today", PromoteToLog = true });
+                host.Run(1);
+                App.GCUsername = "bert";
+                host.Open("/Pages/PageGCUser.xaml");
+                try
+                {
+                    host.Run(1);
+                    host.Execute("appbar 0");
+                    Assert.NotNull(App.Friends["bert"]);
+                    Assert.NotNull(GCFriends.Load()["bert"]);
+                }
+                finally
+                {
+                    host.Execute("appbar 1");
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
