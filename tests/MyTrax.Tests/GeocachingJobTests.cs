@@ -27,6 +27,7 @@ namespace MyTrax.Tests
         {
             GCLiveSettings s = App.GCLiveSettings;
             string[] before = { s.AccessToken, s.UserName, s.ConnectionString };
+            bool basic = s.IsBasic;
             CurrentApp.AddProduct("ADD_GEOCACHING", "geocaching");
             CurrentApp.PurchasesSucceed = true;
             try
@@ -50,6 +51,7 @@ namespace MyTrax.Tests
                 s.AccessToken = before[0];
                 s.UserName = before[1];
                 s.ConnectionString = before[2];
+                s.IsBasic = basic;
                 s.Save("gc_live_settings.xml");
             }
         }
@@ -331,12 +333,12 @@ namespace MyTrax.Tests
         {
             Paid(() =>
             {
+                App.GCLiveSettings.IsBasic = true;
                 var cache = new GeocacheWayPoint { Code = "GC1HDB2", Name = "GC1HDB2", IsLite = true };
                 App.CurrentWaypointForDetail = cache;
                 host.Open("/Pages/PageDetailGeocache2.xaml");
                 try
                 {
-                    Assert.True(App.GCLiveSettings.IsBasic);
                     host.Execute("tap btnDetails");
                     host.Run(1.5);
                     Assert.Equal(System.Windows.Visibility.Collapsed, ((System.Windows.UIElement)host.Find("btnDetails")).Visibility);
@@ -424,6 +426,31 @@ namespace MyTrax.Tests
                 finally
                 {
                     host.Execute("appbar 1");
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void APremiumMemberLearnsWhichFriendsFoundTheCache()
+        {
+            Paid(() =>
+            {
+                GCFriend bert = new GCFriend { Username = "bert" };
+                App.Friends.Add(bert);
+                App.GCLiveSettings.IsBasic = false;
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB1", Name = "GC1HDB1" };
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                try
+                {
+                    host.Execute("select Pivot 3");
+                    AppBar(AppResources.String_Friends);
+                    host.Run(1);
+                    Assert.Contains(AppResources.String_Info + ": " + string.Format(AppResources.String_Cache_was_found_by, "bert"), System.Windows.MessageBox.Shown);
+                }
+                finally
+                {
+                    App.Friends.Remove(bert);
                     host.Execute("back");
                 }
             });
