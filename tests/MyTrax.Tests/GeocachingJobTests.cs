@@ -455,5 +455,31 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TheGalleryListsTheCachesPicturesAndShowsOne()
+        {
+            Paid(() =>
+            {
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB1", Name = "GC1HDB1" };
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                try
+                {
+                    host.Execute("select Pivot 2");
+                    AppBar(AppResources.String_Gallery);
+                    host.Run(1);
+                    Assert.IsType<MyTrax.Pages.PageDetailGeocacheGallery>(host.Page);
+                    host.Execute("select PictureListBox 0");
+                    Assert.Equal("Bridge gate", App.CurrentImageData.Name);
+                    Assert.Equal(App.CurrentImageData.Url, ((WebBrowser)host.Find("WebBrowser")).Source.ToString());
+                    host.Execute("back");
+                    host.Execute("back");
+                }
+                finally
+                {
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
