@@ -123,7 +123,8 @@ namespace MyTrax.Tests
             Paid(() =>
             {
                 App.GCLiveSettings.AccessToken = App.GCLiveSettings.UserName = App.GCLiveSettings.ConnectionString = "";
-                host.Open("/Pages/PageGCLiveOAuth.xaml");
+                host.Open("/MainPanorama.xaml");
+                host.Execute("tap Profil");
                 var browser = (WebBrowser)host.Find("webBrowser");
                 Assert.Equal("http://belteto.example/gc_oauth.php", browser.Source.ToString());
                 // The user fills in the sign-in form; its GET submit is what the browser loads.
@@ -133,7 +134,8 @@ namespace MyTrax.Tests
                 GCLiveSettings saved = GCLiveSettings.Load("gc_live_settings.xml");
                 Assert.Equal("anna-0f3c9e", saved.AccessToken);
                 Assert.Equal("anna", saved.UserName);
-                Assert.IsNotType<MyTrax.Pages.PageGCLiveOAuth>(host.Page);
+                Assert.IsType<MainPanorama>(host.Page);
+                host.Execute("back");
             });
         }
 
