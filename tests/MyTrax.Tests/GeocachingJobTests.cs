@@ -117,25 +117,51 @@ namespace MyTrax.Tests
             });
         }
 
+        // From the profile tile through the login page, the user filling in the sign-in form (its GET submit is what the browser loads).
+        void SignIn(string user, string password)
+        {
+            App.GCLiveSettings.AccessToken = App.GCLiveSettings.UserName = App.GCLiveSettings.ConnectionString = "";
+            host.Open("/MainPanorama.xaml");
+            host.Execute("tap Profil");
+            var browser = (WebBrowser)host.Find("webBrowser");
+            Assert.Equal("http://belteto.example/gc_oauth.php", browser.Source.ToString());
+            browser.Navigate(new Uri(browser.Source + "?user=" + user + "&password=" + password));
+            host.Run(1.5);
+            Assert.IsType<MainPanorama>(host.Page);
+            host.Execute("back");
+        }
+
         [Fact]
         public void SigningInOnTheLoginPageStoresTheTokenAndTheProfile()
         {
             Paid(() =>
             {
-                App.GCLiveSettings.AccessToken = App.GCLiveSettings.UserName = App.GCLiveSettings.ConnectionString = "";
-                host.Open("/MainPanorama.xaml");
-                host.Execute("tap Profil");
-                var browser = (WebBrowser)host.Find("webBrowser");
-                Assert.Equal("http://belteto.example/gc_oauth.php", browser.Source.ToString());
-                // The user fills in the sign-in form; its GET submit is what the browser loads.
-                browser.Navigate(new Uri(browser.Source + "?user=anna&password=anna-pw"));
-                host.Run(1.5);
+                SignIn("anna", "anna-pw");
                 Assert.Equal(Live.Endpoint, App.GCLiveSettings.ConnectionString);
                 GCLiveSettings saved = GCLiveSettings.Load("gc_live_settings.xml");
                 Assert.Equal("anna-0f3c9e", saved.AccessToken);
                 Assert.Equal("anna", saved.UserName);
-                Assert.IsType<MainPanorama>(host.Page);
-                host.Execute("back");
+            });
+        }
+
+        [Fact]
+        public void SigningInRevokesAGeocachingVoucherOfAnotherAccount()
+        {
+            Paid(() =>
+            {
+                App.MapOptions.CouponAdd("ADD_GEOCACHING");
+                try
+                {
+                    SignIn("bert", "bert-pw");
+                    Assert.False(App.MapOptions.CouponContains("ADD_GEOCACHING"));
+                    Assert.False(App.IsGeocachingVersion);
+                    Assert.Contains(AppResources.String_Voucher + ": " + AppResources.String_Voucher_revoke, System.Windows.MessageBox.Shown);
+                }
+                finally
+                {
+                    App.MapOptions.CouponRemove("ADD_GEOCACHING");
+                    App.MapOptions.Save();
+                }
             });
         }
 
