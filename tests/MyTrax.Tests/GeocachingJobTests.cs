@@ -509,5 +509,27 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void TheHelpersPageListsTheOnlineLinksAndDownloadsTheOfflineTables()
+        {
+            Paid(() =>
+            {
+                host.Open("/Pages/PageHelpers.xaml");
+                try
+                {
+                    host.Run(2);
+                    Assert.NotEmpty((System.Collections.IEnumerable)((System.Windows.FrameworkElement)host.Find("OnlineListBox")).DataContext);
+                    Assert.Equal(new[] { "maps", "tracks", "geocaching" }, App.OfflineHelpers.Select(h => h.ID));
+                    Assert.Equal(3, MyTrax.Model.Helpers.LoadLocal("offline_helpers.xml").Count);
+                }
+                finally
+                {
+                    App.OfflineHelpers.Clear();
+                    App.OfflineHelpers.SaveLocal("offline_helpers.xml");
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
