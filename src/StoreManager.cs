@@ -175,7 +175,7 @@ namespace MyTrax
 
                 using (IsolatedStorageFile isoStorage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    using (IsolatedStorageFileStream stream = isoStorage.CreateFile("Store.xml"))
+                    using (IsolatedStorageFileStream stream = isoStorage.CreateFile("store.xml"))
                     {
                         document.Save(stream);
                     }

@@ -86,6 +86,16 @@ namespace MyTrax.Pages
                     is_recording = Convert.ToBoolean(NavigationContext.QueryString["ShowRecord"]);
                 }
 
+                if (NavigationContext.QueryString.ContainsKey("DeleteTrackManagerPage"))
+                {
+                    mDeleteTrackManagerPage = Convert.ToBoolean(NavigationContext.QueryString["DeleteTrackManagerPage"]);
+                }
+
+                if (NavigationContext.QueryString.ContainsKey("DeleteOneMorePage"))
+                {
+                    mDeleteOneMorePage = Convert.ToBoolean(NavigationContext.QueryString["DeleteOneMorePage"]);
+                }
+
                 // Init waypoints
                 mWaypoints.Clear();
                 // Index 0 is the start marker and index 1 is the end marker. ShowMap and UpdateMap

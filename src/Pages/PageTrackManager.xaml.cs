@@ -90,10 +90,9 @@ namespace MyTrax.Pages
             is_download_mode = false;
 
 
-            // Set when the upload page was opened; returning here marks the track as uploaded and
-            // saves the index. This happens even if the upload failed, because UploadSuccessful is
-            // not checked.
-            if (App.TrackingManager.Tracks.Current != null && is_upload_mode)
+            // Set when the upload page was opened; returning here after a successful upload marks
+            // the track as uploaded and saves the index.
+            if (App.TrackingManager.Tracks.Current != null && is_upload_mode && App.UploadSuccessful)
             {
                 is_upload_mode = false;
 

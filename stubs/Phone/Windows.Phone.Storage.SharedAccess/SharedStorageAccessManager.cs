@@ -27,7 +27,7 @@ namespace Windows.Phone.Storage.SharedAccess
 		{
 			string source;
 			lock (files) source = files[existingFileToken];
-			string target = Path.Combine(((StorageFolder)destinationFolder).FullPath, desiredNewName);
+			string target = ((StorageFolder)destinationFolder).Child(desiredNewName);
 			File.Copy(source, target, option == NameCollisionOption.ReplaceExisting);
 			return Task.FromResult<IStorageFile>(new StorageFile(target));
 		}

@@ -18,13 +18,18 @@ namespace Windows.Storage
 
 	public sealed class StorageFolder : IStorageFolder
 	{
-		internal StorageFolder(string path) { FullPath = path; }
+		internal StorageFolder(string path, bool nested = false) { FullPath = path; this.nested = nested; }
+
+		readonly bool nested;
 
 		internal string FullPath { get; }
 
+		// Below the local folder, names join with '\\' as the app's isolated-store paths do ("gpx\\a.gpx"), so both name one file.
+		internal string Child(string name) => nested ? FullPath + "\\" + name : Path.Combine(FullPath, name);
+
 		public Task<StorageFolder> CreateFolderAsync(string desiredName, CreationCollisionOption options)
 		{
-			return Task.FromResult(new StorageFolder(Directory.CreateDirectory(Path.Combine(FullPath, desiredName)).FullName));
+			return Task.FromResult(new StorageFolder(Directory.CreateDirectory(Child(desiredName)).FullName, true));
 		}
 	}
 

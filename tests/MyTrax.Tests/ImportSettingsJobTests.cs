@@ -1,0 +1,315 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using Coding4Fun.Phone.Controls;
+using Microsoft.Phone.Shell;
+using MyTrax.Host;
+using Xunit;
+
+namespace MyTrax.Tests
+{
+    // Jobs F (import / export / cloud), G (settings, info, purchases) and H (lifecycle), driven through the phone host.
+    [Collection("Phone")]
+    public class ImportSettingsJobTests
+    {
+        readonly PhoneHost host;
+
+        public ImportSettingsJobTests(PhoneFixture phone)
+        {
+            host = phone.Host;
+        }
+
+        static string Gpx(string body) =>
+            "<?xml version=\"1.0\"?><gpx version=\"1.1\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/1\">" + body + "</gpx>";
+
+        static string TrackGpx(string name) => Gpx("<trk><name>" + name + "</name><trkseg>" +
+            "<trkpt lat=\"49.41\" lon=\"8.69\"><ele>110</ele><time>2020-05-01T10:00:00Z</time></trkpt>" +
+            "<trkpt lat=\"49.42\" lon=\"8.70\"><ele>130</ele><time>2020-05-01T10:10:00Z</time></trkpt></trkseg></trk>");
+
+        static string TempFolder(params (string name, string text)[] files)
+        {
+            string dir = Directory.CreateTempSubdirectory("mytrax-cloud-").FullName;
+            foreach (var f in files)
+                File.WriteAllText(Path.Combine(dir, f.name), f.text);
+            return dir;
+        }
+
+        void Home()
+        {
+            host.Open("/MainPanorama.xaml");
+        }
+
+        static bool Shown(string text) => MessageBox.Shown.Any(s => s.Contains(text));
+
+        static void DeleteTrack(string name)
+        {
+            var track = App.TrackingManager.Tracks.GetByName(name);
+            if (track != null)
+                App.TrackingManager.DeleteTrack(track, false);
+        }
+
+        static void RemoveLocalFile(string name)
+        {
+            if (App.DropboxLocalFiles[name] != null)
+            {
+                App.DropboxLocalFiles.Remove(App.DropboxLocalFiles[name]);
+                App.DropboxLocalFiles.Save("gpx_local_files.xml");
+            }
+        }
+
+        [Fact]
+        public void AGpxFileOpenedFromAnotherAppIsImported()
+        {
+            string dir = TempFolder(("walk.gpx", TrackGpx("Opened walk")),
+                ("spots.gpx", Gpx("<wpt lat=\"49.4\" lon=\"8.7\"><name>Spot</name></wpt>")));
+            long downloads = App.DownloadCounter;
+            try
+            {
+                Home();
+                host.Execute("open " + Path.Combine(dir, "walk.gpx"));
+                Assert.NotNull(App.TrackingManager.Tracks.GetByName("Opened walk"));
+
+                host.Execute("open " + Path.Combine(dir, "spots.gpx"));
+                Assert.NotNull(App.DropboxLocalFiles["spots.gpx"]);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    Assert.True(store.FileExists("gpx\\spots.gpx"));
+                Assert.Equal("MainPanorama", host.Page.GetType().Name);
+            }
+            finally
+            {
+                DeleteTrack("Opened walk");
+                RemoveLocalFile("spots.gpx");
+                App.DownloadCounter = downloads;
+            }
+        }
+
+        [Fact]
+        public void TracksAreImportedFromDropboxIntoTheTrackManager()
+        {
+            DropNet.DropNetClient.Folder = TempFolder(("ride.gpx", TrackGpx("Dropbox ride")));
+            long downloads = App.DownloadCounter;
+            try
+            {
+                host.Open("/Pages/PageTrackManager.xaml");
+                host.Execute("appbar 3");
+                Assert.Equal("PageSelectImport2", host.Page.GetType().Name);
+                host.Execute("tap PanelDropbox");
+                Assert.Equal("PageDropbox2", host.Page.GetType().Name);
+                // The user signs in on the authorize page the browser shows.
+                ((UIElement)host.Find("DropboxBrowser")).RaiseEvent("LoadCompleted",
+                    new NavigationEventArgs(null, new Uri("http://127.0.0.1/1/oauth/authorize"), NavigationMode.New));
+                host.Run(0.3);
+                host.Execute("select DropboxListBox 0");
+                host.Execute("appbar 0");
+                Assert.NotNull(App.TrackingManager.Tracks.GetByName("Dropbox ride"));
+                Assert.Equal(downloads + 1, App.DownloadCounter);
+            }
+            finally
+            {
+                DeleteTrack("Dropbox ride");
+                App.DownloadCounter = downloads;
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    store.DeleteFile("dropbox_user.xml");
+                DropNet.DropNetClient.Folder = null;
+            }
+        }
+
+        [Fact]
+        public void AWaypointFileFromSkyDriveGoesToTheLocalFilesAndTheTrialLimitStopsFurtherDownloads()
+        {
+            Microsoft.Live.LiveConnectClient.Folder = TempFolder(("caches.gpx", Gpx("<wpt lat=\"49.4\" lon=\"8.7\"><name>C1</name></wpt>")));
+            long downloads = App.DownloadCounter;
+            try
+            {
+                host.Open("/Pages/PageSelectImport2.xaml");
+                host.Execute("tap PanelSkydrive");
+                host.Execute("select SkydriveListBox 0");
+                host.Execute("appbar 0");
+                Assert.NotNull(App.DropboxLocalFiles["caches.gpx"]);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    Assert.True(store.FileExists("gpx\\caches.gpx"));
+
+                RemoveLocalFile("caches.gpx");
+                App.DownloadCounter = App.MaxTrialDownloads + 1;
+                host.Execute("appbar 0");
+                Assert.Null(App.DropboxLocalFiles["caches.gpx"]);
+                Assert.True(Shown(AppResources.String_Trial_downloads));
+            }
+            finally
+            {
+                RemoveLocalFile("caches.gpx");
+                App.DownloadCounter = downloads;
+                App.SkydriveSession = null;
+                Microsoft.Live.LiveConnectClient.Folder = null;
+            }
+        }
+
+        [Fact]
+        public void ATrackIsExportedToSkyDriveAndMarkedUploaded()
+        {
+            string dir = TempFolder(("export.gpx", TrackGpx("Export walk")));
+            Microsoft.Live.LiveConnectClient.Folder = TempFolder();
+            try
+            {
+                App.TrackingManager.ImportTrack(Path.Combine(dir, "export.gpx"), false);
+                var track = App.TrackingManager.Tracks.GetByName("Export walk");
+                host.Open("/Pages/PageTrackManager.xaml");
+                host.Execute("select TracksListBox " + App.TrackingManager.Tracks.IndexOf(track));
+                host.Execute("menu 1");
+                host.Execute("tap PanelSkydrive");
+                Assert.Equal("PageSkyDrive", host.Page.GetType().Name);
+                host.Execute("appbar 1");
+                InputPrompt.Showing.Answer("walk_out", PopUpResult.Ok);
+                host.Run(0.5);
+
+                string uploaded = File.ReadAllText(Path.Combine(Microsoft.Live.LiveConnectClient.Folder, "walk_out.gpx"));
+                Assert.Contains("Export walk", uploaded);
+                host.Execute("back");
+                Assert.Equal("PageTrackManager", host.Page.GetType().Name);
+                Assert.True(track.Statistics.IsUploaded);
+            }
+            finally
+            {
+                DeleteTrack("Export walk");
+                App.SkydriveSession = null;
+                Microsoft.Live.LiveConnectClient.Folder = null;
+            }
+        }
+
+        [Fact]
+        public void UnitsChangedInSettingsShowInAFormattedDistance()
+        {
+            try
+            {
+                Home();
+                host.Execute("tap Settings");
+                Assert.Equal("PageSettings", host.Page.GetType().Name);
+                host.Execute("check radUnitImperial");
+                host.Execute("appbar 0");
+                Assert.Contains("mi", UnitFormat.GetLengthText(3218.7));
+                var saved = new ViewModel.MapOptions();
+                saved.Load();
+                Assert.True(saved.MeasurementsEnglish);
+            }
+            finally
+            {
+                App.MapOptions.MeasurementsEnglish = false;
+                UnitFormat.Format = UnitFormatEnum.Metrical;
+                App.MapOptions.Save();
+            }
+            Assert.Contains("km", UnitFormat.GetLengthText(3218.7));
+        }
+
+        [Fact]
+        public void AVoucherIsRefused()
+        {
+            host.Open("/Pages/PageInfo.xaml");
+            host.Execute("menu 1");
+            InputPrompt.Showing.Answer("X12345", PopUpResult.Ok);
+            host.Run(1);
+            Assert.True(Shown(AppResources.String_Voucher_Expired));
+            Assert.True(App.IsTrialMode);
+            Assert.Equal("", App.MapOptions.VoucherFull);
+        }
+
+        [Fact]
+        public void AnAddOnIsRefusedInTrialAndAPaidPurchaseIsKeptInTheStoreFile()
+        {
+            Button buy = null;
+            host.Open("/Pages/PageInfo.xaml");
+            bool outdoor = App.IsOutdoorVersion;
+            try
+            {
+                App.IsOutdoorVersion = false;
+                buy = ((StackPanel)host.Find("BuyOutdoor")).Children.OfType<Button>().First();
+                buy.PerformClick();
+                host.Run(0.3);
+                Assert.True(Shown(AppResources.String_No_InApp_for_Trial));
+                Assert.False(App.IsOutdoorVersion);
+
+                Microsoft.Phone.Marketplace.LicenseInformation.Trial = false;
+                Windows.ApplicationModel.Store.CurrentApp.AddProduct("ADD_OUTDOOR_TO_GC", "outdoor-1");
+                Windows.ApplicationModel.Store.CurrentApp.PurchasesSucceed = true;
+                App.IsTrialMode = false;
+                buy.PerformClick();
+                host.Run(0.5);
+                Assert.True(App.IsOutdoorVersion);
+                var stored = new StoreManager();
+                Assert.True(stored.LoadLocal());
+                Assert.Contains("ADD_OUTDOOR_TO_GC", stored.PurchasedItems);
+            }
+            finally
+            {
+                Microsoft.Phone.Marketplace.LicenseInformation.Trial = true;
+                Windows.ApplicationModel.Store.CurrentApp.PurchasesSucceed = false;
+                App.IsTrialMode = true;
+                App.IsOutdoorVersion = outdoor;
+                App.StoreManager.PurchasedItems.Clear();
+                App.StoreManager.SaveLocal();
+            }
+        }
+
+        [Fact]
+        public void AGpsiesSearchByAreaListsTracksFilteredByTheTrackFilterAndLoadsTheChosenOne()
+        {
+            bool bike = App.TrackFilter.Bike;
+            try
+            {
+                host.Execute("gps 49.41 8.70");
+                host.Execute("gps 49.4101 8.7001");
+                host.Open("/Pages/PageSearch2.xaml?OnlyGPSiesAndAddress=true");
+                host.Execute("appbar 1");
+                host.Run(1);
+                Assert.Equal(3, App.GPSiesManager.Count);
+
+                host.Execute("appbar 1");
+                host.Open("/Pages/PageTrackFilter.xaml");
+                host.Execute("check chkBike");
+                host.Execute("appbar 0");
+                host.Execute("appbar 1");
+                host.Run(1);
+                Assert.Equal("Königstuhl MTB climb", Assert.Single(App.GPSiesManager).Name);
+
+                host.Execute("select TrackListBox 0");
+                host.Execute("appbar 0");
+                host.Run(1);
+                Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
+                Assert.Equal("Königstuhl MTB climb", App.TrackingManager.CurrentTrack.Name);
+                Assert.True(App.TrackingManager.CurrentTrack.Path[0].Points.Count > 1);
+            }
+            finally
+            {
+                App.TrackFilter.Bike = bike;
+            }
+        }
+
+        [Fact]
+        public void DeactivateAndActivateAfterATombstoneKeepTheState()
+        {
+            double min = App.MapOptions.RecordMinDistance;
+            try
+            {
+                host.Open("/Pages/PageInfo.xaml");
+                App.MapOptions.RecordMinDistance = 17;
+                host.Execute("deactivate");
+                var saved = new ViewModel.MapOptions();
+                saved.Load();
+                Assert.Equal(17, saved.RecordMinDistance);
+
+                PhoneApplicationService.Current.RaiseActivated(false);
+                host.Run(0.5);
+                Assert.Equal(17, App.MapOptions.RecordMinDistance);
+                Assert.Equal("PageInfo", host.Page.GetType().Name);
+            }
+            finally
+            {
+                App.MapOptions.RecordMinDistance = min;
+                App.MapOptions.Save();
+            }
+        }
+    }
+}
