@@ -35,6 +35,9 @@ namespace MyTrax.Host
             {
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataFolder);
             }
+            // A phone always runs in a region culture; a Linux shell may have none (C locale).
+            if (CultureInfo.CurrentCulture.Name.Length == 0)
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
             var host = new PhoneHost { Services = ServicesHost.Start(0) };
             host.Services.UseAsDefaultProxy();
             host.App = new App();

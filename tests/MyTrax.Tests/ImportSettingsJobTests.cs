@@ -155,7 +155,7 @@ namespace MyTrax.Tests
             Microsoft.Live.LiveConnectClient.Folder = TempFolder();
             try
             {
-                App.TrackingManager.ImportTrack(Path.Combine(dir, "export.gpx"), false);
+                host.Execute("open " + Path.Combine(dir, "export.gpx"));
                 var track = App.TrackingManager.Tracks.GetByName("Export walk");
                 host.Open("/Pages/PageTrackManager.xaml");
                 host.Execute("select TracksListBox " + App.TrackingManager.Tracks.IndexOf(track));
