@@ -256,7 +256,7 @@ namespace MyTrax.Tests
         [Fact]
         public void AGpsiesSearchByAreaListsTracksFilteredByTheTrackFilterAndLoadsTheChosenOne()
         {
-            bool bike = App.TrackFilter.Bike;
+            bool bike = App.TrackFilter.Bike, hiking = App.TrackFilter.Hiking;
             try
             {
                 host.Execute("gps 49.41 8.70");
@@ -264,7 +264,7 @@ namespace MyTrax.Tests
                 host.Open("/Pages/PageSearch2.xaml?OnlyGPSiesAndAddress=true");
                 host.Execute("appbar 1");
                 host.Run(1);
-                Assert.Equal(3, App.GPSiesManager.Count);
+                Assert.Equal("Heiligenberg round", Assert.Single(App.GPSiesManager).Name);
 
                 host.Execute("appbar 1");
                 host.Open("/Pages/PageTrackFilter.xaml");
@@ -284,6 +284,7 @@ namespace MyTrax.Tests
             finally
             {
                 App.TrackFilter.Bike = bike;
+                App.TrackFilter.Hiking = hiking;
             }
         }
 

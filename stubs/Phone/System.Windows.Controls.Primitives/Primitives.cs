@@ -30,10 +30,14 @@ namespace System.Windows.Controls.Primitives
 				isChecked = value;
 				if (value == true)
 					OnChecked();
+				else if (value == false)
+					Unchecked?.Invoke(this, new RoutedEventArgs());
 			}
 		}
 
 		public event RoutedEventHandler Checked;
+
+		public event RoutedEventHandler Unchecked;
 
 		protected virtual void OnChecked() => Checked?.Invoke(this, new RoutedEventArgs());
 
