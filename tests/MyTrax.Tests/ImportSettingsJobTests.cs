@@ -14,7 +14,7 @@ namespace MyTrax.Tests
 {
     // Jobs F (import / export / cloud), G (settings, info, purchases) and H (lifecycle), driven through the phone host.
     [Collection("Phone")]
-    public class ImportSettingsJobTests
+    public class ImportSettingsJobTests : IDisposable
     {
         readonly PhoneHost host;
 
@@ -38,9 +38,25 @@ namespace MyTrax.Tests
             return dir;
         }
 
+        // Back to the start page, as the other tests expect the app.
         void Home()
         {
-            host.Open("/MainPanorama.xaml");
+            try
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    host.Frame.GoBack();
+                    host.Run(0.2);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        public void Dispose()
+        {
+            Home();
         }
 
         static bool Shown(string text) => MessageBox.Shown.Any(s => s.Contains(text));
