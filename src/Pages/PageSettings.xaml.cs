@@ -121,9 +121,10 @@ namespace MyTrax.Pages
            
             #endregion
 
-            // Only done on first load, because a second RemoveAt(3) would take away another page.
+            // The live tile page shows geocaching figures; removed by reference, as index 3 is the
+            // search page once WithoutLiveTile has removed it.
             if (mFirstLoad && !App.IsGeocachingVersion)
-                Pivot.Items.RemoveAt(3);
+                Pivot.Items.Remove(LiveTilePage);
 
             mFirstLoad = false;
         }

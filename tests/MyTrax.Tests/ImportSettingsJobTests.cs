@@ -221,6 +221,42 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void RecordingDefaultsAndTheSearchRadiusAreAppliedWithoutTheGeocachingEdition()
+        {
+            double minDistance = App.MapOptions.RecordMinDistance, radius = App.NearbySearchRadius;
+            try
+            {
+                Home();
+                host.Execute("tap Settings");
+                Assert.Equal(4, ((Microsoft.Phone.Controls.Pivot)host.Find("Pivot")).Items.Count);
+                host.Execute("type MinDistance 3");
+                host.Execute("tap btnDefaults");
+                host.Execute("select SearchRadius 2");
+                host.Execute("appbar 0");
+                Assert.Equal(10, App.MapOptions.RecordMinDistance);
+                Assert.Equal(10, App.TrackingManager.RecordMinDistance);
+                Assert.Equal(0.1, App.NearbySearchRadius);
+            }
+            finally
+            {
+                App.MapOptions.RecordMinDistance = App.TrackingManager.RecordMinDistance = minDistance;
+                App.NearbySearchRadius = radius;
+                App.MapOptions.Save();
+            }
+        }
+
+        [Fact]
+        public void LeavingTheInfoPageMarksTheNewsAsSeen()
+        {
+            Home();
+            host.Execute("tap Info");
+            Assert.Equal("PageInfo", host.Page.GetType().Name);
+            host.Execute("back");
+            Assert.Equal(0, App.Infos.Differences);
+            Assert.Equal("MainPanorama", host.Page.GetType().Name);
+        }
+
+        [Fact]
         public void AVoucherIsRefused()
         {
             host.Open("/Pages/PageInfo.xaml");
