@@ -59,6 +59,14 @@ namespace MyTrax.Tests
             Home();
         }
 
+        // The user signs in on the authorize page the browser shows.
+        void DropboxSignIn()
+        {
+            ((UIElement)host.Find("DropboxBrowser")).RaiseEvent("LoadCompleted",
+                new NavigationEventArgs(null, new Uri("http://127.0.0.1/1/oauth/authorize"), NavigationMode.New));
+            host.Run(0.3);
+        }
+
         static bool Shown(string text) => MessageBox.Shown.Any(s => s.Contains(text));
 
         static void DeleteTrack(string name)
@@ -115,10 +123,7 @@ namespace MyTrax.Tests
                 Assert.Equal("PageSelectImport2", host.Page.GetType().Name);
                 host.Execute("tap PanelDropbox");
                 Assert.Equal("PageDropbox2", host.Page.GetType().Name);
-                // The user signs in on the authorize page the browser shows.
-                ((UIElement)host.Find("DropboxBrowser")).RaiseEvent("LoadCompleted",
-                    new NavigationEventArgs(null, new Uri("http://127.0.0.1/1/oauth/authorize"), NavigationMode.New));
-                host.Run(0.3);
+                DropboxSignIn();
                 host.Execute("select DropboxListBox 0");
                 host.Execute("appbar 0");
                 Assert.NotNull(App.TrackingManager.Tracks.GetByName("Dropbox ride"));
@@ -193,6 +198,38 @@ namespace MyTrax.Tests
                 DeleteTrack("Export walk");
                 App.SkydriveSession = null;
                 Microsoft.Live.LiveConnectClient.Folder = null;
+            }
+        }
+
+        [Fact]
+        public void AFavoriteIsExportedAsGpxToDropbox()
+        {
+            DropNet.DropNetClient.Folder = TempFolder();
+            var wp = new Model.WayPoint.MapWaypoint(App.WayPointTypes.GetType("flag_green", true)) { Name = "Export spot" };
+            wp.Position.Set(8.7, 49.4, false);
+            App.MapWaypointFavorites.Add(wp);
+            try
+            {
+                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(wp));
+                host.Execute("menu " + (App.IsGeocachingVersion ? 3 : 2));
+                host.Execute("tap PanelDropbox");
+                DropboxSignIn();
+                host.Execute("appbar 1");
+                InputPrompt.Showing.Answer("spots", PopUpResult.Ok);
+                host.Run(0.3);
+
+                string gpx = File.ReadAllText(Path.Combine(DropNet.DropNetClient.Folder, "spots.gpx"));
+                Assert.Contains("Export spot", gpx);
+                Assert.Contains("lat=\"49.4", gpx);
+                Assert.True(App.UploadSuccessful);
+            }
+            finally
+            {
+                App.MapWaypointFavorites.Remove(wp);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    store.DeleteFile("dropbox_user.xml");
+                DropNet.DropNetClient.Folder = null;
             }
         }
 
