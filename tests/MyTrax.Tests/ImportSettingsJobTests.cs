@@ -146,7 +146,9 @@ namespace MyTrax.Tests
             long downloads = App.DownloadCounter;
             try
             {
-                host.Open("/Pages/PageSelectImport2.xaml");
+                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Execute("select Pivot 2");
+                host.Execute("appbar 0");
                 host.Execute("tap PanelSkydrive");
                 host.Execute("select SkydriveListBox 0");
                 host.Execute("appbar 0");
