@@ -380,6 +380,48 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void BackOnTheStartPageAsksBeforeClosing()
+        {
+            bool ask = App.MapOptions.QuestionOnExitApp;
+            try
+            {
+                Home();
+                App.MapOptions.QuestionOnExitApp = true;
+                host.Execute("answer cancel");
+                Assert.Equal("", host.Execute("back"));
+                Assert.True(Shown(AppResources.String_Question_Exit_App));
+                Assert.Equal("MainPanorama", host.Page.GetType().Name);
+            }
+            finally
+            {
+                App.MapOptions.QuestionOnExitApp = ask;
+            }
+        }
+
+        [Fact]
+        public void AnUnhandledExceptionIsSwallowedAndShownOnlyWithADebugFavorite()
+        {
+            Action fail = () => throw new InvalidOperationException("job 68");
+            int shown = MessageBox.Shown.Count;
+            Deployment.Current.Dispatcher.BeginInvoke(fail);
+            host.Run(0.2);
+            Assert.Equal(shown, MessageBox.Shown.Count);
+
+            var debug = new Model.WayPoint.MapWaypoint(App.WayPointTypes.GetType("flag_green", true)) { Name = "DEBUG" };
+            App.MapWaypointFavorites.Add(debug);
+            try
+            {
+                Deployment.Current.Dispatcher.BeginInvoke(fail);
+                host.Run(0.2);
+                Assert.Equal(shown + 1, MessageBox.Shown.Count);
+            }
+            finally
+            {
+                App.MapWaypointFavorites.Remove(debug);
+            }
+        }
+
+        [Fact]
         public void DeactivateAndActivateAfterATombstoneKeepTheState()
         {
             double min = App.MapOptions.RecordMinDistance;
