@@ -332,9 +332,16 @@ namespace MyTrax.Tests
                 var stored = new StoreManager();
                 Assert.True(stored.LoadLocal());
                 Assert.Contains("ADD_OUTDOOR_TO_GC", stored.PurchasedItems);
+
+                // Re-checking the purchases finds the add-on in the store again.
+                App.StoreManager.PurchasedItems.Clear();
+                App.IsOutdoorVersion = false;
+                host.Execute("menu 0");
+                Assert.True(App.IsOutdoorVersion);
             }
             finally
             {
+                Windows.ApplicationModel.Store.CurrentApp.AddProduct("ADD_OUTDOOR_TO_GC", "outdoor-1");
                 Microsoft.Phone.Marketplace.LicenseInformation.Trial = true;
                 Windows.ApplicationModel.Store.CurrentApp.PurchasesSucceed = false;
                 App.IsTrialMode = true;
