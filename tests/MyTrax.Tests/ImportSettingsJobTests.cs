@@ -112,9 +112,12 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void TracksAreImportedFromDropboxIntoTheTrackManager()
+        public void TracksOfAZipAreImportedFromDropboxIntoTheTrackManager()
         {
-            DropNet.DropNetClient.Folder = TempFolder(("ride.gpx", TrackGpx("Dropbox ride")));
+            DropNet.DropNetClient.Folder = TempFolder();
+            using (var zip = System.IO.Compression.ZipFile.Open(Path.Combine(DropNet.DropNetClient.Folder, "rides.zip"), System.IO.Compression.ZipArchiveMode.Create))
+            using (var gpx = new StreamWriter(zip.CreateEntry("ride.gpx").Open()))
+                gpx.Write(TrackGpx("Dropbox ride"));
             long downloads = App.DownloadCounter;
             try
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net;
@@ -43,7 +44,28 @@ namespace MyTrax.Model.GPX
             {
                 using (IsolatedStorageFileStream stream = isoStore.OpenFile(isoFile, FileMode.Open, FileAccess.Read))
                 {
-                    LoadFromStream(stream);
+                    if (!isoFile.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
+                    {
+                        LoadFromStream(stream);
+                        return;
+                    }
+                    // A zip (track import from the cloud) gives the tracks of all its GPX files.
+                    Tracks all = new Tracks();
+                    using (ZipArchive zip = new ZipArchive(stream))
+                    {
+                        foreach (ZipArchiveEntry entry in zip.Entries.Where(e => e.Name.EndsWith(".gpx", StringComparison.OrdinalIgnoreCase)))
+                        {
+                            using (Stream gpx = entry.Open())
+                            {
+                                LoadFromStream(gpx);
+                            }
+                            foreach (Track.Track tr in Tracks)
+                            {
+                                all.Add(tr);
+                            }
+                        }
+                    }
+                    Tracks = all;
                 }
             }
         }
