@@ -147,7 +147,8 @@ namespace MyTrax.Host
                     return "";
                 case "quit":
                     PhoneApplicationService.Current.RaiseClosing();
-                    Services.Stop();
+                    // Off the UI thread: the server's shutdown must not wait for the UI thread's context.
+                    System.Threading.Tasks.Task.Run(Services.Stop).Wait();
                     return "quit";
                 default:
                     return "unknown command: " + part[0];
