@@ -355,32 +355,41 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void AGpsiesSearchByAreaListsTracksFilteredByTheTrackFilterAndLoadsTheChosenOne()
+        public void AGpsiesSearchByAreaListsTracksAndTheChosenOneLoadsAsTheCurrentTrack()
+        {
+            host.Execute("gps 49.41 8.70");
+            host.Execute("gps 49.4101 8.7001");
+            host.Open("/Pages/PageSearch2.xaml?OnlyGPSiesAndAddress=true");
+            host.Execute("appbar 1");
+            host.Run(1);
+            Assert.Equal("Heiligenberg round", Assert.Single(App.GPSiesManager).Name);
+
+            host.Execute("select TrackListBox 0");
+            host.Execute("appbar 0");
+            host.Run(1);
+            Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
+            Assert.Equal("Heiligenberg round", App.TrackingManager.CurrentTrack.Name);
+            Assert.True(App.TrackingManager.CurrentTrack.Path[0].Points.Count > 1);
+        }
+
+        [Fact]
+        public void TheTrackFilterChoiceFiltersTheNearbyGpsiesList()
         {
             bool bike = App.TrackFilter.Bike, hiking = App.TrackFilter.Hiking;
             try
             {
+                Home();
                 host.Execute("gps 49.41 8.70");
                 host.Execute("gps 49.4101 8.7001");
-                host.Open("/Pages/PageSearch2.xaml?OnlyGPSiesAndAddress=true");
-                host.Execute("appbar 1");
+                host.Execute("select Panorama 2");
                 host.Run(1);
-                Assert.Equal("Heiligenberg round", Assert.Single(App.GPSiesManager).Name);
-
-                host.Execute("appbar 1");
-                host.Open("/Pages/PageTrackFilter.xaml");
+                host.Execute("tap Filter");
+                Assert.Equal("PageTrackFilter", host.Page.GetType().Name);
                 host.Execute("check chkBike");
                 host.Execute("appbar 0");
-                host.Execute("appbar 1");
                 host.Run(1);
-                Assert.Equal("Königstuhl MTB climb", Assert.Single(App.GPSiesManager).Name);
-
-                host.Execute("select TrackListBox 0");
-                host.Execute("appbar 0");
-                host.Run(1);
-                Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
-                Assert.Equal("Königstuhl MTB climb", App.TrackingManager.CurrentTrack.Name);
-                Assert.True(App.TrackingManager.CurrentTrack.Path[0].Points.Count > 1);
+                Assert.Equal("MainPanorama", host.Page.GetType().Name);
+                Assert.Equal("Königstuhl MTB climb", Assert.Single(App.GPSiesManagerNearby).Name);
             }
             finally
             {
