@@ -147,7 +147,7 @@ namespace MyTrax.Host
                     return "";
                 case "quit":
                     PhoneApplicationService.Current.RaiseClosing();
-                    // Off the UI thread: the server's shutdown must not wait for the UI thread's context.
+                    // Off the UI thread: the server's shutdown must not wait on the UI thread's queue.
                     System.Threading.Tasks.Task.Run(Services.Stop).Wait();
                     return "quit";
                 default:
