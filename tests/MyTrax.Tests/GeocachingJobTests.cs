@@ -531,5 +531,32 @@ namespace MyTrax.Tests
                 }
             });
         }
+
+        [Fact]
+        public void AStageAddedToAMultiIsKeptWithTheFavouriteCache()
+        {
+            Paid(() =>
+            {
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB2", Name = "GC1HDB2" };
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                try
+                {
+                    host.Execute("select Pivot 4");
+                    AppBar(AppResources.String_Add_Stage);
+                    Assert.IsType<MyTrax.Pages.PageAddFavorite>(host.Page);
+                    host.Execute("type txtName Stage 1");
+                    host.Execute("appbar 0");
+                    Assert.IsType<MyTrax.Pages.PageDetailGeocache2>(host.Page);
+                    var saved = (GeocacheWayPoint)MapWaypoints.Load("favorites.xml", 3)["GC1HDB2"];
+                    Assert.NotNull(saved.AdditionalWaypoints["Stage 1"]);
+                }
+                finally
+                {
+                    App.MapWaypointFavorites.Remove(App.MapWaypointFavorites["GC1HDB2"]);
+                    App.MapWaypointFavorites.Save();
+                    host.Execute("back");
+                }
+            });
+        }
     }
 }
