@@ -38,6 +38,8 @@ namespace System.Windows.Controls.Primitives
 		public event RoutedEventHandler Checked;
 		public event RoutedEventHandler Unchecked;
 
+		public event RoutedEventHandler Unchecked;
+
 		protected virtual void OnChecked() => Checked?.Invoke(this, new RoutedEventArgs());
 
 		protected override void OnClick()
