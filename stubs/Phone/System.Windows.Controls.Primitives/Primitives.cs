@@ -36,7 +36,6 @@ namespace System.Windows.Controls.Primitives
 		}
 
 		public event RoutedEventHandler Checked;
-		public event RoutedEventHandler Unchecked;
 
 		public event RoutedEventHandler Unchecked;
 

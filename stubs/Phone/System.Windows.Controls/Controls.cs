@@ -208,7 +208,6 @@ namespace System.Windows.Controls
 		public ItemCollection Items { get; }
 		public DataTemplate ItemTemplate { get; set; }
 		public ItemsPanelTemplate ItemsPanel { get; set; }
-		public string DisplayMemberPath { get; set; }
 
 		// Items then show the source's items, and follow it while it raises CollectionChanged.
 		public IEnumerable ItemsSource
