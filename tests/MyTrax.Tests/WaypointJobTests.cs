@@ -1,0 +1,261 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+using Microsoft.Phone.Marketplace;
+using Microsoft.Phone.Shell;
+using MyTrax.Host;
+using MyTrax.Model;
+using MyTrax.Model.Dropbox;
+using MyTrax.Model.WayPoint;
+using MyTrax.Model.WayPoint.POI;
+using MyTrax.Pages;
+using Xunit;
+
+namespace MyTrax.Tests
+{
+    [Collection("Phone")]
+    public class WaypointJobTests : IDisposable
+    {
+        readonly PhoneHost host;
+        readonly string[] favoritesBefore;
+
+        public WaypointJobTests(PhoneFixture phone)
+        {
+            host = phone.Host;
+            favoritesBefore = App.MapWaypointFavorites.Select(w => w.Name).ToArray();
+            MessageBox.Shown.Clear();
+        }
+
+        // Each test leaves the favourites (and their file) as it found them.
+        public void Dispose()
+        {
+            foreach (MapWaypoint wp in App.MapWaypointFavorites.Where(w => !favoritesBefore.Contains(w.Name)).ToList())
+            {
+                App.MapWaypointFavorites.Remove(wp);
+            }
+            App.MapWaypointFavorites.Save();
+            host.Open("/MainPanorama.xaml");
+        }
+
+        static void Restart()
+        {
+            PhoneApplicationService.Current.RaiseActivated(false);
+        }
+
+        static void AddFavorites(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                var wp = new MapWaypoint { Name = name };
+                wp.Position.Set(8.7, 49.4);
+                App.CloneAndAddAsFavoriteWaypoint(wp, true);
+            }
+            App.MapWaypointFavorites.Save();
+        }
+
+        void SelectFavorite(string name)
+        {
+            host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(App.MapWaypointFavorites[name]));
+        }
+
+        [Fact]
+        public void FavouritesAreSortedAndDeletedOnPageWaypoints2()
+        {
+            AddFavorites("b", "C", "a");
+            WayPointSortMethod method = App.FavoriteWayPointSort.SortMethod;
+            try
+            {
+                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Execute("appbar 1");
+                ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new ManipulationCompletedEventArgs());
+                host.Execute("select SortBy 1");
+            }
+            finally
+            {
+                App.FavoriteWayPointSort.SortMethod = method;
+            }
+            Assert.Equal(new[] { "a", "b", "C" }, App.MapWaypointFavorites.Select(w => w.Name).Where(n => n.Length == 1));
+
+            SelectFavorite("b");
+            host.Execute("answer ok");
+            host.Execute("menu 0");
+            Assert.Null(App.MapWaypointFavorites["b"]);
+            Assert.Null(MapWaypoints.Load("favorites.xml")["b"]);
+        }
+
+        [Fact]
+        public void AFavouriteIsEditedOnItsDetailPage()
+        {
+            AddFavorites("Well");
+            host.Open("/Pages/PageWaypoints2.xaml");
+            SelectFavorite("Well");
+            host.Execute("appbar 2");
+            Assert.IsType<PageDetailNormal>(host.Page);
+            host.Execute("type txtName Old well");
+            host.Execute("tap btnEditDescr");
+            host.Execute("type Description dry since 1990");
+            host.Execute("appbar 1");
+            Assert.IsType<PageWaypoints2>(host.Page);
+            try
+            {
+                Restart();
+                Assert.Equal("dry since 1990", App.MapWaypointFavorites["Old well"].Description);
+                Assert.Equal("dry since 1990", App.Notes["Old well"].Text);
+            }
+            finally
+            {
+                App.Notes.Remove(App.Notes["Old well"]);
+                App.Notes.Save();
+            }
+        }
+
+        [Fact]
+        public void AnImportedGpxFileIsActivatedAsWaypointLayerAndDeleted()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var writer = new StreamWriter(store.CreateFile("gpx\\hike.gpx")))
+            {
+                writer.Write("<?xml version=\"1.0\"?><gpx version=\"1.1\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/1\">"
+                    + "<wpt lat=\"49.41\" lon=\"8.70\"><name>Spring</name></wpt><wpt lat=\"49.42\" lon=\"8.71\"><name>Hut</name></wpt></gpx>");
+            }
+            App.DropboxLocalFiles.Add(new DropboxItem { FileName = "hike.gpx" });
+            bool enabled = App.LocalFileWayPointManager.IsEnabled;
+            try
+            {
+                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Execute("select Pivot 2");
+                host.Execute("select ImportListBox " + (App.DropboxLocalFiles.Count - 1));
+                host.Execute("appbar 1");
+                host.Run(1);
+                Assert.Equal(new[] { "Hut", "Spring" }, App.LocalFileWayPointManager.Select(w => w.Name).OrderBy(n => n));
+
+                host.Execute("select ImportListBox " + (App.DropboxLocalFiles.Count - 1));
+                host.Execute("answer ok");
+                host.Execute("answer ok");
+                host.Execute("menu 0");
+            }
+            finally
+            {
+                App.LocalFileWayPointManager.IsEnabled = enabled;
+            }
+            Assert.Null(App.DropboxLocalFiles["hike.gpx"]);
+            Assert.Equal("", App.LocalFileWayPointManager.GPXFilePath);
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                Assert.False(store.FileExists("gpx\\hike.gpx"));
+            }
+        }
+
+        [Fact]
+        public void AFavouriteAddedOnPageAddFavoriteIsInTheFavoritesAfterARestart()
+        {
+            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Execute("appbar 0");
+            Assert.IsType<PageAddFavorite>(host.Page);
+            PointD from = App.PositionForAddWaypoint;
+            host.Execute("type txtName Old bridge");
+            host.Execute("tap CanvasBearingOn");
+            host.Execute("type txtAngleB 90");
+            host.Execute("type txtDistanceB 1000");
+            host.Execute("type Description meet here");
+            host.Execute("check SetAsTarget");
+            host.Execute("appbar 0");
+            Assert.IsType<PageWaypoints2>(host.Page);
+
+            Restart();
+            MapWaypoint fav = App.MapWaypointFavorites["Old bridge"];
+            Assert.NotNull(fav);
+            Assert.Equal("meet here", fav.Description);
+            Assert.InRange(GeoMath.DistanceMeters(from, fav.Position), 990, 1010);
+            Assert.InRange(fav.Position.Longitude, from.Longitude, from.Longitude + 0.1);
+        }
+
+        [Fact]
+        public void TheTrialKeepsFavouritesAtFive()
+        {
+            while (App.MapWaypointFavorites.Count < 5)
+            {
+                var wp = new MapWaypoint { Name = "Fav" + App.MapWaypointFavorites.Count };
+                wp.Position.Set(8.7, 49.4);
+                App.CloneAndAddAsFavoriteWaypoint(wp, true);
+            }
+            App.MapWaypointFavorites.Save();
+
+            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Execute("appbar 0");
+            Assert.IsType<PageWaypoints2>(host.Page);
+            host.Open("/Pages/PageAddFavorite.xaml?NoTarget=true");
+            host.Execute("type txtName Sixth");
+            host.Execute("appbar 0");
+            Assert.IsType<PageWaypoints2>(host.Page);
+            Assert.Null(App.MapWaypointFavorites["Sixth"]);
+            Assert.Equal(2, MessageBox.Shown.Count(m => m.StartsWith("Trial Mode")));
+
+            LicenseInformation.Trial = false;
+            try
+            {
+                Restart();
+                host.Open("/Pages/PageAddFavorite.xaml?NoTarget=true");
+                host.Execute("type txtName Sixth");
+                host.Execute("appbar 0");
+                Assert.Equal(6, App.MapWaypointFavorites.Count);
+            }
+            finally
+            {
+                LicenseInformation.Trial = true;
+                Restart();
+            }
+            Assert.True(App.IsTrialMode);
+        }
+
+        static BoundingBox Heidelberg()
+        {
+            var bb = new BoundingBox();
+            bb.Set(49.39, 49.43, 8.68, 8.74);
+            return bb;
+        }
+
+        [Fact]
+        public void PoisOfAnAreaLoadWithTheirDetails()
+        {
+            POIManager pois = App.POIManager;
+            pois.Update(Heidelberg(), true);
+            host.Run(3);
+            Assert.Equal(5, pois.Count);
+            Assert.DoesNotContain(pois, p => p.Name == "Aussicht Karlshöhe");
+            Assert.Equal("restaurant", ((POIWaypoint)pois["Schlossweinstube"]).Amenity.Name);
+
+            pois.LoadDetails((POIWaypoint)pois["Schlossweinstube"]);
+            host.Run(1);
+            Assert.Equal("+49 6221 000000", pois.CurrentPOI.Tags["phone"]);
+        }
+
+        [Fact]
+        public void PanoramioPhotosOfAnAreaLoadAndOneBecomesAFavouriteFromItsDetailPage()
+        {
+            PanoramioManager photos = App.PanoramioManager;
+            bool enabled = photos.IsEnabled;
+            photos.IsEnabled = true;
+            try
+            {
+                photos.Update(Heidelberg(), true);
+                host.Run(2);
+            }
+            finally
+            {
+                photos.IsEnabled = enabled;
+            }
+            Assert.Equal(4, photos.Count);
+            PanoramioWayPoint castle = (PanoramioWayPoint)photos["Castle from the old bridge"];
+            Assert.Equal("Clara", castle.UserName);
+
+            App.CurrentWaypointForDetail = castle;
+            host.Open("/Pages/PageDetailPanoramio.xaml");
+            host.Execute("appbar 0");
+            Assert.Equal("501", ((PanoramioWayPoint)App.MapWaypointFavorites["Castle from the old bridge"]).UserId);
+        }
+    }
+}
