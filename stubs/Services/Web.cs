@@ -1,4 +1,4 @@
-// Stands in for the plain HTTP services: usage pings and route quota (do2.php), vector style files, POIs, help feeds, GPSies, Panoramio and the two routing services.
+// Stands in for the plain HTTP services: usage pings and route quota (do2.php), vector style files, POIs, help feeds, GPSies, Panoramio, the two routing services and the address search.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -202,6 +202,16 @@ namespace MyTrax.Services
             return Reply.Text(JsonSerializer.Serialize(new Dictionary<string, object> { ["count"] = inBox.Count, ["has_more"] = inBox.Count > to, ["photos"] = list }), "application/json");
         }
 
+        // Nominatim address search: the places of data/places.xml whose display name holds the term; bounded=1 keeps those in the viewbox.
+        static Reply Nominatim(Request r)
+        {
+            string q = r.Get("q", "");
+            double[] box = r.Get("viewbox", "0,0,0,0").Split(',').Select(v => double.Parse(v, Inv)).ToArray();
+            IEnumerable<XElement> places = Load("places.xml").Elements("place").Where(p => q.Length > 0 && ((string)p.Attribute("display_name")).Contains(q, StringComparison.OrdinalIgnoreCase)
+                && (r.Get("bounded") != "1" || D(p, "lon") >= box[0] && D(p, "lat") >= box[1] && D(p, "lon") <= box[2] && D(p, "lat") <= box[3]));
+            return Reply.Xml(new XElement("searchresults", new XAttribute("querystring", q), places.Take((int)r.Number("limit", 10))));
+        }
+
         /// <summary>The route from A to B: first along the meridian of A, then along the parallel of B; the bend is a turn.</summary>
         static List<double[]> Route(Request r, string from, string to)
         {
@@ -222,6 +232,8 @@ namespace MyTrax.Services
 
         public Reply MapQuest(Request r)
         {
+            if (r.Path == "/nominatim/v1/search")
+                return Nominatim(r);
             if (r.Path != "/directions/v2/route")
                 return Reply.NotFound();
             if (r.Get("from") == null || r.Get("to") == null)

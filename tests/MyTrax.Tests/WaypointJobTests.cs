@@ -211,6 +211,21 @@ namespace MyTrax.Tests
             Assert.True(App.IsTrialMode);
         }
 
+        [Fact]
+        public void AnAddressFoundOnPageSearch2BecomesAFavourite()
+        {
+            host.Open("/Pages/PageSearch2.xaml?AddressFirstPage=true");
+            host.Execute("type AdressSearchTerm heidelberg");
+            ((UIElement)host.Find("AdressSearchTerm")).RaiseEvent("KeyUp", new KeyEventArgs { Key = Key.Enter });
+            host.Run(1);
+            var found = ((System.Collections.Generic.IList<MapWaypoint>)((System.Windows.Controls.ListBox)host.Find("AdressListBox")).ItemsSource).ToList();
+            Assert.Equal(new[] { "Handschuhsheim", "Heidelberg" }, found.Select(w => w.Name).OrderBy(n => n));
+
+            host.Execute("select AdressListBox " + found.FindIndex(w => w.Name == "Heidelberg"));
+            host.Execute("appbar 0");
+            Assert.Same(App.WayPointTypes["address"], App.MapWaypointFavorites["Heidelberg"].WayPointType);
+        }
+
         static BoundingBox Heidelberg()
         {
             var bb = new BoundingBox();

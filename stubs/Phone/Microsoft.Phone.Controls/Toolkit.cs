@@ -12,6 +12,7 @@ namespace Microsoft.Phone.Controls
 		public ListPicker() { SelectsFirst = true; }
 		public object Header { get; set; }
 		public DataTemplate FullModeItemTemplate { get; set; }
+		public string DisplayMemberPath { get; set; }
 	}
 
 	public class ListPickerItem : ContentControl { }
