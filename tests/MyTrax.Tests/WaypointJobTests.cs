@@ -68,7 +68,8 @@ namespace MyTrax.Tests
             WayPointSortMethod method = App.FavoriteWayPointSort.SortMethod;
             try
             {
-                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Open("/MainPanorama.xaml");
+                host.Execute("tap Waypoints");
                 host.Execute("appbar 1");
                 ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new ManipulationCompletedEventArgs());
                 host.Execute("select SortBy 1");
@@ -84,6 +85,8 @@ namespace MyTrax.Tests
             host.Execute("menu 0");
             Assert.Null(App.MapWaypointFavorites["b"]);
             Assert.Null(MapWaypoints.Load("favorites.xml")["b"]);
+            host.Execute("back");
+            Assert.IsType<MainPanorama>(host.Page);
         }
 
         [Fact]
@@ -152,7 +155,8 @@ namespace MyTrax.Tests
         [Fact]
         public void AFavouriteAddedOnPageAddFavoriteIsInTheFavoritesAfterARestart()
         {
-            host.Open("/Pages/PageWaypoints2.xaml");
+            host.Open("/MainPanorama.xaml");
+            host.Execute("tap Waypoints");
             host.Execute("appbar 0");
             Assert.IsType<PageAddFavorite>(host.Page);
             PointD from = App.PositionForAddWaypoint;
@@ -164,6 +168,8 @@ namespace MyTrax.Tests
             host.Execute("check SetAsTarget");
             host.Execute("appbar 0");
             Assert.IsType<PageWaypoints2>(host.Page);
+            host.Execute("back");
+            Assert.False(App.IsComeFromWaypoints);
 
             Restart();
             MapWaypoint fav = App.MapWaypointFavorites["Old bridge"];
