@@ -180,6 +180,27 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void AHoldOnTheMapAddsAWaypointThere()
+        {
+            host.Open("/MainPanorama.xaml");
+            host.Execute("tap Map");
+            var map = (Microsoft.Phone.Maps.Controls.Map)host.Find("HereMap");
+            var spot = new Point(120, 200);
+            System.Device.Location.GeoCoordinate at = map.ConvertViewportPointToGeoCoordinate(spot);
+            map.RaiseEvent("Hold", new GestureEventArgs { Position = spot });
+            host.Run(0.5);
+            Assert.IsType<PageAddFavorite>(host.Page);
+            host.Execute("type txtName Bench");
+            host.Execute("check SetAsTarget");
+            host.Execute("appbar 0");
+            Assert.IsType<PageMap3>(host.Page);
+            host.Execute("back");
+
+            PointD bench = App.MapWaypointFavorites["Bench"].Position;
+            Assert.InRange(GeoMath.DistanceMeters(bench, new PointD(at.Longitude, at.Latitude)), 0, 2);
+        }
+
+        [Fact]
         public void TheTrialKeepsFavouritesAtFive()
         {
             while (App.MapWaypointFavorites.Count < 5)
