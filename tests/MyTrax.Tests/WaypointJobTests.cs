@@ -253,6 +253,21 @@ namespace MyTrax.Tests
             Assert.Same(App.WayPointTypes["address"], App.MapWaypointFavorites["Heidelberg"].WayPointType);
         }
 
+        [Fact]
+        public void ATrackPointBecomesAPlainFavouriteFromItsDetailPage()
+        {
+            var track = new MyTrax.Model.Track.Track { Name = "Loop" };
+            track.AppendSegment();
+            track.AddPoint(new PointD(8.70, 49.41), 120);
+            track.AddPoint(new PointD(8.71, 49.41), 125);
+            track.Statistics.Calculate(track);
+            track.PopulateWaypoints(App.WayPointTypes);
+            App.CurrentWaypointForDetail = track.Waypoints.AllWayPoints[0];
+            host.Open("/Pages/PageDetailNormal.xaml");
+            host.Execute("appbar 0");
+            Assert.Equal(typeof(MapWaypoint), App.MapWaypointFavorites[track.Waypoints.AllWayPoints[0].Name].GetType());
+        }
+
         static BoundingBox Heidelberg()
         {
             var bb = new BoundingBox();
