@@ -201,6 +201,19 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void AFavouriteNameIsTakenOnlyOnce()
+        {
+            AddFavorites("Gate");
+            int count = App.MapWaypointFavorites.Count;
+            host.Open("/Pages/PageAddFavorite.xaml?NoTarget=true");
+            host.Execute("type txtName Gate");
+            host.Execute("appbar 0");
+            Assert.IsType<PageAddFavorite>(host.Page);
+            Assert.Equal(count, App.MapWaypointFavorites.Count);
+            Assert.Contains(MessageBox.Shown, m => m.Contains(AppResources.String_Waypoint_Name_already_exist));
+        }
+
+        [Fact]
         public void TheTrialKeepsFavouritesAtFive()
         {
             while (App.MapWaypointFavorites.Count < 5)
