@@ -231,8 +231,9 @@ namespace MyTrax.Tests
             host.Execute("type txtName Sixth");
             host.Execute("appbar 0");
             Assert.IsType<PageWaypoints2>(host.Page);
-            Assert.Null(App.MapWaypointFavorites["Sixth"]);
-            Assert.Equal(2, MessageBox.Shown.Count(m => m.StartsWith("Trial Mode")));
+            App.CloneAndAddAsFavoriteWaypoint(App.MapWaypointFavorites[0]);
+            Assert.Equal(5, App.MapWaypointFavorites.Count);
+            Assert.Equal(3, MessageBox.Shown.Count(m => m.StartsWith("Trial Mode")));
 
             LicenseInformation.Trial = false;
             try
