@@ -135,7 +135,6 @@ namespace MyTrax.Tests
                 host.Run(1);
                 Assert.Equal(new[] { "Hut", "Spring" }, App.LocalFileWayPointManager.Select(w => w.Name).OrderBy(n => n));
 
-                host.Execute("select ImportListBox " + (App.DropboxLocalFiles.Count - 1));
                 host.Execute("answer ok");
                 host.Execute("answer ok");
                 host.Execute("menu 0");
@@ -218,11 +217,8 @@ namespace MyTrax.Tests
         {
             while (App.MapWaypointFavorites.Count < 5)
             {
-                var wp = new MapWaypoint { Name = "Fav" + App.MapWaypointFavorites.Count };
-                wp.Position.Set(8.7, 49.4);
-                App.CloneAndAddAsFavoriteWaypoint(wp, true);
+                AddFavorites("Fav" + App.MapWaypointFavorites.Count);
             }
-            App.MapWaypointFavorites.Save();
 
             host.Open("/Pages/PageWaypoints2.xaml");
             host.Execute("appbar 0");
