@@ -29,15 +29,27 @@ namespace MyTrax.Tests
             MessageBox.Shown.Clear();
         }
 
-        // Each test leaves the favourites (and their file) as it found them.
+        // Each test leaves the favourites (and their file) as it found them, and goes back to the start page.
         public void Dispose()
         {
             foreach (MapWaypoint wp in App.MapWaypointFavorites.Where(w => !favoritesBefore.Contains(w.Name)).ToList())
             {
+                if (App.MapWaypointFavorites.Current == wp)
+                {
+                    App.MapWaypointFavorites.Current = null;
+                }
                 App.MapWaypointFavorites.Remove(wp);
             }
             App.MapWaypointFavorites.Save();
-            host.Open("/MainPanorama.xaml");
+            Home();
+        }
+
+        void Home()
+        {
+            for (int i = 0; i < 10 && !(host.Page is MainPanorama); i++)
+            {
+                host.Execute("back");
+            }
         }
 
         static void Restart()
@@ -68,7 +80,7 @@ namespace MyTrax.Tests
             WayPointSortMethod method = App.FavoriteWayPointSort.SortMethod;
             try
             {
-                host.Open("/MainPanorama.xaml");
+                Home();
                 host.Execute("tap Waypoints");
                 host.Execute("appbar 1");
                 ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new ManipulationCompletedEventArgs());
@@ -154,7 +166,7 @@ namespace MyTrax.Tests
         [Fact]
         public void AFavouriteAddedOnPageAddFavoriteIsInTheFavoritesAfterARestart()
         {
-            host.Open("/MainPanorama.xaml");
+            Home();
             host.Execute("tap Waypoints");
             host.Execute("appbar 0");
             Assert.IsType<PageAddFavorite>(host.Page);
@@ -181,7 +193,7 @@ namespace MyTrax.Tests
         [Fact]
         public void AHoldOnTheMapAddsAWaypointThere()
         {
-            host.Open("/MainPanorama.xaml");
+            Home();
             host.Execute("tap Map");
             var map = (Microsoft.Phone.Maps.Controls.Map)host.Find("HereMap");
             var spot = new Point(120, 200);
