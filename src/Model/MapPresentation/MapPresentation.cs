@@ -353,9 +353,10 @@ namespace MyTrax.Model.MapPresentation
 
                         LoadFromNet();
 
-                        // Cleared before LoadDone is raised, yet Idle stays false until the end of
-                        // this pass, so Start can still fail right after the event.
+                        // Both are cleared before LoadDone is raised, so the handler can Start the
+                        // loader again right after the event.
                         mStartLoad = false;
+                        Idle = true;
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
                         {
                             // Bitmap is read when the dispatcher runs, so a Release before then
