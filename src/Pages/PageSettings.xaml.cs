@@ -43,8 +43,7 @@ namespace MyTrax.Pages
             if (!mFirstLoad)
                 return;
                   
-            // Pages are removed by reference before the index-based removal further down, so the
-            // caller can hide them through the query string.
+            // Pages are removed by reference, so the caller can hide them through the query string.
             if (NavigationContext.QueryString.ContainsKey("WithoutLiveTile"))
                 Pivot.Items.Remove(LiveTilePage);
 
