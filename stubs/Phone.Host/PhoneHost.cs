@@ -38,6 +38,8 @@ namespace MyTrax.Host
             // A phone always runs in a region culture; a Linux shell may have none (C locale).
             if (CultureInfo.CurrentCulture.Name.Length == 0)
                 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
+            // The SD card is the folder SDCard in the data folder (XDG_DATA_HOME or ~/.local/share); it is in while the folder is there.
+            Microsoft.Phone.Storage.ExternalStorage.CardFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDCard");
             var host = new PhoneHost { Services = ServicesHost.Start(0) };
             host.Services.UseAsDefaultProxy();
             host.App = new App();

@@ -98,6 +98,39 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void RefreshInTheMapInfoLoadsTheAreaAgain()
+        {
+            var area = new MapTileCollector { MapCode = "MQOSM", Zoom = 13, ZoomTo = 13, Name = "to refresh" };
+            area.BoundingBox.Set(49.45, 49.46, 8.65, 8.66);
+            App.DownloadedMaps.Add(area);
+            string stale = "mqosm\\" + area.GetTiles()[0] + ".jpg";
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var s = store.CreateFile(stale))
+                s.WriteByte(1);
+            try
+            {
+                host.Open("/Pages/PageMapInfo2.xaml?MapCode=MQOSM");
+                host.Execute("select Pivot 1");
+                host.Execute("select DownloadsListBox 0");
+                host.Execute("appbar 0");
+                for (int i = 0; i < 60 && host.Page is PageDownloadMap; i++)
+                    host.Run(0.5);
+                Assert.IsType<PageMapInfo2>(host.Page);
+                Assert.EndsWith(AppResources.String_Download_Success_Map, System.Windows.MessageBox.Shown.Last());
+                Assert.Same(area, App.DownloadedMaps.Single());
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (var s = store.OpenFile(stale, FileMode.Open))
+                    Assert.True(s.Length > 1);
+            }
+            finally
+            {
+                App.MapTileDownloader.UpdateMode = false;
+                App.DownloadedMaps.Clear();
+                App.DownloadedMaps.Save();
+            }
+        }
+
+        [Fact]
         public void TheImportSectionOpensTheMapFilePicker()
         {
             host.Open("/Pages/PageMapManager2.xaml");
@@ -127,6 +160,32 @@ namespace MyTrax.Tests
             {
                 App.ImportedMaps.Clear();
                 App.ImportedMaps.Save();
+            }
+        }
+
+        [Fact]
+        public void AGemfFileOnTheSDCardIsListedAndItsTilesShown()
+        {
+            // The host's SD card is the folder SDCard in the data folder; PhoneFixture puts a map folder on it.
+            string card = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDCard");
+            File.WriteAllBytes(Path.Combine(card, "map", "hills.gemf"), GemfFile.Write(new[] { 10, 535, 536, 356, 357 }, new[] { 11, 1070, 1071, 712, 713 }));
+            string code = App.MapOptions.MapCode, file = App.MapOptions.MapFile;
+            try
+            {
+                host.Open("/Pages/PageMapManager2.xaml");
+                host.Execute("tap CanvasSD");
+                host.Execute("select SDListBox 0");
+                host.Execute("appbar 0");
+                Assert.Equal("SD:hills.gemf", App.MapOptions.MapFile);
+                App.MapManager.Load(10, 535, 356);
+                host.Run(0.5);
+                App.MapManager.Load(10, 535, 356);
+                Assert.Equal(535, App.MapManager.Get(10, 535, 356).Bitmap.PixelWidth);
+            }
+            finally
+            {
+                App.ApplyMapSource(code, file, false);
+                File.Delete(Path.Combine(card, "map", "hills.gemf"));
             }
         }
 

@@ -14,7 +14,10 @@ namespace MyTrax.Tests
         [ModuleInitializer]
         internal static void NewStore()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("mytrax-").FullName);
+            string data = Directory.CreateTempSubdirectory("mytrax-").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            // An SD card with the folder the app lists maps from.
+            Directory.CreateDirectory(Path.Combine(data, "SDCard", "map"));
         }
 
         public PhoneHost Host { get; } = PhoneHost.Start();

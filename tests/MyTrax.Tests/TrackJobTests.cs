@@ -148,6 +148,41 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void RecordingStartedFromTheMapGoesOnAfterATombstone()
+        {
+            TrackingManager lost = App.TrackingManager;
+            lost.RecordDynamicMinDistance = false;
+            Walk(80, 82);
+            host.Open("/Pages/PageMap3.xaml");
+            host.Execute("tap ButtonPlay");
+            host.Execute("tap CanvasRecordOff");
+            Walk(82, 85);
+            host.Execute("deactivate");
+            string file = lost.RecordTrack.FileName;
+            // A tombstone ends the process: the statics are gone and the app builds them again from what it saved.
+            App.TrackingManager = null;
+            PhoneApplicationService.Current.RaiseActivated(false);
+            lost.RecordTrack = null;
+            lost.SetState(TrackingState.Stopped);
+            TrackingManager manager = App.TrackingManager;
+            try
+            {
+                Assert.Equal(TrackingState.Recording, manager.TrackingState);
+                Assert.Equal(file, manager.RecordTrack.FileName);
+                Assert.Equal(3, manager.RecordTrack.GetPointsCount());
+                manager.RecordDynamicMinDistance = false;
+                Walk(85, 86);
+                Assert.Equal(4, manager.RecordTrack.GetPointsCount());
+            }
+            finally
+            {
+                manager.RecordDynamicMinDistance = true;
+                manager.SetState(TrackingState.Stopped);
+                manager.DeleteTrack(manager.Tracks[file], false);
+            }
+        }
+
+        [Fact]
         public void StatisticsOfASmallTrack()
         {
             var track = new Track();
@@ -199,6 +234,9 @@ namespace MyTrax.Tests
             host.Execute("appbar 1");
             Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
             Assert.Equal(track.Statistics.LengthString, ((System.Windows.Controls.TextBlock)host.Find("txtStatLength")).Text);
+            // The height chart starts at the second point.
+            var heights = (System.Collections.Generic.IEnumerable<MyTrax.Pages.ChartLabelValue>)((FrameworkElement)host.Find("chartHeight")).DataContext;
+            Assert.Equal(new double[] { 110, 120 }, heights.Select(v => v.val));
             host.Execute("tap imgForwSlow");
             Assert.Equal("1 / 3", ((System.Windows.Controls.TextBlock)host.Find("SliderLabel")).Text);
             host.Execute("tap ButtonFullscreen");
@@ -235,6 +273,27 @@ namespace MyTrax.Tests
             host.Execute("back");
             Assert.Equal(2, App.TrackingManager.Tracks[track.FileName].GetPointsCount());
             App.TrackingManager.DeleteTrack(track, false);
+        }
+
+        [Fact]
+        public void DuplicateKeepsTheSourceAndReverseSavesTheCopyTurnedRound()
+        {
+            SaveTrack("two ways", 3);
+            OpenTrackManagerAt(App.TrackingManager.Tracks.GetByName("two ways"));
+            host.Execute("appbar 1");
+            AppBar("edit");
+            TapIn("TrackEditMenu", "SPDuplicate");
+            AppBar("edit");
+            TapIn("TrackEditMenu", "SPReverse");
+            host.Execute("back");
+            Track source = new Track { FileName = App.TrackingManager.Tracks.GetByName("two ways").FileName };
+            Track copy = new Track { FileName = App.TrackingManager.Tracks.GetByName("two ways2").FileName };
+            App.TrackingManager.LoadTrack(source, App.WayPointTypes);
+            App.TrackingManager.LoadTrack(copy, App.WayPointTypes);
+            Assert.Equal(49.6, source.GetPoint(0).Position.Latitude, 6);
+            Assert.Equal(49.602, copy.GetPoint(0).Position.Latitude, 6);
+            App.TrackingManager.DeleteTrack(App.TrackingManager.Tracks[source.FileName], false);
+            App.TrackingManager.DeleteTrack(App.TrackingManager.Tracks[copy.FileName], false);
         }
 
         [Fact]
