@@ -30,13 +30,6 @@ namespace Microsoft.Phone.Controls
 
 	public static class GestureService
 	{
-		public static GestureListener GetGestureListener(DependencyObject obj)
-		{
-			if (!obj.Attached.TryGetValue("GestureService.GestureListener", out object listener))
-				obj.Attached["GestureService.GestureListener"] = listener = new GestureListener();
-			return (GestureListener)listener;
-		}
-
 		public static void SetGestureListener(DependencyObject obj, GestureListener value) => obj.Attached["GestureService.GestureListener"] = value;
 	}
 

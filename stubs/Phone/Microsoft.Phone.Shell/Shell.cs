@@ -50,7 +50,6 @@ namespace Microsoft.Phone.Shell
 	public class ApplicationBarMenuItem : IApplicationBarMenuItem
 	{
 		public ApplicationBarMenuItem() { }
-		public ApplicationBarMenuItem(string text) { Text = text; }
 		public bool IsEnabled { get; set; } = true;
 		public string Text { get; set; }
 		public event EventHandler Click;
@@ -117,6 +116,5 @@ namespace Microsoft.Phone.Shell
 		public void RaiseClosing() => Closing?.Invoke(this, new ClosingEventArgs());
 		public void RaiseDeactivated() => Deactivated?.Invoke(this, new DeactivatedEventArgs());
 		public void RaiseActivated(bool preserved) => Activated?.Invoke(this, new ActivatedEventArgs(preserved));
-		public void RaiseRunningInBackground() => RunningInBackground?.Invoke(this, new RunningInBackgroundEventArgs());
 	}
 }

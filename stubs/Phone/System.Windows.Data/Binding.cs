@@ -1,7 +1,7 @@
 // Stands in for Silverlight's Binding, as {Binding} in XAML makes it: a path read from the DataContext.
 namespace System.Windows.Data
 {
-	public enum BindingMode { OneWay, TwoWay }
+	public enum BindingMode { TwoWay }
 
 	public class Binding
 	{

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace System.Windows.Media.Imaging
 {
-	public enum BitmapCreateOptions { None = 0, DelayCreation = 2 }
+	public enum BitmapCreateOptions { None = 0 }
 
 	public abstract class BitmapSource : ImageSource
 	{

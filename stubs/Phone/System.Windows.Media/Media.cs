@@ -40,7 +40,6 @@ namespace System.Windows.Media
 
 	public class SolidColorBrush : Brush
 	{
-		public SolidColorBrush() { }
 		public SolidColorBrush(Color color) { Color = color; }
 		public Color Color { get; set; }
 	}
@@ -87,9 +86,9 @@ namespace System.Windows.Media
 
 	public enum Stretch { None, Fill, Uniform, UniformToFill }
 
-	public enum PenLineCap { Flat, Square, Round, Triangle }
+	public enum PenLineCap { Flat, Square, Round }
 
-	public enum PenLineJoin { Miter, Bevel, Round }
+	public enum PenLineJoin { Round }
 
 	public static class VisualTreeHelper
 	{

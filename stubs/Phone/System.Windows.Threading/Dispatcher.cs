@@ -1,5 +1,5 @@
 // Stands in for Silverlight's Dispatcher, DispatcherTimer and DispatcherSynchronizationContext: one UI thread
-// whose queue and timers run only when the host pumps it (Pump, or Run for a while).
+// whose queue and timers run only when the host pumps it (Run for a while).
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
@@ -39,9 +39,6 @@ namespace System.Windows.Threading
 			thread = Thread.CurrentThread;
 			SynchronizationContext.SetSynchronizationContext(context);
 		}
-
-		// The host's part: runs all queued work and due timer ticks, then returns.
-		public void Pump() => Run(TimeSpan.Zero);
 
 		// The host's part: keeps the UI thread running for the given time (work posted meanwhile runs at once).
 		public void Run(TimeSpan duration)

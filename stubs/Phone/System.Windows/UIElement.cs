@@ -111,7 +111,6 @@ namespace System.Windows
 
 		public event RoutedEventHandler Loaded;
 		public event RoutedEventHandler Unloaded;
-		public event EventHandler LayoutUpdated;
 
 		public object FindName(string name)
 		{

@@ -65,6 +65,6 @@ namespace System.Windows
 	public enum HorizontalAlignment { Left, Center, Right, Stretch }
 	public enum VerticalAlignment { Top, Center, Bottom, Stretch }
 	public enum TextAlignment { Center, Left, Right }
-	public enum TextWrapping { NoWrap, Wrap }
+	public enum TextWrapping { Wrap }
 	public enum TextTrimming { None, WordEllipsis }
 }
