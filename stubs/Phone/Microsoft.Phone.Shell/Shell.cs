@@ -54,7 +54,7 @@ namespace Microsoft.Phone.Shell
 		public string Text { get; set; }
 		public event EventHandler Click;
 
-		// The host's part: a tap on the item.
+		// The host's part: a tap on the item or button.
 		public void PerformClick()
 		{
 			if (IsEnabled)
@@ -62,21 +62,11 @@ namespace Microsoft.Phone.Shell
 		}
 	}
 
-	public class ApplicationBarIconButton : IApplicationBarIconButton
+	public class ApplicationBarIconButton : ApplicationBarMenuItem, IApplicationBarIconButton
 	{
 		public ApplicationBarIconButton() { }
 		public ApplicationBarIconButton(Uri iconUri) { IconUri = iconUri; }
 		public Uri IconUri { get; set; }
-		public bool IsEnabled { get; set; } = true;
-		public string Text { get; set; }
-		public event EventHandler Click;
-
-		// The host's part: a tap on the button.
-		public void PerformClick()
-		{
-			if (IsEnabled)
-				Click?.Invoke(this, EventArgs.Empty);
-		}
 	}
 
 	public static class SystemTray
