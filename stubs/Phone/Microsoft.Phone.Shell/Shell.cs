@@ -50,8 +50,17 @@ namespace Microsoft.Phone.Shell
 	public class ApplicationBarMenuItem : IApplicationBarMenuItem
 	{
 		public ApplicationBarMenuItem() { }
+		string text;
+
 		public bool IsEnabled { get; set; } = true;
-		public string Text { get; set; }
+
+		// As the phone's, a label can't be null or empty.
+		public string Text
+		{
+			get { return text; }
+			set { text = string.IsNullOrEmpty(value) ? throw new ArgumentException("Text can't be empty") : value; }
+		}
+
 		public event EventHandler Click;
 
 		// The host's part: a tap on the item or button.

@@ -107,7 +107,10 @@ namespace System.Windows.Controls
 
 	public class TextBlock : FrameworkElement
 	{
-		public string Text { get; set; } = "";
+		string text = "";
+
+		// Null text is shown as empty text, as in Silverlight.
+		public string Text { get { return text; } set { text = value ?? ""; } }
 		public Brush Foreground { get; set; }
 		public double FontSize { get; set; }
 		public FontFamily FontFamily { get; set; }
