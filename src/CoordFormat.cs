@@ -23,9 +23,9 @@ namespace MyTrax
             if (Type == CoordFormatType.UTM)
             {
                 UTMxy utm = ToUTM(p);
-                return string.Format(Invariant, "{0}{1} {2:0} {3:0}", utm.Zone, UtmBand(p.Latitude), utm.X, utm.Y);
+                return string.Format(Invariant, "{0}{1} {2:0}, {3:0}", utm.Zone, UtmBand(p.Latitude), utm.X, utm.Y);
             }
-            return GetLatitude(p) + " " + GetLongitude(p);
+            return GetLatitude(p) + ", " + GetLongitude(p);
         }
 
         public string GetLatitude(PointD p)

@@ -44,6 +44,7 @@ namespace MyTrax
         public MainPanorama()
         {
             InitializeComponent();
+            App.AppBarRenameLabels(ApplicationBar);
             SetTheme();
         }
 
@@ -307,7 +308,7 @@ namespace MyTrax
             App.NavigateToMapPage(NavigationService);
         }
 
-        private void Favorites_Click(object sender, RoutedEventArgs e)
+        private void Favorites_Click(object sender, EventArgs e)
         {
             NavigationService.Navigate(new Uri("/Pages/PageFavorites.xaml", UriKind.Relative));
         }
@@ -330,7 +331,7 @@ namespace MyTrax
             NavigationService.Navigate(new Uri("/Pages/PageWaypoints2.xaml", UriKind.Relative));
         }
 
-        private void SendMyPosition_Click(object sender, RoutedEventArgs e)
+        private void SendMyPosition_Click(object sender, EventArgs e)
         {
             bool send = true;
             if (!App.IsGPSSignalStable && MessageBox.Show("The GPS-Signal is not stable enough for an exact position. Do you want to use this position for transmission?", "GPS-Signal bad", MessageBoxButton.OKCancel) != MessageBoxResult.OK)

@@ -294,7 +294,7 @@ namespace MyTrax.Pages
                     ResultsPanel.Visibility = Visibility.Collapsed;
                     PerformanceProgressBar.IsIndeterminate = true;
 
-                    Geocache.Code = txtCode.Text;
+                    Geocache = new GeocacheWayPoint { Code = txtCode.Text };
                     App.GeocachingManager.Update(Geocache, false); // Do search. GeocacheUpdateDone is raised when completed.
                 }
                 else

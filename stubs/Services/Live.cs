@@ -50,6 +50,13 @@ namespace MyTrax.Services
         readonly GcData data = JsonSerializer.Deserialize<GcData>(File.ReadAllText(Path.Combine(ServicesHost.DataFolder, "live.json")));
         readonly Dictionary<string, byte[]> uploads = new Dictionary<string, byte[]>();
 
+        /// <summary>The data's logs keep their spacing, moved to end a month ago: recent logs stay recent whenever this runs.</summary>
+        public Live()
+        {
+            TimeSpan shift = DateTime.UtcNow.AddDays(-30) - data.Logs.Max(l => l.VisitDate);
+            data.Logs.ForEach(l => l.VisitDate += shift);
+        }
+
         public Reply Handle(Request r)
         {
             const string prefix = "http://tempuri.org/ILive/";

@@ -357,21 +357,52 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void ABasicMemberLoadsTheFullCacheOnRequest()
+        public void AnUnknownCodeLookedUpAfterAFoundOneListsNothing()
+        {
+            Paid(() =>
+            {
+                host.Open("/Pages/PageSearch2.xaml?GeocachesFirstPage=true");
+                try
+                {
+                    foreach (string code in new[] { "GC1HDB1", "GC0NONE" })
+                    {
+                        host.Execute("type txtCode " + code);
+                        host.Execute("appbar " + (((Microsoft.Phone.Shell.ApplicationBar)host.Page.ApplicationBar).Buttons.Count - 1));
+                        host.Run(1.5);
+                        Assert.Equal(code == "GC1HDB1" ? new[] { code } : new string[0], App.GeocachingManager.Cast<GeocacheWayPoint>().Select(c => c.Code));
+                        host.Execute("back");
+                    }
+                }
+                finally
+                {
+                    for (int i = 0; i < 3 && host.Page is MyTrax.Pages.PageSearch2; i++)
+                        host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
+        public void ABasicMemberLoadsTheFullCacheOfTheNearbyListOnRequest()
         {
             Paid(() =>
             {
                 App.GCLiveSettings.IsBasic = true;
-                var cache = new GeocacheWayPoint { Code = "GC1HDB2", Name = "GC1HDB2", IsLite = true };
-                App.CurrentWaypointForDetail = cache;
-                host.Open("/Pages/PageDetailGeocache2.xaml");
+                host.Open("/MainPanorama.xaml");
                 try
                 {
+                    host.Execute("gps 49.4135 8.7100");
+                    host.Execute("select Panorama 3");
+                    host.Run(1.5);
+                    var cache = App.GeocachingManagerNearby.Cast<GeocacheWayPoint>().First(c => c.Code == "GC1HDB2");
+                    Assert.True(cache.IsLite);
+                    host.Execute("select GeocacheListBox " + App.GeocachingManagerNearby.IndexOf(cache));
+                    Assert.IsType<MyTrax.Pages.PageDetailGeocache2>(host.Page);
                     host.Execute("tap btnDetails");
                     host.Run(1.5);
                     Assert.Equal(System.Windows.Visibility.Collapsed, ((System.Windows.UIElement)host.Find("btnDetails")).Visibility);
                     Assert.NotEqual("", ((System.Windows.Controls.TextBlock)host.Find("GCHint")).Text);
                     Assert.False(string.IsNullOrEmpty(cache.LongDescription));
+                    host.Execute("back");
                 }
                 finally
                 {
@@ -434,19 +465,17 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void ACacherFromTheLogsBecomesAFriend()
+        public void ACachersRecentLogsAreListedAndHeBecomesAFriend()
         {
             Paid(() =>
             {
-                // The data's logs are older than the page's 360 days: bert logs a visit first.
-                App.LiveClient.CreateFieldNoteAndPublishAsync(new MyTrax.GCLiveV6.CreateFieldNoteAndPublishRequest { AccessToken = "bert-7d21a4", CacheCode = "GC1HDB4",
-                    WptLogTypeId = 3, UTCDateLogged = DateTime.UtcNow, Note = "Too steep today", PromoteToLog = true });
-                host.Run(1);
                 App.GCUsername = "bert";
                 host.Open("/Pages/PageGCUser.xaml");
                 try
                 {
                     host.Run(1);
+                    var logs = (System.Collections.Generic.IEnumerable<GeocacheLog>)((System.Windows.FrameworkElement)host.Find("CacheListBoxLogs")).DataContext;
+                    Assert.Contains(logs, l => l.CacheCode == "GC1HDB1" && l.Type == "Found it");
                     host.Execute("appbar 0");
                     Assert.NotNull(App.Friends["bert"]);
                     Assert.NotNull(GCFriends.Load()["bert"]);

@@ -67,21 +67,29 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void ASmallAreaDownloadsThroughTheTileServiceAndTrialAllowsOnlyOne()
+        public void TheAreaInTheMapsBoxDownloadsThroughTheTileServiceAndTrialAllowsOnlyOne()
         {
-            // The collector as the tile map's download mode fills it (PageMap itself is the page-opening helper's).
-            App.MapTileDownloader.Collector = new MapTileCollector { MapCode = "MQOSM", Zoom = 14, ZoomTo = 15, Name = App.DownloadedMaps.GetUniqueName("MapQuest OSM") };
-            App.MapTileDownloader.Collector.BoundingBox.Set(49.41, 49.42, 8.69, 8.70);
+            string code = App.MapOptions.MapCode, file = App.MapOptions.MapFile;
             try
             {
-                host.Open("/Pages/PageDownloadMap.xaml");
+                host.Open("/Pages/PageMapManager2.xaml");
+                host.Execute("select Pivot 1");
+                host.Execute("select WorldListBox 0");
+                host.Execute("appbar 1");
+                Assert.IsType<PageMap>(host.Page);
+                var box = (System.Windows.FrameworkElement)host.Find("DownloadArea");
+                MyTrax.Model.PointD from = App.MapProjection.ClientToWorldPos((int)box.Margin.Left, (int)box.Margin.Top);
+                MyTrax.Model.PointD to = App.MapProjection.ClientToWorldPos((int)(box.Margin.Left + box.Width), (int)(box.Margin.Top + box.Height));
+                host.Execute("appbar 0");
                 for (int i = 0; i < 60 && App.DownloadedMaps.Count == 0; i++)
                     host.Run(0.5);
                 MapTileCollector area = App.DownloadedMaps.Single();
                 Assert.Equal("MQOSM", area.MapCode);
+                Assert.Equal(new[] { to.Latitude, from.Latitude, from.Longitude, to.Longitude },
+                    new[] { area.BoundingBox.LatMin, area.BoundingBox.LatMax, area.BoundingBox.LonMin, area.BoundingBox.LonMax });
+                Assert.True(area.BoundingBox.LatMax > area.BoundingBox.LatMin && area.BoundingBox.LonMax > area.BoundingBox.LonMin);
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                     Assert.All(area.GetTiles(), tile => Assert.True(store.FileExists("mqosm\\" + tile + ".jpg")));
-                Assert.Equal(8, area.GetTiles().Count);
 
                 host.Open("/Pages/PageMapManager2.xaml");
                 host.Execute("select Pivot 1");
@@ -92,6 +100,7 @@ namespace MyTrax.Tests
             }
             finally
             {
+                App.ApplyMapSource(code, file, false);
                 App.DownloadedMaps.Clear();
                 App.DownloadedMaps.Save();
             }
@@ -190,7 +199,7 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void TheVectorStyleFilesDownloadAndSignTheSystemFilesDate()
+        public void TheVectorStyleFilesDownloadSignTheSystemFilesDateAndServeEverySpeedOption()
         {
             host.Open("/Pages/PageFileDownloader.xaml");
             for (int i = 0; i < 20 && App.SystemFilesNeedUpdate(); i++)
@@ -199,8 +208,26 @@ namespace MyTrax.Tests
             {
                 Assert.False(App.SystemFilesNeedUpdate());
                 Assert.True(store.FileExists("vfiles\\styles\\MTB.xml"));
-                Assert.True(store.FileExists("vfiles\\styles\\rule_reduction2.xml"));
                 store.DeleteFile("system_files_20260101.txt");
+            }
+            host.Execute("back");
+            string code = App.MapOptions.MapCode, file = App.MapOptions.MapFile;
+            App.ApplyMapSource("VMAP", "none.map", true);
+            try
+            {
+                foreach (int speed in new[] { 1, 3, 2 })
+                {
+                    host.Open("/Pages/PageMapOptions2.xaml");
+                    host.Execute("select SpeedOptimization " + speed);
+                    host.Execute("answer cancel");
+                    host.Execute("appbar 0");
+                    Assert.Equal("rule_reduction" + speed + ".xml", App.MapOptions.ReductionStyleFile);
+                    Assert.NotNull(((MapManagerVMAP)App.MapManager).RulesReduction);
+                }
+            }
+            finally
+            {
+                App.ApplyMapSource(code, file, false);
             }
         }
     }

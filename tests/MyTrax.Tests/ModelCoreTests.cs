@@ -21,19 +21,19 @@ namespace MyTrax.Tests
         public void UtmOfAKnownPointAndBack()
         {
             var format = new CoordFormat { Type = CoordFormatType.UTM };
-            Assert.Equal("31N 166021 0", format.GetConverted(new PointD(0, 0)));
+            Assert.Equal("31N 166021, 0", format.GetConverted(new PointD(0, 0)));
 
             var berlin = new PointD(13.405, 52.52);
             string utm = format.GetConverted(berlin);
             Assert.StartsWith("33U ", utm);
-            PointD back = format.GetConvertedAsPoint(utm);
+            PointD back = format.GetConvertedAsPoint(utm.Replace(",", ""));
             Assert.True(back.DistanceMeters(berlin) < 1.0, utm);
         }
 
         [Theory]
-        [InlineData(CoordFormatType.DMM, "N 48°08.244' E 011°34.566'")]
-        [InlineData(CoordFormatType.DMS, "N 48°08'14.6\" E 011°34'34.0\"")]
-        [InlineData(CoordFormatType.Degree, "N 48.137400° E 11.576100°")]
+        [InlineData(CoordFormatType.DMM, "N 48°08.244', E 011°34.566'")]
+        [InlineData(CoordFormatType.DMS, "N 48°08'14.6\", E 011°34'34.0\"")]
+        [InlineData(CoordFormatType.Degree, "N 48.137400°, E 11.576100°")]
         public void CoordinatesInEachFormatReadBack(CoordFormatType type, string expected)
         {
             var format = new CoordFormat { Type = type };

@@ -326,6 +326,47 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void PlaybackAtAPointShowsTheTimeUpToThatPoint()
+        {
+            var track = new Track { Name = "quarter hours" };
+            for (int i = 0; i < 5; i++)
+            {
+                track.AddPoint(new PointD(8.6, 49.6 + i * 0.007), 100).Timestamp = new DateTime(2024, 5, 1, 8, 0, 0).AddMinutes(15 * i);
+            }
+            App.TrackingManager.SaveTrack(track);
+            App.TrackingManager.CurrentTrack = track;
+            host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
+            host.Execute("tap imgFlagRed");
+            host.Execute("tap imgForwSlow");
+            host.Execute("tap imgForwSlow");
+            Assert.Equal("2 / 5", ((System.Windows.Controls.TextBlock)host.Find("SliderLabel")).Text);
+            Assert.Equal(UnitFormat.GetTimeText(30 * 60), ((System.Windows.Controls.TextBlock)host.Find("lblMapTime")).Text);
+            App.TrackingManager.DeleteTrack(track, false);
+        }
+
+        [Fact]
+        public void PageGpsShowsLatitudeAndLongitudeInTheirFieldsInDmmAndUtm()
+        {
+            Walk(0, 1);
+            host.Open("/Pages/PageGPS.xaml");
+            Assert.Equal("N 49°30.000'", ((System.Windows.Controls.TextBlock)host.Find("txtLat")).Text);
+            Assert.Equal("E 008°30.000'", ((System.Windows.Controls.TextBlock)host.Find("txtLon")).Text);
+            foreach (string format in new[] { "radCoordUTM", "radCoordDMM" })
+            {
+                host.Open("/Pages/PageSettings.xaml?WithoutLiveTile=true");
+                host.Execute("check " + format);
+                host.Execute("appbar 0");
+                if (format == "radCoordUTM")
+                {
+                    host.Open("/Pages/PageGPS.xaml");
+                    Assert.Matches("^[0-9]{7}$", ((System.Windows.Controls.TextBlock)host.Find("txtLat")).Text);
+                    Assert.Matches("^32U [0-9]{6}$", ((System.Windows.Controls.TextBlock)host.Find("txtLon")).Text);
+                }
+            }
+            Assert.Equal(CoordFormatType.DMM, App.CoordFormat.Type);
+        }
+
+        [Fact]
         public void PageGpsSwitchesTheGpsOffAndOn()
         {
             Walk(20, 21);
@@ -439,6 +480,7 @@ namespace MyTrax.Tests
             host.Execute("answer cancel");
             App.SetTarget(new MapWaypoint { Name = "refused", Position = new PointD(8.5, 49.5) });
             Assert.NotEqual("refused", App.MapProjection.View.TargetWayPoint?.Name);
+            Assert.EndsWith(" 20", MessageBox.Shown.Last());
             App.TargetCounter = counter;
         }
 

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
+using Microsoft.Phone.Tasks;
 using MyTrax.Host;
 using MyTrax.Model;
 using MyTrax.Model.Dropbox;
@@ -99,6 +100,39 @@ namespace MyTrax.Tests
             Assert.Null(MapWaypoints.Load("favorites.xml")["b"]);
             host.Execute("back");
             Assert.IsType<MainPanorama>(host.Page);
+        }
+
+        [Fact]
+        public void TwoSelectedFavouritesAreEMailedFromTheStartPagesMenu()
+        {
+            AddFavorites("Spring", "Hut");
+            Home();
+            host.Execute("menu 0");
+            Assert.IsType<PageFavorites>(host.Page);
+            host.Execute("menu 3");
+            SelectFavorite("Spring");
+            SelectFavorite("Hut");
+            host.Execute("menu 1");
+            string body = ((EmailComposeTask)PhoneTask.Shown.Last()).Body;
+            Assert.Contains("Spring", body);
+            Assert.Contains("Hut", body);
+            Assert.Equal(2, body.Split("http://www.openstreetmap.org/?mlat=49.4&mlon=8.7&").Length - 1);
+        }
+
+        [Fact]
+        public void MyPositionIsSentAsSmsFromTheStartPagesMenuAfterAQuestionWhileTheSignalIsBad()
+        {
+            Home();
+            App.IsGPSSignalStable = false;
+            host.Execute("answer cancel");
+            host.Execute("menu 1");
+            Assert.IsType<MainPanorama>(host.Page);
+            Assert.StartsWith("GPS-Signal bad", MessageBox.Shown.Last());
+
+            host.Execute("gps 49.4135 8.7100");
+            host.Execute("menu 1");
+            host.Execute("tap AsSms");
+            Assert.Contains("http://www.openstreetmap.org/?mlat=49.4135&mlon=8.71&", ((SmsComposeTask)PhoneTask.Shown.Last()).Body);
         }
 
         [Fact]

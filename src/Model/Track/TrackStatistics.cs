@@ -256,10 +256,11 @@ namespace MyTrax.Model.Track
                     }
 
                     BoundingBox.Expand(point.Position);
+                    last_join_p2 = point;
 
-                    // This check comes after the sums and the bounding box, so the point at
-                    // max_point_index is counted in them. It gets no
-                    // DistancesFromStartForEachPoint entry and does not become last_join_p2.
+                    // This check comes after the sums, the bounding box and last_join_p2, so the
+                    // point at max_point_index is counted in them and ends Duration. It gets no
+                    // DistancesFromStartForEachPoint entry.
                     if ((max_point_index >= 0) && ((point_index) >= max_point_index))
                         break;
 
@@ -268,7 +269,6 @@ namespace MyTrax.Model.Track
                     // Cumulative ground distance in metres up to this point. The first point gets
                     // 0.
                     DistancesFromStartForEachPoint.Add(LengthGround);
-                    last_join_p2 = point;
                 }
                 if ((max_point_index >= 0) && ((point_index) >= max_point_index))
                     break;
