@@ -511,6 +511,38 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void TheDatabasePageCountsAndDeletesTheStoredCachePictures()
+        {
+            Paid(() =>
+            {
+                string text(string name) => ((System.Windows.Controls.TextBlock)host.Find(name)).Text;
+                // A lite cache as the lists give it: its details load with its picture, which the page stores.
+                App.CurrentWaypointForDetail = new GeocacheWayPoint { Code = "GC1HDB1", Name = "GC1HDB1", IsLite = true };
+                host.Open("/Pages/PageDetailGeocache2.xaml");
+                host.Execute("tap btnDetails");
+                host.Run(1.5);
+                host.Open("/MainPanorama.xaml");
+                host.Execute("tap GCDB");
+                try
+                {
+                    Assert.Equal("1 (0.0MB)", text("txtPicturesCountOverall"));
+                    Assert.Equal("0 (0.0MB)", text("txtPicturesCountOlder30"));
+                    host.Execute("answer ok");
+                    host.Execute("tap btnDelOverall");
+                    Assert.Equal("0 (0.0MB)", text("txtPicturesCountOverall"));
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                        Assert.Empty(store.GetFileNames("gc_images\\GC1HDB1\\*"));
+                }
+                finally
+                {
+                    host.Execute("back");
+                    host.Execute("back");
+                    host.Execute("back");
+                }
+            });
+        }
+
+        [Fact]
         public void TheHelpersPageListsTheOnlineLinksAndDownloadsTheOfflineTables()
         {
             Paid(() =>
@@ -522,6 +554,15 @@ namespace MyTrax.Tests
                     Assert.NotEmpty((System.Collections.IEnumerable)((System.Windows.FrameworkElement)host.Find("OnlineListBox")).DataContext);
                     Assert.Equal(new[] { "maps", "tracks", "geocaching" }, App.OfflineHelpers.Select(h => h.ID));
                     Assert.Equal(3, MyTrax.Model.Helpers.LoadLocal("offline_helpers.xml").Count);
+
+                    // Stored as <tree>\<file>, opened as <tree>/<file>.
+                    host.Execute("select Pivot 1");
+                    host.Execute("select OfflineListBox 0");
+                    host.Execute("select OfflineListBox 0");
+                    Assert.IsType<MyTrax.Pages.PageHelperOffline>(host.Page);
+                    Assert.Equal(App.OfflineHelpers[0].Title, ((System.Windows.Controls.TextBlock)host.Find("Title")).Text);
+                    host.Execute("back");
+                    host.Execute("back");
                 }
                 finally
                 {

@@ -103,10 +103,13 @@ namespace MyTrax.Tests
             var area = new MapTileCollector { MapCode = "MQOSM", Zoom = 13, ZoomTo = 13, Name = "to refresh" };
             area.BoundingBox.Set(49.45, 49.46, 8.65, 8.66);
             App.DownloadedMaps.Add(area);
-            string stale = "mqosm\\" + area.GetTiles()[0] + ".jpg";
+            string tile = area.GetTiles()[0].ToString(), stale = "mqosm\\" + tile + ".jpg";
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (var s = store.CreateFile(stale))
-                s.WriteByte(1);
+            {
+                store.CreateDirectory("mqosm\\" + tile.Remove(tile.LastIndexOf('\\')));
+                using (var s = store.CreateFile(stale))
+                    s.WriteByte(1);
+            }
             try
             {
                 host.Open("/Pages/PageMapInfo2.xaml?MapCode=MQOSM");
@@ -128,6 +131,25 @@ namespace MyTrax.Tests
                 App.DownloadedMaps.Clear();
                 App.DownloadedMaps.Save();
             }
+        }
+
+        [Fact]
+        public void ClearingTheCacheOfAMapDeletesItsTiles()
+        {
+            string[] tiles = { "ocm\\14\\8589\\5608.png", "ocm\\15\\17178\\11216.png" };
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                foreach (string tile in tiles)
+                {
+                    store.CreateDirectory(Path.GetDirectoryName(tile.Replace('\\', '/')));
+                    store.CreateFile(tile).Dispose();
+                }
+            host.Open("/Pages/PageMapInfo2.xaml?MapCode=OCM");
+            host.Execute("select Pivot 2");
+            ((Button)((Microsoft.Phone.Controls.PivotItem)((Microsoft.Phone.Controls.Pivot)host.Find("Pivot")).Items[2]).Content).PerformClick();
+            host.Run(1);
+            Assert.EndsWith(string.Format(AppResources.String_Tiles_Deleted, 2), System.Windows.MessageBox.Shown.Last());
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                Assert.DoesNotContain(tiles, store.FileExists);
         }
 
         [Fact]

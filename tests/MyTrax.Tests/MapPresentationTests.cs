@@ -14,8 +14,11 @@ namespace MyTrax.Tests
         public void ImportedGemfFileServesItsTiles()
         {
             using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
-            using (Stream s = isf.CreateFile("map\\test.gemf"))
-                s.Write(GemfFile.Write(new[] { 2, 0, 3, 0, 3 }, new[] { 3, 2, 4, 5, 6 }));
+            {
+                isf.CreateDirectory("map");
+                using (Stream s = isf.CreateFile("map\\test.gemf"))
+                    s.Write(GemfFile.Write(new[] { 2, 0, 3, 0, 3 }, new[] { 3, 2, 4, 5, 6 }));
+            }
             App.ImportedMaps = new MapTileCollection { SaveFile = "imported_maps_test.xml" };
             App.MapSources = new MapSources();
 

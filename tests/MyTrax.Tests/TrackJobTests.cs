@@ -248,6 +248,7 @@ namespace MyTrax.Tests
             host.Execute("tap Box1");
             host.Execute("appbar 0");
             host.Execute("back");
+            Assert.IsType<MyTrax.Pages.PageTrackManager>(host.Page);
             App.TrackingManager.LoadIndex();
             Track reloaded = App.TrackingManager.Tracks[track.FileName];
             Assert.Equal("after rename", reloaded.Name);

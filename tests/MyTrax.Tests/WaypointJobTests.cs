@@ -298,7 +298,7 @@ namespace MyTrax.Tests
         }
 
         [Fact]
-        public void PoisOfAnAreaLoadWithTheirDetails()
+        public void PoisOfAnAreaLoadAndOneBecomesAFavouriteFromItsDetailPage()
         {
             POIManager pois = App.POIManager;
             pois.Update(Heidelberg(), true);
@@ -307,9 +307,13 @@ namespace MyTrax.Tests
             Assert.DoesNotContain(pois, p => p.Name == "Aussicht Karlshöhe");
             Assert.Equal("restaurant", ((POIWaypoint)pois["Schlossweinstube"]).Amenity.Name);
 
-            pois.LoadDetails((POIWaypoint)pois["Schlossweinstube"]);
+            // As the map's preview opens it; the page opens the icon the manager stored as mapicons\<icon> as mapicons/<icon>.
+            App.CurrentWaypointForDetail = pois["Schlossweinstube"];
+            host.Open("/Pages/PageDetailPOI.xaml");
             host.Run(1);
             Assert.Equal("+49 6221 000000", pois.CurrentPOI.Tags["phone"]);
+            host.Execute("appbar 0");
+            Assert.IsType<POIWaypoint>(App.MapWaypointFavorites["Schlossweinstube"]);
         }
 
         [Fact]
@@ -335,6 +339,12 @@ namespace MyTrax.Tests
             host.Open("/Pages/PageDetailPanoramio.xaml");
             host.Execute("appbar 0");
             Assert.Equal("501", ((PanoramioWayPoint)App.MapWaypointFavorites["Castle from the old bridge"]).UserId);
+
+            // The owner's page: the collapsed browser is loaded once the link shows it, then it navigates.
+            host.Execute("tap PictureDetailLink");
+            host.Run(1);
+            Assert.Equal("http://www.panoramio.com/user/501", ((Microsoft.Phone.Controls.WebBrowser)host.Find("PictureWebBrowser")).Source.ToString());
+            Assert.False(((Microsoft.Phone.Controls.PerformanceProgressBar)host.Find("PerformanceProgressBar")).IsIndeterminate);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for the phone SDK's page, Pivot, Panorama and WebBrowser: they hold what the code and XAML set;
-// the WebBrowser loads a page through the default proxy and raises ScriptNotify for each window.external.notify('…') in it.
+// the WebBrowser loads a page through the default proxy and raises ScriptNotify for each window.external.notify('…') in it;
+// a collapsed one gets Loaded when it is first shown.
 using System;
 using System.ComponentModel;
 using System.Net.Http;
@@ -63,6 +64,22 @@ namespace Microsoft.Phone.Controls
 		public event LoadCompletedEventHandler LoadCompleted;
 		public event EventHandler<NotifyEventArgs> ScriptNotify;
 		public event NavigationFailedEventHandler NavigationFailed;
+
+		bool loadPending;
+
+		// As on the phone, a collapsed browser gets Loaded once it is shown in a loaded page, not before.
+		internal override void RaiseLoaded()
+		{
+			loadPending = Visibility == System.Windows.Visibility.Collapsed;
+			if (!loadPending)
+				base.RaiseLoaded();
+		}
+
+		internal override void VisibilityChanged()
+		{
+			if (loadPending && IsLoaded)
+				RaiseLoaded();
+		}
 
 		public async void Navigate(Uri uri)
 		{

@@ -36,7 +36,9 @@ namespace Microsoft.Phone.Controls
 		{
 			if (backStack.Count == 0)
 				throw new InvalidOperationException("No entry in the back stack");
-			Dispatcher.BeginInvoke(() => { if (backStack.Count > 0) Go(backStack[backStack.Count - 1].Source, NavigationMode.Back, backStack[backStack.Count - 1].Content); });
+			// To the entry on top when asked, once: a GoBack asked for while the back key is handled makes one step with it.
+			JournalEntry entry = backStack[backStack.Count - 1];
+			Dispatcher.BeginInvoke(() => { if (backStack.Count > 0 && backStack[backStack.Count - 1] == entry) Go(entry.Source, NavigationMode.Back, entry.Content); });
 		}
 
 		public JournalEntry RemoveBackEntry()

@@ -43,7 +43,16 @@ namespace System.Windows
 
 	public class UIElement : DependencyObject
 	{
-		public Visibility Visibility { get; set; }
+		Visibility visibility;
+
+		public Visibility Visibility
+		{
+			get { return visibility; }
+			set { visibility = value; VisibilityChanged(); }
+		}
+
+		internal virtual void VisibilityChanged() { }
+
 		public double Opacity { get; set; } = 1;
 		public Transform RenderTransform { get; set; }
 		public Point RenderTransformOrigin { get; set; }
@@ -150,13 +159,15 @@ namespace System.Windows
 		{
 			IsLoaded = loaded;
 			if (loaded)
-				Loaded?.Invoke(this, new RoutedEventArgs());
+				RaiseLoaded();
 			else
 				Unloaded?.Invoke(this, new RoutedEventArgs());
 			foreach (FrameworkElement child in LogicalChildren.ToArray())
 				if (child.IsLoaded != loaded)
 					child.SetLoaded(loaded);
 		}
+
+		internal virtual void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
 
 		internal void SetBinding(PropertyInfo property, Binding binding)
 		{

@@ -18,18 +18,15 @@ namespace Windows.Storage
 
 	public sealed class StorageFolder : IStorageFolder
 	{
-		internal StorageFolder(string path, bool nested = false) { FullPath = path; this.nested = nested; }
-
-		readonly bool nested;
+		internal StorageFolder(string path) { FullPath = path; }
 
 		internal string FullPath { get; }
 
-		// Below the local folder, names join with '\\' as the app's isolated-store paths do ("gpx\\a.gpx"), so both name one file.
-		internal string Child(string name) => nested ? FullPath + "\\" + name : Path.Combine(FullPath, name);
+		internal string Child(string name) => Path.Combine(FullPath, name);
 
 		public Task<StorageFolder> CreateFolderAsync(string desiredName, CreationCollisionOption options)
 		{
-			return Task.FromResult(new StorageFolder(Directory.CreateDirectory(Child(desiredName)).FullName, true));
+			return Task.FromResult(new StorageFolder(Directory.CreateDirectory(Child(desiredName)).FullName));
 		}
 	}
 
