@@ -417,6 +417,7 @@ namespace MyTrax.Pages
             if (mNeedsCalibration)
             {
                 mNeedsCalibration = false;
+                NavigationService.Navigate(new Uri("/Pages/PageCalibrate.xaml", UriKind.Relative));
             }
         }
 

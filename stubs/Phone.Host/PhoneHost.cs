@@ -129,7 +129,10 @@ namespace MyTrax.Host
                     });
                     break;
                 case "compass":
-                    Compass.Report(double.Parse(part[1], c), 5);
+                    Compass.Report(double.Parse(part[1], c), part.Length > 2 ? double.Parse(part[2], c) : 5);
+                    break;
+                case "calibrate":
+                    Compass.NeedsCalibration();
                     break;
                 case "answer":
                     MessageBox.Answers.Enqueue(part[1] == "cancel" ? MessageBoxResult.Cancel : MessageBoxResult.OK);

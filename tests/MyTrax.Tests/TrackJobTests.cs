@@ -371,6 +371,21 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void TheCompassAsksForCalibrationAndTheCalibrationPageShowsTheAccuracy()
+        {
+            host.Open("/Pages/PageMonitor.xaml");
+            host.Execute("calibrate");
+            Assert.Equal("PageCalibrate", host.Page.GetType().Name);
+            // The monitor page stopped the compass when it was left: these readings leave its heading average alone.
+            host.Execute("compass 90 12");
+            Assert.Contains("TextAccuracyValue Text=\"12°\"", host.Execute("screen"));
+            host.Execute("compass 90 25");
+            Assert.Contains("TextAccuracyValue Text=\"25°\"", host.Execute("screen"));
+            host.Execute("appbar 0");
+            Assert.Equal("PageMonitor", host.Page.GetType().Name);
+        }
+
+        [Fact]
         public void GoOpensTheMapWhichOffersToCancelTheReachedTargetAndCenterMapCentresIt()
         {
             var favorite = new MapWaypoint { Name = "map target", Position = new PointD(8.52, 49.52) };

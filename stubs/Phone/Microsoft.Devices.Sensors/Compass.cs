@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Devices.Sensors.Compass: the host feeds readings (Report).
+// Stand-in for Microsoft.Devices.Sensors.Compass: the host feeds readings (Report) and asks for calibration (NeedsCalibration).
 using System;
 
 namespace Microsoft.Devices.Sensors
@@ -36,6 +36,13 @@ namespace Microsoft.Devices.Sensors
 				c.IsDataValid = true;
 				if (c.started) c.CurrentValueChanged?.Invoke(c, new SensorReadingEventArgs<CompassReading> { SensorReading = reading });
 			}
+		}
+
+		/// <summary>Host: the compass needs calibrating; the started ones raise Calibrate.</summary>
+		public static void NeedsCalibration()
+		{
+			foreach (var c in StandIn.Instances<Compass>.Live())
+				if (c.started) c.Calibrate?.Invoke(c, new CalibrationEventArgs());
 		}
 	}
 
