@@ -23,7 +23,7 @@ namespace MyTrax.Host
                     shown = "error: " + e.Message;
                 }
                 Console.Write(shown.Length > 0 && !shown.EndsWith("\n") ? shown + "\n" : shown);
-                if (shown == "quit" || shown == "closed")
+                if (shown.StartsWith("quit") || shown.StartsWith("closed"))
                 {
                     return;
                 }

@@ -105,6 +105,8 @@ namespace MyTrax.Services
             hosts["open.mapquestapi.com"] = Web.MapQuest;
             hosts["www.yournavigation.org"] = Web.Yours;
             hosts["img.geocaching.com"] = Live.Image;
+            hosts["www.dropbox.com"] = r => r.Path == "/1/oauth/authorize"
+                ? Reply.Text("<html><body><p>Allow the app to reach the files of this account?</p></body></html>", "text/html; charset=utf-8") : Reply.NotFound();
             // Tile hosts are the hosts of the map sources' URL templates ({0}, {s}, ... stand for the server part).
             foreach (XElement map in XDocument.Load(Path.Combine(DataFolder, "online_settings.xml")).Root.Element("maps").Elements("map"))
             {

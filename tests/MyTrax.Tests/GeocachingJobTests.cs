@@ -117,7 +117,7 @@ namespace MyTrax.Tests
             });
         }
 
-        // From the profile tile through the login page, the user filling in the sign-in form (its GET submit is what the browser loads).
+        // From the profile tile through the login page, the user filling in and sending the sign-in form.
         void SignIn(string user, string password)
         {
             App.GCLiveSettings.AccessToken = App.GCLiveSettings.UserName = App.GCLiveSettings.ConnectionString = "";
@@ -125,8 +125,7 @@ namespace MyTrax.Tests
             host.Execute("tap Profil");
             var browser = (WebBrowser)host.Find("webBrowser");
             Assert.Equal("http://belteto.example/gc_oauth.php", browser.Source.ToString());
-            browser.Navigate(new Uri(browser.Source + "?user=" + user + "&password=" + password));
-            host.Run(1.5);
+            host.Execute("submit webBrowser user=" + user + " password=" + password);
             Assert.IsType<MainPanorama>(host.Page);
             host.Execute("back");
         }

@@ -3,9 +3,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Navigation;
-using Coding4Fun.Phone.Controls;
 using Microsoft.Phone.Shell;
 using MyTrax.Host;
 using Xunit;
@@ -38,6 +35,11 @@ namespace MyTrax.Tests
             return dir;
         }
 
+        // The host's Dropbox and SkyDrive accounts are folders of the data folder.
+        static string Dropbox(string file) => Path.Combine(DropNet.DropNetClient.Folder, file);
+
+        static string SkyDrive(string file) => Path.Combine(Microsoft.Live.LiveConnectClient.Folder, file);
+
         // Back to the start page, as the other tests expect the app.
         void Home()
         {
@@ -58,16 +60,6 @@ namespace MyTrax.Tests
         {
             Home();
         }
-
-        // The user signs in on the authorize page the browser shows.
-        void DropboxSignIn()
-        {
-            ((UIElement)host.Find("DropboxBrowser")).RaiseEvent("LoadCompleted",
-                new NavigationEventArgs(null, new Uri("http://127.0.0.1/1/oauth/authorize"), NavigationMode.New));
-            host.Run(0.3);
-        }
-
-        static bool Shown(string text) => MessageBox.Shown.Any(s => s.Contains(text));
 
         static void DeleteTrack(string name)
         {
@@ -114,8 +106,7 @@ namespace MyTrax.Tests
         [Fact]
         public void TracksOfAZipAreImportedFromDropboxIntoTheTrackManager()
         {
-            DropNet.DropNetClient.Folder = TempFolder();
-            using (var zip = System.IO.Compression.ZipFile.Open(Path.Combine(DropNet.DropNetClient.Folder, "rides.zip"), System.IO.Compression.ZipArchiveMode.Create))
+            using (var zip = System.IO.Compression.ZipFile.Open(Dropbox("rides.zip"), System.IO.Compression.ZipArchiveMode.Create))
             using (var gpx = new StreamWriter(zip.CreateEntry("ride.gpx").Open()))
                 gpx.Write(TrackGpx("Dropbox ride"));
             long downloads = App.DownloadCounter;
@@ -126,7 +117,6 @@ namespace MyTrax.Tests
                 Assert.Equal("PageSelectImport2", host.Page.GetType().Name);
                 host.Execute("tap PanelDropbox");
                 Assert.Equal("PageDropbox2", host.Page.GetType().Name);
-                DropboxSignIn();
                 host.Execute("select DropboxListBox 0");
                 host.Execute("appbar 0");
                 Assert.NotNull(App.TrackingManager.Tracks.GetByName("Dropbox ride"));
@@ -138,14 +128,14 @@ namespace MyTrax.Tests
                 App.DownloadCounter = downloads;
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                     store.DeleteFile("dropbox_user.xml");
-                DropNet.DropNetClient.Folder = null;
+                File.Delete(Dropbox("rides.zip"));
             }
         }
 
         [Fact]
         public void AWaypointFileFromSkyDriveGoesToTheLocalFilesAndTheTrialLimitStopsFurtherDownloads()
         {
-            Microsoft.Live.LiveConnectClient.Folder = TempFolder(("caches.gpx", Gpx("<wpt lat=\"49.4\" lon=\"8.7\"><name>C1</name></wpt>")));
+            File.WriteAllText(SkyDrive("caches.gpx"), Gpx("<wpt lat=\"49.4\" lon=\"8.7\"><name>C1</name></wpt>"));
             long downloads = App.DownloadCounter;
             try
             {
@@ -161,16 +151,15 @@ namespace MyTrax.Tests
 
                 RemoveLocalFile("caches.gpx");
                 App.DownloadCounter = App.MaxTrialDownloads + 1;
-                host.Execute("appbar 0");
+                Assert.Contains(AppResources.String_Trial_downloads, host.Execute("appbar 0"));
                 Assert.Null(App.DropboxLocalFiles["caches.gpx"]);
-                Assert.True(Shown(AppResources.String_Trial_downloads));
             }
             finally
             {
                 RemoveLocalFile("caches.gpx");
                 App.DownloadCounter = downloads;
                 App.SkydriveSession = null;
-                Microsoft.Live.LiveConnectClient.Folder = null;
+                File.Delete(SkyDrive("caches.gpx"));
             }
         }
 
@@ -178,7 +167,6 @@ namespace MyTrax.Tests
         public void ATrackIsExportedToSkyDriveAndMarkedUploaded()
         {
             string dir = TempFolder(("export.gpx", TrackGpx("Export walk")));
-            Microsoft.Live.LiveConnectClient.Folder = TempFolder();
             try
             {
                 host.Execute("open " + Path.Combine(dir, "export.gpx"));
@@ -188,11 +176,10 @@ namespace MyTrax.Tests
                 host.Execute("menu 1");
                 host.Execute("tap PanelSkydrive");
                 Assert.Equal("PageSkyDrive", host.Page.GetType().Name);
-                host.Execute("appbar 1");
-                InputPrompt.Showing.Answer("walk_out", PopUpResult.Ok);
-                host.Run(0.5);
+                Assert.Contains("prompt: " + AppResources.String_Filename_for_export, host.Execute("appbar 1"));
+                host.Execute("prompt walk_out");
 
-                string uploaded = File.ReadAllText(Path.Combine(Microsoft.Live.LiveConnectClient.Folder, "walk_out.gpx"));
+                string uploaded = File.ReadAllText(SkyDrive("walk_out.gpx"));
                 Assert.Contains("Export walk", uploaded);
                 host.Execute("back");
                 Assert.Equal("PageTrackManager", host.Page.GetType().Name);
@@ -202,14 +189,13 @@ namespace MyTrax.Tests
             {
                 DeleteTrack("Export walk");
                 App.SkydriveSession = null;
-                Microsoft.Live.LiveConnectClient.Folder = null;
+                File.Delete(SkyDrive("walk_out.gpx"));
             }
         }
 
         [Fact]
         public void AFavoriteIsExportedAsGpxToDropbox()
         {
-            DropNet.DropNetClient.Folder = TempFolder();
             var wp = new Model.WayPoint.MapWaypoint(App.WayPointTypes.GetType("flag_green", true)) { Name = "Export spot" };
             wp.Position.Set(8.7, 49.4, false);
             App.MapWaypointFavorites.Add(wp);
@@ -219,12 +205,10 @@ namespace MyTrax.Tests
                 host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(wp));
                 host.Execute("menu " + (App.IsGeocachingVersion ? 3 : 2));
                 host.Execute("tap PanelDropbox");
-                DropboxSignIn();
                 host.Execute("appbar 1");
-                InputPrompt.Showing.Answer("spots", PopUpResult.Ok);
-                host.Run(0.3);
+                host.Execute("prompt spots");
 
-                string gpx = File.ReadAllText(Path.Combine(DropNet.DropNetClient.Folder, "spots.gpx"));
+                string gpx = File.ReadAllText(Dropbox("spots.gpx"));
                 Assert.Contains("Export spot", gpx);
                 Assert.Contains("lat=\"49.4", gpx);
                 Assert.True(App.UploadSuccessful);
@@ -234,7 +218,7 @@ namespace MyTrax.Tests
                 App.MapWaypointFavorites.Remove(wp);
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                     store.DeleteFile("dropbox_user.xml");
-                DropNet.DropNetClient.Folder = null;
+                File.Delete(Dropbox("spots.gpx"));
             }
         }
 
@@ -303,9 +287,8 @@ namespace MyTrax.Tests
         {
             host.Open("/Pages/PageInfo.xaml");
             host.Execute("menu 1");
-            InputPrompt.Showing.Answer("X12345", PopUpResult.Ok);
-            host.Run(1);
-            Assert.True(Shown(AppResources.String_Voucher_Expired));
+            // The service's answer comes a moment after the code is sent.
+            Assert.Contains("message: " + AppResources.String_Info + ": " + AppResources.String_Voucher_Expired, host.Execute("prompt X12345") + host.Execute("wait 1"));
             Assert.True(App.IsTrialMode);
             Assert.Equal("", App.MapOptions.VoucherFull);
         }
@@ -313,24 +296,19 @@ namespace MyTrax.Tests
         [Fact]
         public void AnAddOnIsRefusedInTrialAndAPaidPurchaseIsKeptInTheStoreFile()
         {
-            Button buy = null;
-            host.Open("/Pages/PageInfo.xaml");
             bool outdoor = App.IsOutdoorVersion;
             try
             {
                 App.IsOutdoorVersion = false;
-                buy = ((StackPanel)host.Find("BuyOutdoor")).Children.OfType<Button>().First();
-                buy.PerformClick();
-                host.Run(0.3);
-                Assert.True(Shown(AppResources.String_No_InApp_for_Trial));
+                host.Open("/Pages/PageInfo.xaml");
+                Assert.Contains(AppResources.String_No_InApp_for_Trial, host.Execute("tap buy outdoor"));
                 Assert.False(App.IsOutdoorVersion);
 
                 Microsoft.Phone.Marketplace.LicenseInformation.Trial = false;
                 Windows.ApplicationModel.Store.CurrentApp.AddProduct("ADD_OUTDOOR_TO_GC", "outdoor-1");
                 Windows.ApplicationModel.Store.CurrentApp.PurchasesSucceed = true;
                 App.IsTrialMode = false;
-                buy.PerformClick();
-                host.Run(0.5);
+                host.Execute("tap buy outdoor");
                 Assert.True(App.IsOutdoorVersion);
                 var stored = new StoreManager();
                 Assert.True(stored.LoadLocal());
@@ -407,8 +385,7 @@ namespace MyTrax.Tests
                 Home();
                 App.MapOptions.QuestionOnExitApp = true;
                 host.Execute("answer cancel");
-                Assert.Equal("", host.Execute("back"));
-                Assert.True(Shown(AppResources.String_Question_Exit_App));
+                Assert.Equal("message: " + AppResources.String_Question + ": " + AppResources.String_Question_Exit_App + "\n", host.Execute("back"));
                 Assert.Equal("MainPanorama", host.Page.GetType().Name);
             }
             finally

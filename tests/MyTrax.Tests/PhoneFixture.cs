@@ -16,8 +16,10 @@ namespace MyTrax.Tests
         {
             string data = Directory.CreateTempSubdirectory("mytrax-").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
-            // An SD card with the folder the app lists maps from.
+            // An SD card with the folder the app lists maps from, and the Dropbox and SkyDrive accounts.
             Directory.CreateDirectory(Path.Combine(data, "SDCard", "map"));
+            Directory.CreateDirectory(Path.Combine(data, "Dropbox"));
+            Directory.CreateDirectory(Path.Combine(data, "SkyDrive"));
         }
 
         public PhoneHost Host { get; } = PhoneHost.Start();

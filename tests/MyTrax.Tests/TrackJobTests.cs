@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls.Primitives;
 using Microsoft.Phone.Shell;
 using MyTrax.Host;
 using MyTrax.Model;
@@ -59,16 +58,6 @@ namespace MyTrax.Tests
         {
             ((ApplicationBar)host.Page.ApplicationBar).Buttons.Cast<ApplicationBarIconButton>().First(b => b.IconUri.OriginalString.Contains(icon)).PerformClick();
             host.Run(0.3);
-        }
-
-        void TapIn(string control, string name)
-        {
-            object element = ((FrameworkElement)host.Find(control)).FindName(name);
-            if (element is ButtonBase button)
-                button.PerformClick();
-            else
-                ((UIElement)element).RaiseEvent("Tap", new System.Windows.Input.GestureEventArgs());
-            host.Run(0.5);
         }
 
         void OpenTrackManagerAt(Track track)
@@ -209,7 +198,6 @@ namespace MyTrax.Tests
             App.TrackingManager.SortDescend = false;
             host.Open("/Pages/PageTrackManager.xaml?FirstPageTracks=true");
             host.Execute("appbar 0");
-            ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new System.Windows.Input.ManipulationCompletedEventArgs());
             host.Execute("select SortBy 1");
             Assert.Equal(new[] { "sort short", "sort middle", "sort long" }, App.TrackingManager.Tracks.Where(t => t.Name.StartsWith("sort ")).Select(t => t.Name));
 
@@ -268,7 +256,7 @@ namespace MyTrax.Tests
             OpenTrackManagerAt(track);
             host.Execute("appbar 1");
             AppBar("edit");
-            TapIn("TrackEditMenu", "SPReduce");
+            host.Execute("tap TrackEditMenu.SPReduce");
             host.Execute("answer ok");
             host.Execute("back");
             Assert.Equal(2, App.TrackingManager.Tracks[track.FileName].GetPointsCount());
@@ -282,9 +270,9 @@ namespace MyTrax.Tests
             OpenTrackManagerAt(App.TrackingManager.Tracks.GetByName("two ways"));
             host.Execute("appbar 1");
             AppBar("edit");
-            TapIn("TrackEditMenu", "SPDuplicate");
+            host.Execute("tap TrackEditMenu.SPDuplicate");
             AppBar("edit");
-            TapIn("TrackEditMenu", "SPReverse");
+            host.Execute("tap TrackEditMenu.SPReverse");
             host.Execute("back");
             Track source = new Track { FileName = App.TrackingManager.Tracks.GetByName("two ways").FileName };
             Track copy = new Track { FileName = App.TrackingManager.Tracks.GetByName("two ways2").FileName };
@@ -352,7 +340,7 @@ namespace MyTrax.Tests
             host.Open("/Pages/PageWaypoints2.xaml");
             host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
             host.Execute("appbar 3");
-            TapIn("GoMenu", "ButtonCompass");
+            host.Execute("tap GoMenu.ButtonCompass");
             Assert.Equal("PageMonitor", host.Page.GetType().Name);
             Assert.Equal("compass target", App.MapProjection.View.TargetWayPoint.Name);
             int vibrations = Microsoft.Devices.VibrateController.Default.Started.Count;
@@ -362,7 +350,7 @@ namespace MyTrax.Tests
             Assert.EndsWith("m", ((System.Windows.Controls.TextBlock)host.Find("TextDistanceValue")).Text);
             Assert.True(Microsoft.Devices.VibrateController.Default.Started.Count > vibrations);
             host.Execute("answer ok");
-            ((UIElement)((FrameworkElement)host.Find("Info5")).Parent).RaiseEvent("Tap", new System.Windows.Input.GestureEventArgs());
+            host.Execute("tap Info5");
             Assert.Equal(0, App.MapProjection.View.TripCounter);
             host.Execute("answer ok");
             AppBar("nogo");
@@ -394,7 +382,7 @@ namespace MyTrax.Tests
             host.Open("/Pages/PageWaypoints2.xaml");
             host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
             host.Execute("appbar 3");
-            TapIn("GoMenu", "ButtonGo");
+            host.Execute("tap GoMenu.ButtonGo");
             Assert.StartsWith("PageMap", host.Page.GetType().Name);
             Assert.Equal("map target", App.MapProjection.View.TargetWayPoint.Name);
             App.MapOptions.ShowTargetReachedMessage = true;
@@ -408,42 +396,50 @@ namespace MyTrax.Tests
             host.Open("/Pages/PageWaypoints2.xaml");
             host.Execute("select FavListBox " + App.MapWaypointFavorites.IndexOf(favorite));
             host.Execute("appbar 3");
-            TapIn("GoMenu", "ButtonCenter");
+            host.Execute("tap GoMenu.ButtonCenter");
             Assert.Equal(49.52, App.MapProjection.View.MapWorldCenterPosition.Latitude, 6);
             Assert.False(App.MapProjection.View.ObserverCenterMap);
             App.MapProjection.View.ObserverCenterMap = true;
             App.MapWaypointFavorites.Remove(favorite);
         }
 
-        void TapMap(double x, double y)
-        {
-            var map = (UIElement)host.Find("HereMap");
-            map.RaiseEvent("MouseLeftButtonDown", new System.Windows.Input.MouseButtonEventArgs { Position = new Point(x, y) });
-            map.RaiseEvent("MouseLeftButtonUp", new System.Windows.Input.MouseButtonEventArgs { Position = new Point(x, y) });
-            host.Run(1);
-        }
-
         [Fact]
         public void ANewTrackDrawnOnTheMapIsSavedAndShown()
         {
-            int before = App.TrackingManager.Tracks.Count;
+            int before = App.TrackingManager.Tracks.Count, zoom = App.MapProjection.View.Zoom;
             host.Open("/Pages/PageMap3.xaml");
-            TapMap(240, 300);
-            var info = (FrameworkElement)host.Find("MapPositionInfoButtons");
-            ((ButtonBase)((System.Windows.Controls.Canvas)info.FindName("CanvasButtonTrack")).Children[0]).PerformClick();
-            host.Run(0.5);
+            // The track's points show on the map from zoom 16 on.
+            while (App.MapProjection.View.Zoom < 16)
+                host.Execute("tap ButtonZoomIn");
+            host.Execute("tap HereMap 240 300");
+            host.Execute("wait 0.5");
+            host.Execute("tap MapPositionInfo.ButtonInfo");
+            host.Execute("tap MapPositionInfoButtons.ButtonTrack_Click");
             Assert.True(App.TrackingManager.IsEditMode);
-            TapMap(300, 200);
-            TapMap(350, 150);
+            host.Execute("tap HereMap 300 200");
+            host.Execute("tap HereMap 350 150");
+            int points = App.TrackingManager.EditTrack.GetPointsCount();
+            // Back ends adding; the point at 300,200 is moved 50 px down, the one at 350,150 deleted.
+            host.Execute("back");
+            host.Execute("tap HereMap 300 200");
+            host.Execute("tap TrackPointEditButtons.ButtonMove");
+            host.Execute("drag TrackMoveInfoIcon 0 0 0 50");
+            host.Execute("appbar 0");
+            host.Execute("tap HereMap 350 150");
+            host.Execute("tap TrackPointEditButtons.ButtonDelete_Click");
+            System.Device.Location.GeoCoordinate moved = ((Microsoft.Phone.Maps.Controls.Map)host.Find("HereMap")).ConvertViewportPointToGeoCoordinate(new Point(300, 250));
             host.Execute("answer ok");
-            AppBar("check");
+            Assert.Contains(AppResources.String_Save_Track, host.Execute("appbar 0"));
             Assert.False(App.TrackingManager.IsEditMode);
             Assert.Equal(before + 1, App.TrackingManager.Tracks.Count);
             Track drawn = App.TrackingManager.Tracks.Cast<Track>().Last(t => t.Name.StartsWith(AppResources.String_MyTrack));
-            Assert.Equal(3, drawn.GetPointsCount());
+            Assert.Equal(points - 1, drawn.GetPointsCount());
+            Assert.InRange(GeoMath.DistanceMeters(drawn.GetPoint(points - 2).Position, new PointD(moved.Longitude, moved.Latitude)), 0, 1);
             Assert.True(drawn.IsActive);
             App.TrackingManager.DeactivateTrack(drawn);
             App.TrackingManager.DeleteTrack(drawn, false);
+            while (App.MapProjection.View.Zoom > zoom)
+                host.Execute("tap ButtonZoomOut");
         }
 
         [Fact]
@@ -465,12 +461,12 @@ namespace MyTrax.Tests
             App.CurrentWaypointForDetail = new PanoramioWayPoint { Name = "A", PhotoFile = Photo, Position = new PointD(11.5, 48.1) };
             host.Open("/Pages/PageDetailPanoramio.xaml");
             AppBar("go");
-            TapIn("GoMenu", "ButtonRouteA");
+            host.Execute("tap GoMenu.ButtonRouteA");
             host.Execute("back");
             App.CurrentWaypointForDetail = new PanoramioWayPoint { Name = "B", PhotoFile = Photo, Position = new PointD(11.51, 48.11) };
             host.Open("/Pages/PageDetailPanoramio.xaml");
             AppBar("go");
-            TapIn("GoMenu", "ButtonRouteAB");
+            host.Execute("tap GoMenu.ButtonRouteAB");
             host.Run(2);
             Assert.Equal("PageTrackDetails2", host.Page.GetType().Name);
             Track route = App.RouteManager.ActiveRoute;

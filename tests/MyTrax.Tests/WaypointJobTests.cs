@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
-using System.Windows.Input;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
 using MyTrax.Host;
@@ -83,7 +82,6 @@ namespace MyTrax.Tests
                 Home();
                 host.Execute("tap Waypoints");
                 host.Execute("appbar 1");
-                ((UIElement)host.Find("SortBy")).RaiseEvent("ManipulationCompleted", new ManipulationCompletedEventArgs());
                 host.Execute("select SortBy 1");
             }
             finally
@@ -196,10 +194,8 @@ namespace MyTrax.Tests
             Home();
             host.Execute("tap Map");
             var map = (Microsoft.Phone.Maps.Controls.Map)host.Find("HereMap");
-            var spot = new Point(120, 200);
-            System.Device.Location.GeoCoordinate at = map.ConvertViewportPointToGeoCoordinate(spot);
-            map.RaiseEvent("Hold", new GestureEventArgs { Position = spot });
-            host.Run(0.5);
+            System.Device.Location.GeoCoordinate at = map.ConvertViewportPointToGeoCoordinate(new Point(120, 200));
+            host.Execute("hold HereMap 120 200");
             Assert.IsType<PageAddFavorite>(host.Page);
             host.Execute("type txtName Bench");
             host.Execute("check SetAsTarget");
@@ -222,6 +218,18 @@ namespace MyTrax.Tests
             Assert.IsType<PageAddFavorite>(host.Page);
             Assert.Equal(count, App.MapWaypointFavorites.Count);
             Assert.Contains(MessageBox.Shown, m => m.Contains(AppResources.String_Waypoint_Name_already_exist));
+        }
+
+        [Fact]
+        public void ABadTypedCoordinateIsRefused()
+        {
+            int count = App.MapWaypointFavorites.Count;
+            host.Open("/Pages/PageAddFavorite.xaml?NoTarget=true");
+            host.Execute("type txtName Nowhere");
+            host.Execute("type LatLonCoord.LatitudeDegree 4x");
+            Assert.Contains("unhandled exception", host.Execute("appbar 0"));
+            Assert.IsType<PageAddFavorite>(host.Page);
+            Assert.Equal(count, App.MapWaypointFavorites.Count);
         }
 
         [Fact]
@@ -265,7 +273,7 @@ namespace MyTrax.Tests
         {
             host.Open("/Pages/PageSearch2.xaml?AddressFirstPage=true");
             host.Execute("type AdressSearchTerm heidelberg");
-            ((UIElement)host.Find("AdressSearchTerm")).RaiseEvent("KeyUp", new KeyEventArgs { Key = Key.Enter });
+            host.Execute("key AdressSearchTerm Enter");
             host.Run(1);
             var found = ((System.Collections.Generic.IList<MapWaypoint>)((System.Windows.Controls.ListBox)host.Find("AdressListBox")).ItemsSource).ToList();
             Assert.Equal(new[] { "Handschuhsheim", "Heidelberg" }, found.Select(w => w.Name).OrderBy(n => n));

@@ -27,7 +27,7 @@ namespace DropNet
 
 		public void GetTokenAsync(Action<UserLogin> success, Action<DropboxException> failure) => Run(Login, success, failure);
 
-		public string BuildAuthorizeUrl() => "http://127.0.0.1/1/oauth/authorize?oauth_token=" + token;
+		public string BuildAuthorizeUrl() => "http://www.dropbox.com/1/oauth/authorize?oauth_token=" + token;
 
 		public void GetAccessTokenAsync(Action<UserLogin> success, Action<DropboxException> failure) => Run(Login, success, failure);
 

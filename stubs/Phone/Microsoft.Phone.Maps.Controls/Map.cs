@@ -1,5 +1,6 @@
 // Stands in for the phone's map control: it holds what the code sets (center, zoom, modes, layers, elements) and
-// draws nothing; its view is a plain Web Mercator projection of its size, so points and coordinates convert.
+// draws nothing; its view is a plain Web Mercator projection of its size (the screen's when none is set, as it fills
+// the map pages), so points and coordinates convert, and a finger's drag (ManipulationDelta) pans it.
 using System;
 using System.Collections.ObjectModel;
 using System.Device.Location;
@@ -45,7 +46,15 @@ namespace Microsoft.Phone.Maps.Controls
 		public event EventHandler<MapCenterChangedEventArgs> CenterChanged;
 		public event EventHandler<MapZoomLevelChangedEventArgs> ZoomLevelChanged;
 
+		public Map()
+		{
+			ManipulationDelta += (sender, e) => Center = ConvertViewportPointToGeoCoordinate(
+				new Point(ViewWidth / 2 - e.DeltaManipulation.Translation.X, ViewHeight / 2 - e.DeltaManipulation.Translation.Y));
+		}
+
 		double Scale => 256 * Math.Pow(2, zoomLevel);
+		double ViewWidth => double.IsNaN(Width) ? Application.Current.Host.Content.ActualWidth : Width;
+		double ViewHeight => double.IsNaN(Height) ? Application.Current.Host.Content.ActualHeight : Height;
 
 		static Point World(double lat, double lon)
 		{
@@ -56,13 +65,13 @@ namespace Microsoft.Phone.Maps.Controls
 		public Point ConvertGeoCoordinateToViewportPoint(GeoCoordinate geoCoordinate)
 		{
 			Point p = World(geoCoordinate.Latitude, geoCoordinate.Longitude), c = World(center.Latitude, center.Longitude);
-			return new Point((p.X - c.X) * Scale + ActualWidth / 2, (p.Y - c.Y) * Scale + ActualHeight / 2);
+			return new Point((p.X - c.X) * Scale + ViewWidth / 2, (p.Y - c.Y) * Scale + ViewHeight / 2);
 		}
 
 		public GeoCoordinate ConvertViewportPointToGeoCoordinate(Point viewportPoint)
 		{
 			Point c = World(center.Latitude, center.Longitude);
-			double x = c.X + (viewportPoint.X - ActualWidth / 2) / Scale, y = c.Y + (viewportPoint.Y - ActualHeight / 2) / Scale;
+			double x = c.X + (viewportPoint.X - ViewWidth / 2) / Scale, y = c.Y + (viewportPoint.Y - ViewHeight / 2) / Scale;
 			return new GeoCoordinate(Math.Atan(Math.Sinh(Math.PI * (1 - 2 * y))) * 180 / Math.PI, x * 360 - 180);
 		}
 	}
