@@ -56,8 +56,8 @@ namespace MyTrax.Tests
 
         void AppBar(string icon)
         {
-            ((ApplicationBar)host.Page.ApplicationBar).Buttons.Cast<ApplicationBarIconButton>().First(b => b.IconUri.OriginalString.Contains(icon)).PerformClick();
-            host.Run(0.3);
+            var buttons = ((ApplicationBar)host.Page.ApplicationBar).Buttons.Cast<ApplicationBarIconButton>().ToList();
+            host.Execute("appbar " + buttons.FindIndex(b => b.IconUri.OriginalString.Contains(icon)));
         }
 
         void OpenTrackManagerAt(Track track)
