@@ -154,7 +154,7 @@ namespace MyTrax.Tests
                 }
             host.Open("/Pages/PageMapInfo2.xaml?MapCode=OCM");
             host.Execute("select Pivot 2");
-            ((Button)((Microsoft.Phone.Controls.PivotItem)((Microsoft.Phone.Controls.Pivot)host.Find("Pivot")).Items[2]).Content).PerformClick();
+            host.Execute("tap Clear cache");
             host.Run(1);
             Assert.EndsWith(string.Format(AppResources.String_Tiles_Deleted, 2), System.Windows.MessageBox.Shown.Last());
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
