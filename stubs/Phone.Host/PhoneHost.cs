@@ -132,6 +132,8 @@ namespace MyTrax.Host
                 target.RaiseEvent(name, name.StartsWith("Mouse") ? new MouseButtonEventArgs { Position = at } : new System.Windows.Input.GestureEventArgs { Position = at });
         }
 
+        ApplicationBar Bar() => Page.ApplicationBar is ApplicationBar bar && bar.IsVisible ? bar : throw new InvalidOperationException("no app bar is shown");
+
         string Do(string line)
         {
             string[] part = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -234,10 +236,10 @@ namespace MyTrax.Host
                     Run(1);
                     break;
                 case "appbar":
-                    input = ((ApplicationBar)Page.ApplicationBar).Buttons[int.Parse(part[1], c)].PerformClick;
+                    input = Bar().Buttons[int.Parse(part[1], c)].PerformClick;
                     break;
                 case "menu":
-                    input = ((ApplicationBar)Page.ApplicationBar).MenuItems[int.Parse(part[1], c)].PerformClick;
+                    input = Bar().MenuItems[int.Parse(part[1], c)].PerformClick;
                     break;
                 case "back":
                     if (!Frame.PressBack())
