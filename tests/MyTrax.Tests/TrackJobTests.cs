@@ -326,8 +326,8 @@ namespace MyTrax.Tests
                 track.AddPoint(new PointD(8.6, 49.6 + i * 0.007), 100).Timestamp = new DateTime(2024, 5, 1, 8, 0, 0).AddMinutes(15 * i);
             }
             App.TrackingManager.SaveTrack(track);
-            App.TrackingManager.CurrentTrack = track;
-            host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
+            OpenTrackManagerAt(track);
+            host.Execute("appbar 1");
             host.Execute("tap imgFlagRed");
             host.Execute("tap imgForwSlow");
             host.Execute("tap imgForwSlow");

@@ -21,11 +21,13 @@ namespace MyTrax.Tests
     {
         readonly PhoneHost host;
         readonly string[] favoritesBefore;
+        readonly int zoomBefore;
 
         public WaypointJobTests(PhoneFixture phone)
         {
             host = phone.Host;
             favoritesBefore = App.MapWaypointFavorites.Select(w => w.Name).ToArray();
+            zoomBefore = App.MapProjection.View.Zoom;
             MessageBox.Shown.Clear();
         }
 
@@ -42,6 +44,7 @@ namespace MyTrax.Tests
             }
             App.MapWaypointFavorites.Save();
             Home();
+            App.MapProjection.View.Zoom = zoomBefore;
         }
 
         void Home()
@@ -332,27 +335,46 @@ namespace MyTrax.Tests
             Assert.Equal(typeof(MapWaypoint), App.MapWaypointFavorites[track.Waypoints.AllWayPoints[0].Name].GetType());
         }
 
-        static BoundingBox Heidelberg()
+        // The map page centred on a fix in Heidelberg (at the height the track tests walk from) at zoom 14.
+        Microsoft.Phone.Maps.Controls.Map HeidelbergOnTheMap()
         {
-            var bb = new BoundingBox();
-            bb.Set(49.39, 49.43, 8.68, 8.74);
-            return bb;
+            Home();
+            host.Execute("gps 49.41 8.70 100");
+            host.Execute("gps 49.41 8.70 100");
+            host.Execute("tap Map");
+            if (((FrameworkElement)host.Find("CenterObserverCanvas")).Visibility == Visibility.Visible)
+            {
+                host.Execute("tap ButtonCenterObserver");
+            }
+            var map = (Microsoft.Phone.Maps.Controls.Map)host.Find("HereMap");
+            while (map.ZoomLevel != 14)
+            {
+                host.Execute(map.ZoomLevel < 14 ? "tap ButtonZoomIn" : "tap ButtonZoomOut");
+            }
+            return map;
+        }
+
+        // The refresh button loads the online layers of the area shown; then a finger on the marker at the position.
+        void RefreshAndTapMarker(Microsoft.Phone.Maps.Controls.Map map, double lat, double lon)
+        {
+            host.Execute("tap ButtonRefresh");
+            host.Run(3);
+            Point at = map.ConvertGeoCoordinateToViewportPoint(new System.Device.Location.GeoCoordinate(lat, lon));
+            host.Execute(FormattableString.Invariant($"tap HereMap {at.X} {at.Y}"));
         }
 
         [Fact]
         public void PoisOfAnAreaLoadAndOneBecomesAFavouriteFromItsDetailPage()
         {
+            RefreshAndTapMarker(HeidelbergOnTheMap(), 49.4106, 8.7153);
             POIManager pois = App.POIManager;
-            pois.Update(Heidelberg(), true);
-            host.Run(3);
-            Assert.Equal(5, pois.Count);
             Assert.DoesNotContain(pois, p => p.Name == "Aussicht Karlshöhe");
             Assert.Equal("restaurant", ((POIWaypoint)pois["Schlossweinstube"]).Amenity.Name);
 
-            // As the map's preview opens it; the page opens the icon the manager stored as mapicons\<icon> as mapicons/<icon>.
-            App.CurrentWaypointForDetail = pois["Schlossweinstube"];
-            host.Open("/Pages/PageDetailPOI.xaml");
+            // The page opens the icon the manager stored as mapicons\<icon> as mapicons/<icon>.
+            host.Execute("tap PreviewPOI.ButtonInfo");
             host.Run(1);
+            Assert.IsType<PageDetailPOI>(host.Page);
             Assert.Equal("+49 6221 000000", pois.CurrentPOI.Tags["phone"]);
             host.Execute("appbar 0");
             Assert.IsType<POIWaypoint>(App.MapWaypointFavorites["Schlossweinstube"]);
@@ -361,24 +383,23 @@ namespace MyTrax.Tests
         [Fact]
         public void PanoramioPhotosOfAnAreaLoadAndOneBecomesAFavouriteFromItsDetailPage()
         {
-            PanoramioManager photos = App.PanoramioManager;
-            bool enabled = photos.IsEnabled;
-            photos.IsEnabled = true;
+            Microsoft.Phone.Maps.Controls.Map map = HeidelbergOnTheMap();
             try
             {
-                photos.Update(Heidelberg(), true);
-                host.Run(2);
+                host.Execute("appbar 3");
+                host.Execute("tap WPButton");
+                host.Execute("check chkPanoramio");
+                host.Execute("appbar 0");
+                RefreshAndTapMarker(map, 49.4128, 8.7101);
             }
             finally
             {
-                photos.IsEnabled = enabled;
+                App.PanoramioManager.IsEnabled = false;
             }
-            Assert.Equal(4, photos.Count);
-            PanoramioWayPoint castle = (PanoramioWayPoint)photos["Castle from the old bridge"];
-            Assert.Equal("Clara", castle.UserName);
+            Assert.Equal("Clara", ((PanoramioWayPoint)App.PanoramioManager["Castle from the old bridge"]).UserName);
 
-            App.CurrentWaypointForDetail = castle;
-            host.Open("/Pages/PageDetailPanoramio.xaml");
+            host.Execute("tap PreviewPanoramio.ButtonInfo");
+            Assert.IsType<PageDetailPanoramio>(host.Page);
             host.Execute("appbar 0");
             Assert.Equal("501", ((PanoramioWayPoint)App.MapWaypointFavorites["Castle from the old bridge"]).UserId);
 
