@@ -225,7 +225,8 @@ namespace MyTrax.Host
                     break;
                 case "prompt":
                     InputPrompt prompt = InputPrompt.Showing ?? throw new InvalidOperationException("no prompt is shown");
-                    input = () => prompt.Answer(part[1] == "cancel" ? null : line.Trim().Substring(7), part[1] == "cancel" ? PopUpResult.Cancelled : PopUpResult.Ok);
+                    string answer = line.Trim().Length > 6 ? line.Trim().Substring(7) : "";
+                    input = () => prompt.Answer(answer == "cancel" ? null : answer, answer == "cancel" ? PopUpResult.Cancelled : PopUpResult.Ok);
                     break;
                 case "submit":
                     // The form of the page the browser shows, filled with the fields given, sent as its GET.

@@ -542,7 +542,9 @@ namespace MyTrax.Tests
             {
                 host.Execute(string.Format(CultureInfo.InvariantCulture, "gps {0} 11.5 0", 48.1 + i * 0.0005));
             }
-            Assert.True(Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Count > spoken);
+            var said = Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Skip(spoken).ToList();
+            foreach (string distance in new[] { "100", "30", "10" })
+                Assert.Contains(said, text => text.Contains(AppResources.String_Navi_Turn_2) && text.Contains(distance));
             host.Execute("gps 48.1015 11.504 0");
             Assert.Equal(AppResources.String_Navi_Offroad, Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Last());
             host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");

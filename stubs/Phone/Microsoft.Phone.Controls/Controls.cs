@@ -84,6 +84,7 @@ namespace Microsoft.Phone.Controls
 		public async void Navigate(Uri uri)
 		{
 			Source = uri;
+			Html = null;
 			string html;
 			try { html = await new HttpClient().GetStringAsync(uri); }
 			catch (Exception ex) { NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(uri, ex)); return; }
@@ -92,7 +93,14 @@ namespace Microsoft.Phone.Controls
 				foreach (Match m in Regex.Matches(html, @"window\.external\.notify\('([^']*)'\)"))
 					ScriptNotify?.Invoke(this, new NotifyEventArgs(m.Groups[1].Value));
 		}
-		public void NavigateToString(string html) => Source = null;
+		public void NavigateToString(string html)
+		{
+			Source = null;
+			Html = html;
+		}
+
+		// The host's part: the HTML last given to NavigateToString, which the screen shows.
+		internal string Html { get; private set; }
 		public Task ClearCookiesAsync() => Task.CompletedTask;
 		public Task ClearInternetCacheAsync() => Task.CompletedTask;
 	}

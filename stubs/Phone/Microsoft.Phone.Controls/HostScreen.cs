@@ -75,12 +75,12 @@ namespace Microsoft.Phone.Controls
 								yield return h.Method.Name;
 		}
 
-		// The texts the item template binds, or the picker's display member, else the item's name or the item itself.
+		// The texts the item template's TextBlocks and TextBoxes bind, or the picker's display member, else the item's name or the item itself.
 		static string ItemText(ItemsControl items, object item)
 		{
 			string member = (items as ListPicker)?.DisplayMemberPath;
 			IEnumerable<string> paths = !string.IsNullOrEmpty(member) ? new[] { member } : items.ItemTemplate?.Xaml.Descendants()
-				.Where(x => x.Name.LocalName == "TextBlock" && ((string)x.Attribute("Text") ?? "").StartsWith("{Binding"))
+				.Where(x => (x.Name.LocalName == "TextBlock" || x.Name.LocalName == "TextBox") && ((string)x.Attribute("Text") ?? "").StartsWith("{Binding"))
 				.Select(x => Regex.Match((string)x.Attribute("Text"), @"^\{Binding\s*(?:Path=)?([\w.]*)").Groups[1].Value) ?? new string[0];
 			var shown = new List<string>();
 			foreach (string path in paths)
@@ -104,6 +104,14 @@ namespace Microsoft.Phone.Controls
 					text.Append($" {property}=\"{Text(e, property)}\"");
 			if (depth > 0 && string.IsNullOrEmpty(e.Name) && Handlers(e).Any())
 				text.Append(" on ").Append(string.Join(" ", Handlers(e).Distinct()));
+			// A browser shows its address, or else the start of the HTML it was given.
+			if (e is WebBrowser browser && browser.Source != null)
+				text.Append($" Source=\"{browser.Source}\"");
+			else if (e is WebBrowser page && !string.IsNullOrEmpty(page.Html))
+			{
+				string html = Regex.Replace(page.Html, @"\s+", " ");
+				text.Append($" Html=\"{html.Substring(0, Math.Min(html.Length, 200))}\"");
+			}
 			if (e is ListPicker picker && picker.SelectedItem != null)
 				text.Append($" Selected=\"{(picker.SelectedItem is UIElement ? Text(picker.SelectedItem, "Content") : ItemText(picker, picker.SelectedItem))}\"");
 			if (e is Control c && !c.IsEnabled)
