@@ -544,7 +544,7 @@ namespace MyTrax.Tests
             }
             var said = Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Skip(spoken).ToList();
             foreach (string distance in new[] { "100", "30", "10" })
-                Assert.Contains(said, text => text.Contains(AppResources.String_Navi_Turn_2) && text.Contains(distance));
+                Assert.Contains(said, text => text.Contains(AppResources.String_Navi_Turn_2) && text.Split(' ').Contains(distance));
             host.Execute("gps 48.1015 11.504 0");
             Assert.Equal(AppResources.String_Navi_Offroad, Windows.Phone.Speech.Synthesis.SpeechSynthesizer.Spoken.Last());
             host.Open("/Pages/PageTrackDetails2.xaml?DeleteTrackManagerPage=false");
