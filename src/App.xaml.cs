@@ -1997,20 +1997,20 @@ namespace MyTrax
                     // still passes the accuracy gate below, because the gate rejects only values
                     // greater than the minimum.
                     MapProjection.View.GPSAccuracy = GetValueOrDefault(args.Position.Coordinate.Accuracy, MapOptions.RecordMinGPSAccuracy);
-                    MapProjection.View.GPSAccuracyVertical = GetValueOrDefault(args.Position.Coordinate.AltitudeAccuracy.Value, MapOptions.RecordMinGPSVertAccuracy);
+                    MapProjection.View.GPSAccuracyVertical = GetValueOrDefault(args.Position.Coordinate.AltitudeAccuracy.GetValueOrDefault(double.NaN), MapOptions.RecordMinGPSVertAccuracy);
 
                     if (args.Position.Coordinate.SatelliteData.HorizontalDilutionOfPrecision.HasValue)
                     {
                         MapProjection.View.GPSHDOP = GetValueOrDefault(args.Position.Coordinate.SatelliteData.HorizontalDilutionOfPrecision.Value, 0);
-                        MapProjection.View.GPSVDOP = GetValueOrDefault(args.Position.Coordinate.SatelliteData.VerticalDilutionOfPrecision.Value, 0);
-                        MapProjection.View.GPSPDOP = GetValueOrDefault(args.Position.Coordinate.SatelliteData.PositionDilutionOfPrecision.Value, 0);
+                        MapProjection.View.GPSVDOP = GetValueOrDefault(args.Position.Coordinate.SatelliteData.VerticalDilutionOfPrecision.GetValueOrDefault(double.NaN), 0);
+                        MapProjection.View.GPSPDOP = GetValueOrDefault(args.Position.Coordinate.SatelliteData.PositionDilutionOfPrecision.GetValueOrDefault(double.NaN), 0);
                     }
                     // Height is averaged only while the vertical accuracy is within the configured
                     // limit. A NaN altitude pushes the current height again, which keeps the
                     // average steady.
                     if (MapProjection.View.GPSAccuracyVertical <= MapOptions.RecordMinGPSVertAccuracy)
                     {
-                        AverageHeight.Push(GetValueOrDefault(args.Position.Coordinate.Altitude.Value, MapProjection.View.GPSHeight));
+                        AverageHeight.Push(GetValueOrDefault(args.Position.Coordinate.Altitude.GetValueOrDefault(double.NaN), MapProjection.View.GPSHeight));
                         MapProjection.View.GPSHeight = AverageHeight.Average;
                     }
                     // Fixes that are less accurate than RecordMinGPSAccuracy update the accuracy
@@ -2077,7 +2077,7 @@ namespace MyTrax
                     MapProjection.View.GPSCourse = MapProjection.View.ObserverRotation;
 
                     // The reported speed is the fallback. A NaN speed keeps the previous GPSSpeed.
-                    double speed = GetValueOrDefault(args.Position.Coordinate.Speed.Value, MapProjection.View.GPSSpeed);
+                    double speed = GetValueOrDefault(args.Position.Coordinate.Speed.GetValueOrDefault(double.NaN), MapProjection.View.GPSSpeed);
                     // With 3 or more queued fixes, the speed is recomputed as the path length over
                     // the last two queued segments plus the hop from the newest queued fix to the
                     // current position, divided by the time since the third-newest queued fix.
