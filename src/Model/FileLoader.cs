@@ -115,12 +115,14 @@ namespace MyTrax.Model
 
 		      LoadFromNet();
 
+		      FileOrder done = File;
+		      Idle = true;
 		      mStartLoad = false;
 
 		      Deployment.Current.Dispatcher.BeginInvoke(
 		      () => {
 			if (LoadDone != null)
-			  LoadDone(this, new FileLoadDoneEventArgs(File, ID));
+			  LoadDone(this, new FileLoadDoneEventArgs(done, ID));
 		      }
 		      );
 		    }
@@ -214,7 +216,7 @@ namespace MyTrax.Model
         {
 	  try
 	    {
-	      if (!e.Cancelled)
+	      if (!e.Cancelled && e.Error == null)
 		{
 		  using (IsolatedStorageFile fs = IsolatedStorageFile.GetUserStoreForApplication())
 		    {
