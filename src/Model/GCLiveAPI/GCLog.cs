@@ -74,6 +74,8 @@ namespace MyTrax.Model.GCLiveAPI
             {
                 mIsUploaded = value;
                 NotifyPropertyChanged("Background");
+                NotifyPropertyChanged("IsUploaded");
+                NotifyPropertyChanged("IconUploaded");
             }
         }
 
