@@ -60,10 +60,12 @@ namespace MyTrax.Model.GCLiveAPI {
 			get {
 				return mIsUploaded;
 			}
-			// Raises Background on every set, even when the value is unchanged.
+			// Raises IsUploaded, IconUploaded and Background on every set, even when the value is unchanged.
 			set {
 				mIsUploaded = value;
 
+				this.NotifyPropertyChanged( "IsUploaded" );
+				this.NotifyPropertyChanged( "IconUploaded" );
 				this.NotifyPropertyChanged( "Background" );
 			}
 		}
