@@ -237,7 +237,7 @@ namespace MyTrax.Model.GCLiveAPI
         /// </summary>
         private void mLiveClient_GetTrackablesInCacheCompleted(object sender, MyTrax.GCLiveV6.GetTrackablesInCacheCompletedEventArgs e)
         {
-            if (e.Result != null && e.Result.Status.StatusCode == 0)
+            if (e.Error == null && e.Result != null && e.Result.Status != null && e.Result.Status.StatusCode == 0)
             {
                 try
                 {
@@ -256,7 +256,7 @@ namespace MyTrax.Model.GCLiveAPI
                 }
             }
             else
-                if (e.Result != null && e.Result.Status != null)
+                if (e.Error == null && e.Result != null && e.Result.Status != null)
                 {
                     // Status code 118, or a message containing "exceed", shows the membership
                     // notice instead of the raw service message.
@@ -279,7 +279,7 @@ namespace MyTrax.Model.GCLiveAPI
         /// </summary>
         private void mLiveClient_GetUsersTrackablesCompleted(object sender, MyTrax.GCLiveV6.GetUsersTrackablesCompletedEventArgs e)
         {
-            if (e.Result != null && e.Result.Status.StatusCode == 0)
+            if (e.Error == null && e.Result != null && e.Result.Status != null && e.Result.Status.StatusCode == 0)
             {
                 try
                 {
@@ -298,7 +298,7 @@ namespace MyTrax.Model.GCLiveAPI
                 }
             }
             else
-                if (e.Result != null && e.Result.Status != null)
+                if (e.Error == null && e.Result != null && e.Result.Status != null)
                 {
                     if (e.Result.Status.StatusCode == 118 || e.Result.Status.StatusMessage.Contains("exceed"))
                     {
