@@ -66,11 +66,11 @@ namespace MyTrax.Model.GPX
             string xmlheader = @"<?xml version=""1.0"" encoding=""utf-8""?>";
             string gpxheader = @"<gpx creator=""belteto"" version=""1.1"" xmlns=""http://www.topografix.com/GPX/1/1"">";
             // Name is written twice, once into metadata and once as the trk name. Link is inserted
-            // unescaped.
+            // escaped.
             string trkheader = string.Format(
                  @"<metadata><name>{0}</name><desc>{1}</desc><link href=""{2}"" /></metadata>" +
                   "<trk><name>{3}</name>", 
-                EscapeString(tr.Name), EscapeString(tr.Description), tr.Link, EscapeString(tr.Name));
+                EscapeString(tr.Name), EscapeString(tr.Description), EscapeString(tr.Link ?? string.Empty), EscapeString(tr.Name));
                   
             string trksegheader = string.Empty;
             foreach(MyTrax.Model.Track.TrackSegment seg in tr.Path)
