@@ -41,6 +41,7 @@ namespace MyTrax.Model
                         mWatcher_PositionChanged);
                 mWatcher.StatusChanged +=
                     new EventHandler<GeoPositionStatusChangedEventArgs>(mWatcher_StatusChanged);
+                mWatcher.Start();
 
                 return true;
             }

@@ -1,4 +1,4 @@
-// Stand-in for System.Device.Location.GeoCoordinateWatcher: the host feeds positions (Report) and the status (SetStatus).
+// Stand-in for System.Device.Location.GeoCoordinateWatcher: the host feeds positions (Report) and the status (SetStatus) to started watchers.
 namespace System.Device.Location
 {
 	public class GeoCoordinateWatcher
@@ -6,6 +6,11 @@ namespace System.Device.Location
 		GeoPositionStatus status = GeoPositionStatus.Initializing;
 
 		public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy)
+		{
+		}
+
+		/// <summary>Only a started watcher gets the host's status and positions.</summary>
+		public void Start()
 		{
 			StandIn.Instances<GeoCoordinateWatcher>.Add(this);
 		}
