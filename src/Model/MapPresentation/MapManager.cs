@@ -178,8 +178,11 @@ namespace MyTrax.Model.MapPresentation
                 return;
             }
 
-            // No reload if image is known to be missing as a file ...
-            if (LocalNotExist.Contains(hashMB))
+            // No reload if image is known to be missing as a file, unless it was marked while
+            // offline, is neither downloading nor queued, and the network is back ...
+            if (LocalNotExist.Contains(hashMB) &&
+                (NetworkInterface.GetIsNetworkAvailable() == false || OnlineAccessAllowed == false ||
+                 WaitListMapBitmaps.ContainsKey(hashMB) || Loaders.Exists(ml => ml.Bitmap != null && ml.Bitmap.Map.ToString().Equals(hashMB))))
             {
                 return;
             }
@@ -213,8 +216,8 @@ namespace MyTrax.Model.MapPresentation
                 // Mark the image as not available as a file ..
                 if (LocalNotExist.Contains(hashMB) == false)
                 {
-                    // Stops later calls from hitting storage for the same absent file; CleanUp and
-                    // a finished download remove the entry again.
+                    // Stops later calls from hitting storage for the same absent file while it is
+                    // offline or downloading; CleanUp and a finished download remove the entry again.
                     LocalNotExist.Add(hashMB);
                 }
             }
