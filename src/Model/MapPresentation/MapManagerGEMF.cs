@@ -132,8 +132,8 @@ namespace MyTrax.Model.MapPresentation
         {
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            // Set even if opening the package fails later, so Load never calls Initialize again
-            // for internal files.
+            // Set even if opening the package fails later, so Load calls Initialize again for
+            // internal files only after Close.
             IsInitialized = true;
             try
             {
@@ -296,6 +296,7 @@ namespace MyTrax.Model.MapPresentation
                     mReader.ReadStream.Dispose();
                     mReader.ReadStream = null;
                     mReader = null;
+                    IsInitialized = false;
                 }
         }
 
