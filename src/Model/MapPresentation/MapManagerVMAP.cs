@@ -77,8 +77,8 @@ namespace MyTrax.Model.MapPresentation
             #region load from file
 
             // The map file is opened lazily on the first tile request. The memory card path is
-            // async, so IsInitialized can stay false for several calls and Initialize can run
-            // again meanwhile.
+            // async, so IsInitialized can stay false for several calls while that load is
+            // pending; a pending load is not started a second time.
             if (!IsInitialized)
             {
                 Initialize(Source.UrlPattern);
@@ -141,8 +141,8 @@ namespace MyTrax.Model.MapPresentation
 
         /// <summary>
         /// Sources whose uppercased form starts with "SD:" are read from the memory card, all
-        /// others from internal storage. RenderDone is subscribed here on every call, so calling
-        /// this twice raises rt_RenderDone twice per render.
+        /// others from internal storage. RenderDone is subscribed once per renderer, even when
+        /// this is called again.
         /// </summary>
         public void Initialize(string file)
         {
@@ -154,6 +154,7 @@ namespace MyTrax.Model.MapPresentation
             for (int i = 0; i < Renderers.Count; i++)
             {
                 Renderers[i].ID = i;
+                Renderers[i].RenderDone -= new EventHandler<RenderDoneEventArgs>(rt_RenderDone);
                 Renderers[i].RenderDone += new EventHandler<RenderDoneEventArgs>(rt_RenderDone);
                 Renderers[i].Rules = Rules;
             }
@@ -200,10 +201,10 @@ namespace MyTrax.Model.MapPresentation
             MapBitmap mbtmp = Renderers[e.ID].Bitmap;
             String hash = mbtmp.Map.ToString();
             // The tile now exists on disk, so its "no file" mark is cleared and a later Load reads
-            // the file instead.
+            // the file instead. A failed render keeps the mark, so the tile is not rendered again.
             LoadDoneCounter++;
 
-            if (LocalNotExist.Contains(hash))
+            if (LocalNotExist.Contains(hash) && !e.Error)
             {
                 LocalNotExist.Remove(hash);
             }
@@ -272,6 +273,9 @@ namespace MyTrax.Model.MapPresentation
          
         protected void InitializeSDReader(string file)
         {
+            if (mSDLoadPending)
+                return;
+            mSDLoadPending = true;
             LoadFromSDAsync(file);
         }
         /// <summary>
@@ -311,6 +315,7 @@ namespace MyTrax.Model.MapPresentation
         Microsoft.Phone.Storage.ExternalStorageDevice mESD = null;
         Microsoft.Phone.Storage.ExternalStorageFile mESF = null;
         WindowsPhoneBugFix.ExternalStorageFileWrapper mSDFileStream = null;
+        private bool mSDLoadPending = false;
 
         public string SDPath
         {
@@ -373,6 +378,10 @@ namespace MyTrax.Model.MapPresentation
             catch (Exception ex)
             {
                 MessageBox.Show("Error reading map file from SD. " + ex.Message);
+            }
+            finally
+            {
+                mSDLoadPending = false;
             }
         }
 
