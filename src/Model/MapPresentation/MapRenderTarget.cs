@@ -169,6 +169,10 @@ namespace MyTrax.Model.MapPresentation
             // convert 
             for (int cl_way = 0; cl_way < way.GeoPoints.Length; cl_way++)
             {
+                if (way.GeoPoints[cl_way].Length > ClientCoords.Length)
+                {
+                    continue;
+                }
 	            for (int i = 0; i < way.GeoPoints[cl_way].Length; i++) 
 	            {
 	                PointD geo = way.GeoPoints[cl_way][i];
