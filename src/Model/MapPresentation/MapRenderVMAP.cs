@@ -83,33 +83,48 @@ namespace MyTrax.Model.MapPresentation {
 
         protected void LoaderThread() {
             while (true) {
+                MapBitmap bitmap = Bitmap;
                 try {
-                    if (mStartLoad && (Bitmap != null) && (Source != null)) {
+                    if (mStartLoad && (bitmap != null) && (Source != null)) {
                         Idle = false;
-                        // Error is set before rendering and is not cleared anywhere in the shown
-                        // code, so the RenderDone event always reports true for it.
+                        // Error is set before rendering and cleared once Render returns, so only a
+                        // render that throws reports true in the RenderDone event.
                         Error = true;
                         Render();
+                        Error = false;
                         // RenderTarget may still be drawing after Render returns, so the loop
                         // waits for it before the tile counts as done.
                         while (RenderTarget.RenderInProgress)
                             Thread.Sleep(1);
 
                         mStartLoad = false;
-                        // RenderDone is raised on the UI dispatcher, which reads Bitmap later; a
-                        // Release in between makes Bitmap null when the handler runs.
-                        Deployment.Current.Dispatcher.BeginInvoke(() => {
-                            if (RenderDone != null)
-                                RenderDone(this, new RenderDoneEventArgs(Bitmap.Map.ToString(), ID, Error));
-                        });
+                        // RenderDone is raised on the UI dispatcher with values captured here, so a
+                        // later Release does not affect the handler.
+                        RaiseRenderDone(bitmap, Error);
                     }
                     else {
                         Thread.Sleep(1);
                     }
                     Idle = true;
                 }
-                catch (Exception ex) { }
+                catch (Exception ex) {
+                    if (mStartLoad && (bitmap != null)) {
+                        mStartLoad = false;
+                        Error = true;
+                        RaiseRenderDone(bitmap, true);
+                    }
+                    Idle = true;
+                }
             }
+        }
+
+        private void RaiseRenderDone(MapBitmap bitmap, bool error) {
+            string map = bitmap.Map.ToString();
+            int id = ID;
+            Deployment.Current.Dispatcher.BeginInvoke(() => {
+                if (RenderDone != null)
+                    RenderDone(this, new RenderDoneEventArgs(map, id, error));
+            });
         }
 
         protected void Render() {
