@@ -271,6 +271,7 @@ namespace MyTrax.Model.MapPresentation
                     TilesDoneCount = Convert.ToInt32(el.Attribute("Progress").Value);
                     UpdateMode = Convert.ToBoolean(el.Attribute("UpdateMode").Value, provider);
 
+                    DownloadUnfinished = true;
                     return true;
                 }
             }
