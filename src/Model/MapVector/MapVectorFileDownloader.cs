@@ -44,8 +44,11 @@ namespace MyTrax.Model.MapVector
             if (mvf == null)
                 return false;
 
-            // Only one current file is tracked, so starting a second download before the first
-            // completes redirects progress and saving to the new file.
+            // Only one current file is tracked, so a second download is refused until the first
+            // completes.
+            if (mWC.IsBusy)
+                return false;
+
             mCurrentFile = mvf;
             
 
@@ -74,9 +77,9 @@ namespace MyTrax.Model.MapVector
         {
             try
             {
-                // On an error e.Result throws, the catch swallows it, and DownloadDone is not
-                // raised.
-                if (!e.Cancelled)
+                // On an error nothing is written, so an existing file stays, and DownloadDone is
+                // not raised.
+                if (!e.Cancelled && e.Error == null)
                 {
                     using (IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication())
                     {
