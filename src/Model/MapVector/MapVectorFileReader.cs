@@ -434,7 +434,7 @@ namespace MyTrax.Model.MapVector
                 if (isDebug)
                 {
                     signatureWay = GetString(MapDataFileStream);
-                    if (!signatureWay.StartsWith("***POIStart"))
+                    if (!signatureWay.StartsWith("---WayStart"))
                     {
                         return null;
                     }
