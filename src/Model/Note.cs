@@ -65,7 +65,7 @@ namespace MyTrax.Model
                     // Any text change restamps the creation date with the current local time,
                     // raising that change before the text's own.
                     CreationDate = DateTime.Now;
-                    NotifyPropertyChanged("Note");
+                    NotifyPropertyChanged("Text");
                 }
             }
         }
