@@ -129,7 +129,7 @@ namespace MyTrax.Model.Track
 
         /// <summary>
         /// Handles state transitions. Stopping saves the track when it has more than one point,
-        /// then drops the "record_track" autosave. Starting with no track creates one. The pause
+        /// then drops the "record_track" autosave once the save succeeded. Starting with no track creates one. The pause
         /// timer runs only while Recording.
         /// </summary>
         public void SetState(TrackingState state)
@@ -145,6 +145,8 @@ namespace MyTrax.Model.Track
                     if (state == TrackingState.Stopped)
                     {
                         TrackingState = state;
+                        SendStateChangedEvent();
+                        bool saved = true;
                         if (count > 1)
                         {
                             if (ReduceIntervallOn)
@@ -154,10 +156,11 @@ namespace MyTrax.Model.Track
                             }
                             // SaveTrack also saves the index. TrackingState is already Stopped at
                             // this point, so the index stores Stopped.
-                            SaveTrack(RecordTrack);
+                            saved = SaveTrack(RecordTrack);
                         }
                         RecordTrack = null;
-                        DeleteRecordTrack(); // we saved the track, so we don't need to keep it in isolated storage
+                        if (saved)
+                            DeleteRecordTrack(); // we saved the track, so we don't need to keep it in isolated storage
                     }
                 }
                 else
@@ -177,6 +180,8 @@ namespace MyTrax.Model.Track
                     else if (state == TrackingState.Stopped)
                     {
                         TrackingState = state;
+                        SendStateChangedEvent();
+                        bool saved = true;
                         if (count > 1)
                         {
                             if (ReduceIntervallOn)
@@ -184,10 +189,11 @@ namespace MyTrax.Model.Track
                                 mLastReduceDate = DateTime.Now;
                                 RecordTrack.ReduceTrackDouglasPeucker(ReduceIntervallTolerance);
                             }
-                            SaveTrack(RecordTrack);
+                            saved = SaveTrack(RecordTrack);
                         }
                         RecordTrack = null;
-                        DeleteRecordTrack(); // we saved the track, so we don't need to keep it in isolated storage
+                        if (saved)
+                            DeleteRecordTrack(); // we saved the track, so we don't need to keep it in isolated storage
                     }
                 }
             }
