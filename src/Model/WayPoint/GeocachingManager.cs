@@ -378,7 +378,7 @@ namespace MyTrax.Model.WayPoint
             // The busy flag is cleared before the result is read, so a handler of
             // GeocacheUpdateDone or UpdateDone may start a new request at once.
             mIsBusy = false;
-            if (e.Result != null && e.Result.Status.StatusCode == 0)
+            if (e.Error == null && e.Result != null && e.Result.Status.StatusCode == 0)
             {
                 try
                 {
@@ -458,7 +458,7 @@ namespace MyTrax.Model.WayPoint
             {
                 // A status code of 118, or any status message containing "exceed", shows the
                 // membership prompt. Any other failure shows the service's own message.
-                if (e.Result != null && e.Result.Status != null)
+                if (e.Error == null && e.Result != null && e.Result.Status != null)
                 {
                     if (e.Result.Status.StatusCode == 118 || e.Result.Status.StatusMessage.Contains("exceed"))
                     {
@@ -492,7 +492,7 @@ namespace MyTrax.Model.WayPoint
             mIsBusy = false;
             // Because the request asks for caches not found by the user, an empty result means the
             // user has found this cache. One result means the user has not.
-            if (e.Result != null && e.Result.Status.StatusCode == 0)
+            if (e.Error == null && e.Result != null && e.Result.Status.StatusCode == 0)
             {
                 try
                 {
@@ -507,7 +507,7 @@ namespace MyTrax.Model.WayPoint
             }
             else
             {
-                if (e.Result != null && e.Result.Status != null)
+                if (e.Error == null && e.Result != null && e.Result.Status != null)
                 {
                     if (e.Result.Status.StatusCode == 118 || e.Result.Status.StatusMessage.Contains("exceed"))
                     {
