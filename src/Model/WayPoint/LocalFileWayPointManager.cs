@@ -119,9 +119,9 @@ namespace MyTrax.Model.WayPoint
         public void LoadGPX(string filepath)
         {
             if (IsLoadStarted || (mAllWayPoints.Count > 0 && GPXFilePath.Equals(filepath))) return; // do not load again!
+            GPXFilePath = filepath;
             IsLoadStarted = true;
             ContainsGeocaches = false;
-            GPXFilePath = filepath;
             
             if( LoadStart != null) LoadStart(this, new EventArgs());
             mGPXReader.LoadAsync("gpx\\" + GPXFilePath);
@@ -192,7 +192,8 @@ namespace MyTrax.Model.WayPoint
         protected GeocacheWayPoint GetCacheForAdditionalWaypoint(MapWaypoint mwp)
         {
             // Swaps the first two characters of the name for "GC": "PK1ABCD" looks up "GC1ABCD".
-            // Requires a name of at least two characters.
+            // A name shorter than two characters has no cache.
+            if (mwp.Name.Length < 2) return null;
             string search_code = String.Format("GC{0}", mwp.Name.Substring(2, mwp.Name.Length - 2));
             MapWaypoint wp = mAllWayPoints[search_code];
             if (wp != null && wp.GetType()== typeof(GeocacheWayPoint)) return (GeocacheWayPoint)wp;
