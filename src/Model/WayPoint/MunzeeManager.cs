@@ -110,7 +110,7 @@ namespace MyTrax.Model.WayPoint
         {
             if (IsEnabled)
             {
-                if (!this.BoundingBox.IsEqual(bb, 0.001) || force_update)
+                if ((!this.BoundingBox.IsEqual(bb, 0.001) || force_update) && !mWC.IsBusy)
                 {
                     BoundingBox.Set(bb);
                     Load();
