@@ -29,6 +29,11 @@ namespace MyTrax.Model.WayPoint
         private void mWC_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
             if (e.Cancelled) return;
+            if (e.Error != null)
+            {
+                if (SearchDone != null) SearchDone(this, new EventArgs());
+                return;
+            }
 
             /*
             (1) http://open.mapquestapi.com/nominatim/v1/search?format=xml&viewbox=9.42,50.12,9.48,50.08&addressdetails=1&q=Gc258dj
