@@ -499,6 +499,8 @@ namespace MyTrax.Model.WayPoint.POI
             }
             catch (Exception ex)
             {
+                AmenitiesTagsLoading = 0;
+                AmenityIndex = null;
                 MessageBox.Show(ex.Message);
             }
         }
@@ -507,7 +509,7 @@ namespace MyTrax.Model.WayPoint.POI
         {
             try
             {
-                if (!e.Cancelled)
+                if (!e.Cancelled && e.Error == null)
                 {
                     using (var isoFile = IsolatedStorageFile.GetUserStoreForApplication())
                     {
@@ -544,7 +546,7 @@ namespace MyTrax.Model.WayPoint.POI
                         }
                     }
                 }
-                // Continues the icon chain even when this download was cancelled.
+                // Continues the icon chain even when this download was cancelled or failed.
                 LoadIcons();
             }
             catch (Exception)
