@@ -85,6 +85,7 @@ namespace MyTrax.Model.WayPoint
         {
             JToken jt = token.SelectToken(name, false);
             if (jt == null) return string.Empty;
+            else if (jt is JValue) return ((JValue)jt).ToString(null, culEN);
             else return jt.ToString();
         }
 
