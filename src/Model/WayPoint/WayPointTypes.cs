@@ -523,8 +523,8 @@ namespace MyTrax.Model.WayPoint
 
         /// <summary>
         /// Resolves a key, a localized name or an import name. On a miss, it returns the entry
-        /// stored under "Standard" when not_found_as_standard is true, and null otherwise. Before
-        /// Fill has run, every name misses.
+        /// with key "standard" when not_found_as_standard is true, and null otherwise. Before
+        /// Fill has run, every name misses and null is returned.
         /// </summary>
         public WayPointType GetType(string name, bool not_found_as_standard = true)
         {
@@ -534,7 +534,7 @@ namespace MyTrax.Model.WayPoint
                 return mAlternateNames[name];
             }
             if (not_found_as_standard)
-                return mAlternateNames["Standard"];
+                return this["standard"];
 
             return null;
         }
