@@ -55,7 +55,7 @@ namespace MyTrax.Pages
             {
                 SetTargetText(App.PositionForAddWaypoint);
                 SetStartPositionText(App.PositionForAddWaypoint);
-
+                is_loaded = true;
             }
 
             if (mParentGC.Length > 0)
