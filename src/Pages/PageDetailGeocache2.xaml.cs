@@ -167,6 +167,7 @@ namespace MyTrax.Pages
             // and not only in the constructor.
             this.IsFavorite.Visibility = App.IsWaypointFavorite(Geocache) ? Visibility.Visible : Visibility.Collapsed;
             ShowNote();
+            mIndexLast = -1;
             ShowAppBar();
             mIsFirstView = false;
         }
@@ -1014,6 +1015,7 @@ namespace MyTrax.Pages
                     Geocache.AdditionalWaypoints.Current = null;
                     Geocache.AdditionalWaypoints.Remove(aw);
                     App.MapWaypointFavorites.Save();
+                    mIndexLast = -1;
                     ShowAppBar();
                 }
             }
@@ -1049,7 +1051,7 @@ namespace MyTrax.Pages
                     }
                     this.IsFavorite.Visibility = Visibility.Visible;
                 }
-                // On the same tab this call does not rebuild the buttons; see ShowAppBar.
+                mIndexLast = -1;
                 ShowAppBar();
             }
         }
@@ -1066,6 +1068,7 @@ namespace MyTrax.Pages
                 SelectedLog = (GeocacheLog)CacheListBoxLogs.SelectedItem;
                 App.GCUsername = SelectedLog.Finder;
                 NavigationService.Navigate(new Uri(string.Format("/Pages/PageGCUser.xaml?UserID={0}", SelectedLog.FinderID), UriKind.Relative));
+                CacheListBoxLogs.SelectedIndex = -1;
             }
         }
 
@@ -1083,6 +1086,7 @@ namespace MyTrax.Pages
                 // Resetting the index lets the same stage be tapped again. The reset raises this
                 // event once more with -1, and the >= 0 guard ignores it.
                 CacheListBoxStations.SelectedIndex = -1;
+                mIndexLast = -1;
                 ShowAppBar();
             }
         }
