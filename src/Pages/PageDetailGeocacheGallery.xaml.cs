@@ -41,11 +41,12 @@ namespace MyTrax.Pages
 
         private void PictureListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Selection is never reset, so tapping the same photo again raises no event.
+            // Selection is reset after navigating, so tapping the same photo again raises the event.
             if (PictureListBox.SelectedIndex >= 0)
             {
                 App.CurrentImageData = mImages[PictureListBox.SelectedIndex];
                 NavigationService.Navigate(new Uri("/Pages/PageDetailGeocacheImage.xaml", UriKind.Relative));
+                PictureListBox.SelectedIndex = -1;
             }
         }
 
@@ -56,6 +57,8 @@ namespace MyTrax.Pages
         private void LiveClient_GetImagesForGeocacheCompleted(object sender, GetImagesForGeocacheCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
+            if ((e.Error != null) || e.Cancelled)
+                return;
             if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 try
