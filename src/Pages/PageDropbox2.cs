@@ -260,6 +260,13 @@ namespace MyTrax.Pages
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                     {
                         PerformanceProgressBar.IsIndeterminate = false;
+                        MessageBox.Show(error.Response.Content);
+                        if (error.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                        {
+                            DeleteUser();
+                            mDropNetClient = new DropNet.DropNetClient("YOUR_DROPBOX_APP_KEY", "YOUR_DROPBOX_APP_SECRET");
+                            Connect();
+                        }
                     });
             });
         }

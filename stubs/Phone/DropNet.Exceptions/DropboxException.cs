@@ -12,5 +12,7 @@ namespace DropNet.Exceptions
 		}
 
 		public IRestResponse Response { get; }
+
+		public System.Net.HttpStatusCode StatusCode { get; set; }
 	}
 }
