@@ -129,8 +129,11 @@ namespace MyTrax.Pages
                     NavigationService.GoBack();                    
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+                if (NavigationService.CanGoBack)
+                    NavigationService.GoBack();
             }
         }
 
@@ -165,6 +168,7 @@ namespace MyTrax.Pages
                         uint minZoom = 100;
                         uint maxZoom = 0;
                         uint tilesCount = 0;
+                        bool boxSet = false;
 
                         long missing = isoFileStream.Length;
 
@@ -178,9 +182,10 @@ namespace MyTrax.Pages
                             }
                             // The bounding box is taken only from the ranges at the highest zoom
                             // level seen so far; lower zoom ranges leave it unchanged.
-                            if (range.Zoom > maxZoom)
+                            if (range.Zoom > maxZoom || !boxSet)
                             {
                                 maxZoom = range.Zoom;
+                                boxSet = true;
                                 PointD p;
 
                                 // Tile rows grow southward, so the lowest row (YMin) gives the
@@ -192,6 +197,16 @@ namespace MyTrax.Pages
                                 p = proj.TileToWorldPosD(range.XMax, range.YMin, (int)range.Zoom);                                
                                 collector.BoundingBox.LatMax = p.Latitude;
                                 collector.BoundingBox.LonMax = p.Longitude;
+                            }
+                            else if (range.Zoom == maxZoom)
+                            {
+                                PointD p = proj.TileToWorldPosD(range.XMin, range.YMax, (int)range.Zoom);
+                                collector.BoundingBox.LatMin = Math.Min(collector.BoundingBox.LatMin, p.Latitude);
+                                collector.BoundingBox.LonMin = Math.Min(collector.BoundingBox.LonMin, p.Longitude);
+
+                                p = proj.TileToWorldPosD(range.XMax, range.YMin, (int)range.Zoom);
+                                collector.BoundingBox.LatMax = Math.Max(collector.BoundingBox.LatMax, p.Latitude);
+                                collector.BoundingBox.LonMax = Math.Max(collector.BoundingBox.LonMax, p.Longitude);
                             }
                             // Ranges are inclusive: X 10..12 and Y 5..6 hold 3 * 2 = 6 tiles.
                             tilesCount += ((range.XMax - range.XMin + 1) * (range.YMax - range.YMin + 1));                            
@@ -221,8 +236,11 @@ namespace MyTrax.Pages
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+                if (NavigationService.CanGoBack)
+                    NavigationService.GoBack();
             }
         }
 
@@ -257,8 +275,11 @@ namespace MyTrax.Pages
                     NavigationService.GoBack();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+                if (NavigationService.CanGoBack)
+                    NavigationService.GoBack();
             }            
         }
                  

@@ -32,6 +32,8 @@ namespace Microsoft.Phone.Controls
 			return true;
 		}
 
+		public bool CanGoBack => backStack.Count > 0;
+
 		public void GoBack()
 		{
 			if (backStack.Count == 0)

@@ -14,6 +14,7 @@ namespace System.Windows.Navigation
 
 		public bool Navigate(Uri source) => frame.Navigate(source);
 		public void GoBack() => frame.GoBack();
+		public bool CanGoBack => frame.CanGoBack;
 		public JournalEntry RemoveBackEntry() => frame.RemoveBackEntry();
 	}
 
