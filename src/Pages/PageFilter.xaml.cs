@@ -105,6 +105,7 @@ namespace MyTrax.Pages
             // Back leaves the filter as it was when the page loaded and keeps the flag false, so
             // the previous page does not reapply it.
             App.IsGeocacheFilterChanged = false;
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 
