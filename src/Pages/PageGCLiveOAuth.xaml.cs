@@ -132,12 +132,13 @@ namespace MyTrax.Pages
 
                 }
 
+                MessageBox.Show(AppResources.String_Success_gc_connect, AppResources.String_Success, MessageBoxButton.OK);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show((e.Error ?? ex).Message, "Error", MessageBoxButton.OK);
             }
             App.LiveClient.GetYourUserProfileCompleted -= LiveClient_GetYourUserProfileCompleted;
-            MessageBox.Show(AppResources.String_Success_gc_connect, AppResources.String_Success, MessageBoxButton.OK);
             NavigationService.GoBack();
         }
 
