@@ -167,9 +167,9 @@ namespace MyTrax.Pages
             bb.LonMin = -180;
             bb.LonMax = 180;
 
-            // Uses the user name returned in the first log, not App.GCUsername; if no log came
-            // back, the label still shows the wait text.
-            GCManager.Filter.Owner = txtName.Text;
+            // Uses the user name returned in the first log; if no log came back, App.GCUsername
+            // is used instead.
+            GCManager.Filter.Owner = (Logs.Count > 0) ? txtName.Text : App.GCUsername;
             GCManager.Filter.CacheTypeUnknown = true;
 
             GCManager.Load(bb);
@@ -345,6 +345,8 @@ namespace MyTrax.Pages
             }
             catch
             {
+                PerformanceProgressBar.IsIndeterminate = false;
+                MessageBox.Show(AppResources.String_Connection_error_reconnect, AppResources.String_Error, MessageBoxButton.OK);
             }
         }
 
@@ -383,6 +385,7 @@ namespace MyTrax.Pages
                 // The detail page opens from GeocachingManager_GeocacheUpdateDone once this update
                 // finishes.
                 App.GeocachingManager.Update(GeocacheOfLog, false);
+                CacheListBoxLogs.SelectedIndex = -1;
             }
         }
 
