@@ -179,6 +179,7 @@ namespace MyTrax.Pages
                         PageNoteIndex = -1;
                         PageLogIndex = -1;
                         PageTrkIndex = 0;
+                        PivotLog_SelectionChanged(PivotLog, null);
                     }
 
 
@@ -465,6 +466,12 @@ namespace MyTrax.Pages
                     }
                 }
 
+                if ((gctrk == null) && (TrType.SelectedIndex <= 2))
+                {
+                    MessageBox.Show(AppResources.String_No_Trackables, AppResources.String_Trackables, MessageBoxButton.OK);
+                    return;
+                }
+
                 // Die Zeit wird nachträglich ergänzt.
                 DateTime logDate = new DateTime(DatePicker2.Value.Value.Year, DatePicker2.Value.Value.Month, DatePicker2.Value.Value.Day,
                     DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
@@ -519,7 +526,7 @@ namespace MyTrax.Pages
                 }
                 else
                 {
-                    // gctrk is null here if the user holds no trackables or none is selected.
+                    // gctrk is set here, as checked above.
                     ltrk.TrackingNumber = gctrk.TrackingNumber;
                     ltrk.Title = gctrk.Title;
                 }
@@ -559,7 +566,7 @@ namespace MyTrax.Pages
                 GCTrackable trk = en;
 
                 // Die Zeit wird nachträglich ergänzt.
-                DateTime logDate = new DateTime(DatePicker2.Value.Value.Year, DatePicker2.Value.Value.Month, DatePicker2.Value.Value.Day,
+                DateTime logDate = new DateTime(DatePicker1.Value.Value.Year, DatePicker1.Value.Value.Month, DatePicker1.Value.Value.Day,
                     DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
 
                 GCTrackable ltrk = new GCTrackable();
@@ -620,10 +627,10 @@ namespace MyTrax.Pages
 
         private void PivotLog_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Index 2 is the trackable page only when the pivot is untrimmed. The user's
+            // PageTrkIndex is the trackable page, or -1 when it was removed. The user's
             // trackables are loaded once, on the first visit; without a network, the cached list
             // is shown.
-            if ((PivotLog.SelectedIndex == 2) && (!mTrkPageFirst))
+            if ((PageTrkIndex >= 0) && (PivotLog.SelectedIndex == PageTrkIndex) && (!mTrkPageFirst))
             {
                 mTrkPageFirst = true;
                 if (System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable())
@@ -949,8 +956,12 @@ namespace MyTrax.Pages
         void LiveClient_UploadImageToGeocacheLogCompleted(object sender, GCLiveV6.UploadImageToGeocacheLogCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
-            // A null Result, as from a transport error, silently drops the progress display and
-            // shows no message.
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Error", MessageBoxButton.OK);
+                return;
+            }
+            // A null Result silently drops the progress display and shows no message.
             if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 log2send.IsUploaded = true;
@@ -967,6 +978,11 @@ namespace MyTrax.Pages
         void LiveClient_CreateFieldNoteAndPublishCompleted(object sender, GCLiveV6.CreateFieldNoteAndPublishCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Error", MessageBoxButton.OK);
+                return;
+            }
             if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 // An uploaded log with a photo counts as uploaded only after the image upload
@@ -990,7 +1006,11 @@ namespace MyTrax.Pages
         void LiveClient_CreateTrackableLogCompleted(object sender, GCLiveV6.CreateTrackableLogCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
-            
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "Error", MessageBoxButton.OK);
+                return;
+            }
             if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 NavigationService.GoBack();
