@@ -191,11 +191,13 @@ namespace MyTrax.Pages
         #region Haupt-Update
 
         /// <summary>
-        /// Each call builds a new list and subscribes its UpdateDone handler, so the download state
-        /// starts again from index 0.
+        /// Each call that starts an update builds a new list and subscribes its UpdateDone handler,
+        /// so the download state starts again from index 0. A call while an update runs does nothing.
         /// </summary>
         protected void UpdateAll()
         {
+            if (PerformanceProgressBar.IsIndeterminate)
+                return;
             helpers_offline = new Helpers();
             helpers_offline.IndexFile = AppResources.String_Helpers_offline;
             helpers_offline.UpdateDone += new EventHandler<EventArgs>(helpers_offline_UpdateDone);
@@ -286,13 +288,20 @@ namespace MyTrax.Pages
                         // naechstes Bild
                         mDownloadIndex++;
                         // Advances only after a successful write; an exception anywhere above is
-                        // swallowed by the catch, which ends the chain and leaves the progress bar
-                        // running.
+                        // handled by the catch, which ends the chain, saves the catalog and
+                        // reports the error.
                         DownloadImage();
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // Kette beendet: bisherigen Stand sichern und melden
+                PerformanceProgressBar.IsIndeterminate = false;
+                App.OfflineHelpers.SaveLocal("offline_helpers.xml");
+                ShowOffline(string.Empty);
+                MessageBox.Show((e.Error ?? ex).Message, AppResources.String_Download, MessageBoxButton.OK);
+            }
         }
 
         #endregion
