@@ -451,6 +451,7 @@ namespace MyTrax.Pages
             {
                 CancelDownloadMode();
                 e.Cancel = true;
+                return;
             }
 
             if (GoMenu.Visibility == Visibility.Visible)
@@ -459,6 +460,7 @@ namespace MyTrax.Pages
                 // The null check on e is here because this handler may be invoked with a null
                 // argument.
                 if (e != null) { e.Cancel = true; }
+                return;
             }
 
             if (App.TrackingManager.IsEditMode)
