@@ -938,6 +938,10 @@ namespace MyTrax.Pages
                     UpdateInfoVisibility();
                 }
             }
+            if (App.TrackingManager.EditTrack != null && App.TrackingManager.IsNewTrack)
+            {
+                AddWayPointsToVisualTree(App.TrackingManager.EditTrack.Waypoints, false);
+            }
             if (!mRouteIsActiveTrack && App.RouteManager.ActiveRoute != null)
             {
                 AddWayPointsToVisualTree(App.RouteManager.ActiveRoute.Waypoints, false);
@@ -959,15 +963,13 @@ namespace MyTrax.Pages
         {
             // Slot layout of HereMap.MapElements: 0 is the target line, 1 and 2 are the
             // position-info lines, and tracks start at 3 in the order AddTracksToVisualTree added
-            // them. Under the two-stroke styles each active track is counted as two polylines, so
-            // with 2 active tracks and WhiteBorderline the record track starts at 2*2+3 = 7.
-            int idx = App.TrackingManager.ActiveTracks.Count;
-            if (App.MapOptions.StrokeType == TrackingStrokeType.WhiteBorderline || 
-                App.MapOptions.StrokeType == TrackingStrokeType.DirectionVisible)
+            // them. The navigated track is drawn as two polylines and every other track as one,
+            // so with 2 active tracks of which one is navigated the record track starts at 3+2+1 = 6.
+            int idx = 3;
+            foreach (Track tr in App.TrackingManager.ActiveTracks)
             {
-                idx *= 2;
+                idx += (tr == App.TrackNavigation.ActiveTrack) ? 2 : 1;
             }
-            idx += 3;
             TrackSegment seg = App.TrackingManager.RecordTrack.Path[App.TrackingManager.RecordTrack.Path.Count - 1];
             PointD pos = seg.Points[seg.Points.Count - 1].Position;
 
@@ -976,8 +978,7 @@ namespace MyTrax.Pages
             Microsoft.Phone.Maps.Controls.MapPolyline p = (Microsoft.Phone.Maps.Controls.MapPolyline)HereMap.MapElements[idx];
             p.Path.Add(new GeoCoordinate(pos.Latitude, pos.Longitude));
 
-            if (App.MapOptions.StrokeType == TrackingStrokeType.WhiteBorderline || 
-                App.MapOptions.StrokeType == TrackingStrokeType.DirectionVisible)
+            if (App.TrackingManager.RecordTrack == App.TrackNavigation.ActiveTrack)
             {
                 // The second stroke of the record track sits right after the first, so it gets the
                 // same point.
@@ -2557,6 +2558,7 @@ namespace MyTrax.Pages
                         HereMap.MapElements[1] = new Microsoft.Phone.Maps.Controls.MapPolyline();
                         HereMap.MapElements[2] = new Microsoft.Phone.Maps.Controls.MapPolyline();
                     }
+                    AddTargetWaypointAndLine();
                 }
             }
             else
