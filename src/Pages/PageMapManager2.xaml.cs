@@ -245,6 +245,7 @@ namespace MyTrax.Pages
 
     private void PhoneApplicationPage_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
     {
+      e.Cancel = true;
       NavigationService.GoBack();
     }
 
@@ -275,6 +276,7 @@ namespace MyTrax.Pages
                 AppResources.String_Info, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
               {
                 NavigationService.Navigate(new Uri("/Pages/PageFileDownloader.xaml", UriKind.Relative));
+                return;
               }
               else
               {
