@@ -48,6 +48,7 @@ namespace MyTrax.Pages
 
         private void PhoneApplicationPage_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 
