@@ -400,7 +400,7 @@ namespace MyTrax.Pages
 
         private void btnCenterPosAdr_Click(object sender, RoutedEventArgs e)
         {
-            Pivot.SelectedIndex = 1;
+            Pivot.SelectedIndex = mIndexAddress;
         }
 
         #region Helper
