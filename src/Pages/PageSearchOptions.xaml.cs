@@ -80,6 +80,7 @@ namespace MyTrax.Pages
         private void PhoneApplicationPage_BackKeyPress(object sender, CancelEventArgs e)
         {
             App.IsSearchOptionChanged = false;
+            e.Cancel = true;
 
             this.NavigationService.GoBack();
         }
