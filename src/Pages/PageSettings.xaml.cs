@@ -274,9 +274,9 @@ namespace MyTrax.Pages
             App.MapOptions.ProximityDistances[0] = double.TryParse(txtDistance1.Text, out value) ? value : App.MapOptions.ProximityDistances[0];
             App.MapOptions.ProximityDistances[1] = double.TryParse(txtDistance2.Text, out value) ? value : App.MapOptions.ProximityDistances[1];
             App.MapOptions.ProximityDistances[2] = double.TryParse(txtDistance3.Text, out value) ? value : App.MapOptions.ProximityDistances[2];
-            App.MapOptions.ProximitySounds[0] = Sound.GetSoundFromName(Sound1.SelectedItem.ToString());
-            App.MapOptions.ProximitySounds[1] = Sound.GetSoundFromName(Sound2.SelectedItem.ToString());
-            App.MapOptions.ProximitySounds[2] = Sound.GetSoundFromName(Sound3.SelectedItem.ToString());
+            App.MapOptions.ProximitySounds[0] = Sound1.SelectedItem != null ? Sound.GetSoundFromName(Sound1.SelectedItem.ToString()) : App.MapOptions.ProximitySounds[0];
+            App.MapOptions.ProximitySounds[1] = Sound2.SelectedItem != null ? Sound.GetSoundFromName(Sound2.SelectedItem.ToString()) : App.MapOptions.ProximitySounds[1];
+            App.MapOptions.ProximitySounds[2] = Sound3.SelectedItem != null ? Sound.GetSoundFromName(Sound3.SelectedItem.ToString()) : App.MapOptions.ProximitySounds[2];
 
             #endregion
             #region Record
