@@ -91,15 +91,16 @@ namespace MyTrax.Pages
 			if (App.SkydriveSession != null)
 			{
 				PerformanceProgressBar.IsIndeterminate = true;
-				LiveOperationResult lr = await liveClient.GetAsync(mPath);
-				PerformanceProgressBar.IsIndeterminate = false;
 				try
 				{
+					LiveOperationResult lr = await liveClient.GetAsync(mPath);
+					PerformanceProgressBar.IsIndeterminate = false;
 					List<object> data = (List<object>)lr.Result["data"];
 					SkydriveList.Load(data);
 				}
 				catch (Exception e)
 				{
+					PerformanceProgressBar.IsIndeterminate = false;
 					MessageBox.Show(e.Message);
 				}
 			}
@@ -195,9 +196,9 @@ namespace MyTrax.Pages
 				return;
 			}
 			PerformanceProgressBar.IsIndeterminate = true;
-			LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 			try
 			{
+				LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 				DownloadResult(lr);
 			}
 			catch (Exception e)
@@ -227,9 +228,9 @@ namespace MyTrax.Pages
 				return;
 			}
 			PerformanceProgressBar.IsIndeterminate = true;
-			LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 			try
 			{
+				LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 				DownloadResult(lr);
 			}
 			catch (Exception e)
@@ -258,9 +259,9 @@ namespace MyTrax.Pages
 			}
 			PerformanceProgressBar.IsIndeterminate = true;
 			local_file = "map\\" + item.FileName;
-			Microsoft.Live.LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 			try
 			{
+				Microsoft.Live.LiveDownloadOperationResult lr = await liveClient.DownloadAsync(item.Id + "/content");
 				DownloadResultMap(lr);
 			}
 			catch (Exception e)
@@ -498,14 +499,14 @@ namespace MyTrax.Pages
 			// the upload goes into; e.g. "folder.abc/files" becomes "folder.abc". The root path
 			// "/me/skydrive/files" becomes "/me/skydrive".
 			string folderPath = mPath.Substring(0, mPath.Length - 6);
-			LiveOperationResult fileUploadOperation = await liveClient.UploadAsync(folderPath, filename, stream, OverwriteOption.Overwrite);
-			LiveOperationResult lr = fileUploadOperation;
-			// The export buffers are cleared whatever the result, so a failed upload cannot be
-			// retried without exporting again.
-			App.ExportByteArray = null;
-			App.ExportGPXString = string.Empty;
 			try
 			{
+				LiveOperationResult fileUploadOperation = await liveClient.UploadAsync(folderPath, filename, stream, OverwriteOption.Overwrite);
+				LiveOperationResult lr = fileUploadOperation;
+				// Once the upload returns, the export buffers are cleared whatever the result, so a
+				// failed upload cannot be retried without exporting again.
+				App.ExportByteArray = null;
+				App.ExportGPXString = string.Empty;
 				PerformanceProgressBar.IsIndeterminate = false;
 				if (IsGoodResult(lr))
 				{
