@@ -37,6 +37,7 @@ namespace MyTrax.Pages
         protected int mUpdateLimit = 4; // Update every seconds the record track details
         protected DateTime mLastRecordUpdate = DateTime.MinValue;
         protected DispatcherTimer mPlayTimer = new DispatcherTimer();
+        protected bool mPlayTimerWasRunning;
         protected int mTrackPos;
         protected bool mShowRoute;
         protected double mDouglasPeuckerTolerance;
@@ -67,7 +68,13 @@ namespace MyTrax.Pages
             App.TrackingManager.RecordPointAdded += new EventHandler<EventArgs>(TrackingManager_RecordPointAdded);
 
             mPlayTimer.Interval = new TimeSpan(0, 0, 0, 0, 400);
+            mPlayTimer.Tick -= mPlayTimer_Tick;
             mPlayTimer.Tick += mPlayTimer_Tick;
+
+            if (mPlayTimerWasRunning)
+            {
+                mPlayTimer.Start();
+            }
 
             // Do this only once
             if (!is_loaded)
@@ -149,7 +156,7 @@ namespace MyTrax.Pages
                     // An empty first segment means only the index entry is loaded. The points
                     // arrive later through LoadTrackAsyncDone, which then draws the map and
                     // statistics.
-                    if (mCurrent.Path[0].Points.Count == 0)
+                    if (mCurrent.Path.Count == 0 || mCurrent.Path[0].Points.Count == 0)
                     {
                         App.TrackingManager.LoadTrackAsync(mCurrent);
                         PerformanceProgressBar.IsIndeterminate = true;
@@ -232,6 +239,8 @@ namespace MyTrax.Pages
             // Unloaded event. Otherwise they pile up and fire several times per event.
             App.TrackingManager.LoadTrackAsyncDone -= TrackingManager_LoadTrackAsyncDone;
             App.TrackingManager.RecordPointAdded -= TrackingManager_RecordPointAdded;
+            mPlayTimerWasRunning = mPlayTimer.IsEnabled;
+            mPlayTimer.Stop();
         }
 
         private void PhoneApplicationPage_BackKeyPress(object sender, CancelEventArgs e)
@@ -260,6 +269,11 @@ namespace MyTrax.Pages
                     {
                         MessageBox.Show(exc.Message);
                     }
+                }
+
+                if (e != null)
+                {
+                    e.Cancel = true;
                 }
 
                 NavigationService.GoBack();
@@ -674,12 +688,14 @@ namespace MyTrax.Pages
             }
 
             txtName.Text = trk.Name;
-            // Assumes the track has at least one point. GetPoint(0) on an empty track would make
-            // this dereference fail.
-            lblStartDate.Text = string.Format("{0} {1}", trk.GetPoint(0).Timestamp.ToShortDateString(), trk.GetPoint(0).Timestamp.ToLongTimeString());
+            // The start and end dates are only shown when the track has at least one point.
+            if (trk.GetPoint(0) != null)
+            {
+                lblStartDate.Text = string.Format("{0} {1}", trk.GetPoint(0).Timestamp.ToShortDateString(), trk.GetPoint(0).Timestamp.ToLongTimeString());
 
-            DateTime endTime = trk.GetPoint((int)trk.Statistics.Points - 1).Timestamp;
-            lblEndDate.Text = string.Format("{0} {1}", endTime.ToShortDateString(), endTime.ToLongTimeString());
+                DateTime endTime = trk.GetPoint((int)trk.Statistics.Points - 1).Timestamp;
+                lblEndDate.Text = string.Format("{0} {1}", endTime.ToShortDateString(), endTime.ToLongTimeString());
+            }
             txtDescription.Text = trk.Description;
             Description.Text = trk.Description;
             txtActivity.Text = TrackUtil.GetTrackTypeName(trk.Statistics.Type);
