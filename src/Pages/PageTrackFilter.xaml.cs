@@ -45,11 +45,17 @@ namespace MyTrax.Pages
             // Leaving with the back key drops any edits and flags that the filter did not change,
             // so the list page keeps its current result.
             App.IsTrackFilterChanged = false;
+            e.Cancel = true;
             NavigationService.GoBack();
         }
 
         private void appbar_ok_Click(object sender, EventArgs e)
         {
+            double minLength, maxLength, minClimb, maxClimb;
+            if (!double.TryParse(LengthFrom.Text, out minLength) || !double.TryParse(LengthTo.Text, out maxLength) ||
+                !double.TryParse(AscentFrom.Text, out minClimb) || !double.TryParse(AscentTo.Text, out maxClimb))
+                return;
+
             App.TrackFilter.Bike = chkBike.IsChecked.Value;
             App.TrackFilter.Hiking = chkHiking.IsChecked.Value;
             App.TrackFilter.Jogging = chkRunning.IsChecked.Value;
@@ -57,10 +63,10 @@ namespace MyTrax.Pages
             App.TrackFilter.RoundTrips = chkRoundtrip.IsChecked.Value;
             App.TrackFilter.OneWays = chkOneWay.IsChecked.Value;
 
-            App.TrackFilter.MinLength = Convert.ToDouble(LengthFrom.Text);
-            App.TrackFilter.MaxLength = Convert.ToDouble(LengthTo.Text);
-            App.TrackFilter.MinClimb = Convert.ToDouble(AscentFrom.Text);
-            App.TrackFilter.MaxClimb = Convert.ToDouble(AscentTo.Text);
+            App.TrackFilter.MinLength = minLength;
+            App.TrackFilter.MaxLength = maxLength;
+            App.TrackFilter.MinClimb = minClimb;
+            App.TrackFilter.MaxClimb = maxClimb;
 
             // Set only after every field is written; the calling page reads it to decide whether
             // to filter again.
