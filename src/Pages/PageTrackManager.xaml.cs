@@ -146,6 +146,7 @@ namespace MyTrax.Pages
                     // In multi-select a tap toggles the selection mark, so the same list item can
                     // be unselected by tapping it again.
                     _track.IsSelected = !_track.IsSelected;
+                    TracksListBox.SelectedIndex = -1;
                 }
                 else
                 {
@@ -461,9 +462,8 @@ namespace MyTrax.Pages
         {
             if (App.TrackingManager.Tracks.Current != null)
             {
-                // Loads the points only when they are missing. If Path is empty rather than null,
-                // Path[0] throws.
-                if (App.TrackingManager.Tracks.Current.Path == null || App.TrackingManager.Tracks.Current.Path[0].Points.Count == 0)
+                // Loads the points only when they are missing.
+                if (App.TrackingManager.Tracks.Current.Path == null || App.TrackingManager.Tracks.Current.Path.Count == 0 || App.TrackingManager.Tracks.Current.Path[0].Points.Count == 0)
                 {
                     if (!App.TrackingManager.LoadTrack(App.TrackingManager.Tracks.Current, App.WayPointTypes))
                     {
