@@ -92,7 +92,7 @@ namespace MyTrax
             long minute = (long)(seconds / 60);
             seconds -= minute * 60;
 
-            if (hour > 0)
+            if (hour > 0 || force_hour)
             {
                 return $"{hour:00}:{minute:00}:{(seconds):00}";
             }
