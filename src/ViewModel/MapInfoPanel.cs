@@ -187,6 +187,8 @@ namespace MyTrax.ViewModel
                             // formats, so the unit field and the value field agree.
                             return CoordFormat.UnitText(distance, App.MapOptions.MeasurementsEnglish, false).Split(' ')[1];
                         }
+                        else if (App.TrackNavigation.ActiveTrack != null && App.TrackNavigation.Statistics != null && App.TrackNavigation.State == NavigationState.Active)
+                            return CoordFormat.UnitText(App.TrackNavigation.Statistics.DistanceToEnd, App.MapOptions.MeasurementsEnglish, false).Split(' ')[1];
                         else
                             return String.Empty;
                     case MapInfoType.DistanceTrip:
@@ -410,7 +412,7 @@ namespace MyTrax.ViewModel
                 case MapInfoType.NavigationInstruction:
                     if (App.TrackNavigation.ActiveTrack != null)
                     {
-                        if (App.TrackNavigation.State == NavigationState.Active)
+                        if (App.TrackNavigation.State == NavigationState.Active && App.TrackNavigation.Statistics != null)
                         {
                             caption = CoordFormat.UnitText(App.TrackNavigation.Statistics.DistanceToNextManeuver, App.MapOptions.MeasurementsEnglish, false);
                             // Padded with three spaces like the other fields that carry an icon.
@@ -426,7 +428,7 @@ namespace MyTrax.ViewModel
                 case MapInfoType.CrossTrackError:
                     // Without an active track there is no deviation to show, so the field reads
                     // "---".
-                    if (App.TrackNavigation.ActiveTrack != null && App.TrackNavigation.ActiveTrack.Statistics != null)
+                    if (App.TrackNavigation.ActiveTrack != null && App.TrackNavigation.ActiveTrack.Statistics != null && App.TrackNavigation.Statistics != null)
                     {
                         caption = CoordFormat.UnitText(App.TrackNavigation.Statistics.DistanceFromTrack, App.MapOptions.MeasurementsEnglish, false);
                         caption = string.Format("{0}", with_unit ? caption : caption.Split(' ')[0]);
