@@ -651,14 +651,14 @@ namespace MyTrax.Pages
 
             // Once the photo has been sent, the chain goes on with the next log. Stage 2 then
             // marks the current log as uploaded.
-            if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
+            if ((e.Error == null) && (e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 // wait and then proceed with the next
                 ContinueByTimer(2);
             }
             else
             {
-                if (e.Result != null)
+                if ((e.Error == null) && (e.Result != null))
                 {
                     MessageBox.Show(e.Result.Status.StatusMessage, AppResources.String_Error, MessageBoxButton.OK);
                 }
@@ -687,7 +687,7 @@ namespace MyTrax.Pages
             PerformanceProgressBar.IsIndeterminate = false;
 
             #region Log an GC senden und auf Erfolg reagieren
-            if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
+            if ((e.Error == null) && (e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 // The server log's Guid from this result is needed to attach the photo. That is
                 // why the photo goes in a second request, and only after a successful publish.
@@ -706,7 +706,7 @@ namespace MyTrax.Pages
             }
             else
             {
-                if (e.Result != null)
+                if ((e.Error == null) && (e.Result != null))
                 {
                     MessageBox.Show(e.Result.Status.StatusMessage, AppResources.String_Error, MessageBoxButton.OK);
                 }
@@ -736,7 +736,7 @@ namespace MyTrax.Pages
             #region Log an GC senden und auf Erfolg reagieren
             // Trackable logs have no follow-up request, so a success goes straight on to the next
             // one.
-            if ((e.Result != null) && (e.Result.Status.StatusCode == 0))
+            if ((e.Error == null) && (e.Result != null) && (e.Result.Status.StatusCode == 0))
             {
                 upload_count++;
 
@@ -745,7 +745,7 @@ namespace MyTrax.Pages
             }
             else
             {
-                if (e.Result != null)
+                if ((e.Error == null) && (e.Result != null))
                 {
                     MessageBox.Show(e.Result.Status.StatusMessage, AppResources.String_Error, MessageBoxButton.OK);
                 }
@@ -775,14 +775,14 @@ namespace MyTrax.Pages
             #region Log an GC senden und auf Erfolg reagieren
             // The notes result carries its status directly, not inside a Status object as the
             // other results do.
-            if ((e.Result != null) && (e.Result.StatusCode == 0))
+            if ((e.Error == null) && (e.Result != null) && (e.Result.StatusCode == 0))
             {
                 // wait and then proceed with the next
                 ContinueByTimer(1);
             }
             else
             {
-                if (e.Result != null)
+                if ((e.Error == null) && (e.Result != null))
                 {
                     MessageBox.Show(e.Result.StatusMessage, AppResources.String_Error, MessageBoxButton.OK);
                 }
