@@ -54,7 +54,7 @@ namespace MyTrax.Pages
         private void LiveClient_GetPocketQueryListCompleted(object sender, GetPocketQueryListCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
-            if (e.Error != null || e.Result.Status.StatusCode != 0)
+            if (e.Error != null || e.Result.Status == null || e.Result.Status.StatusCode != 0)
             {
                 MessageBox.Show(AppResources.String_Error_Loading_PQ, AppResources.String_Error, MessageBoxButton.OK);
                 return;
@@ -68,7 +68,7 @@ namespace MyTrax.Pages
         private void LiveClient_GetPocketQueryDataCompleted(object sender, GetPocketQueryDataCompletedEventArgs e)
         {
             PerformanceProgressBar.IsIndeterminate = false;
-            if (e.Error != null || e.Result.Status.StatusCode != 0)
+            if (e.Error != null || e.Result.Status == null || e.Result.Status.StatusCode != 0)
             {
                 MessageBox.Show(AppResources.String_Error_Loading_PQ, AppResources.String_Error, MessageBoxButton.OK);
                 return;
