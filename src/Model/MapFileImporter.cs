@@ -64,8 +64,8 @@ namespace MyTrax.Model
                     {
                         z = (int)r.Zoom;
                     }
-                    // The bounding box comes from the highest zoom's range only. If several ranges
-                    // share that zoom, only the first sets the box. Tile YMax gives the southern
+                    // The bounding box comes from the highest zoom's ranges only. If several ranges
+                    // share that zoom, the box covers them all. Tile YMax gives the southern
                     // edge, because tile Y grows southward.
                     if ((long)r.Zoom > zt)
                     {
@@ -77,6 +77,15 @@ namespace MyTrax.Model
                         PointD pos_max = mp.TileToWorldPosD(r.XMax, r.YMin, (int)r.Zoom);
                         mtc.BoundingBox.LatMax = pos_max.Latitude;
                         mtc.BoundingBox.LonMax = pos_max.Longitude;
+                    }
+                    else if ((long)r.Zoom == zt)
+                    {
+                        PointD pos_min = mp.TileToWorldPosD(r.XMin, r.YMax, (int)r.Zoom);
+                        mtc.BoundingBox.LatMin = Math.Min(mtc.BoundingBox.LatMin, pos_min.Latitude);
+                        mtc.BoundingBox.LonMin = Math.Min(mtc.BoundingBox.LonMin, pos_min.Longitude);
+                        PointD pos_max = mp.TileToWorldPosD(r.XMax, r.YMin, (int)r.Zoom);
+                        mtc.BoundingBox.LatMax = Math.Max(mtc.BoundingBox.LatMax, pos_max.Latitude);
+                        mtc.BoundingBox.LonMax = Math.Max(mtc.BoundingBox.LonMax, pos_max.Longitude);
                     }
                     // Inclusive tile count, e.g. X 10..12 and Y 5..6 gives 3*2 = 6 tiles.
                     tc += (r.XMax - r.XMin + 1) * (r.YMax - r.YMin + 1);
