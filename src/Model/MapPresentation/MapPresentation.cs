@@ -357,12 +357,14 @@ namespace MyTrax.Model.MapPresentation
                         // loader again right after the event.
                         mStartLoad = false;
                         Idle = true;
+                        // The values are taken here, so a Release before the dispatcher runs does
+                        // not affect the handler.
+                        string map = Bitmap.Map.ToString();
+                        bool error = Error;
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
                         {
-                            // Bitmap is read when the dispatcher runs, so a Release before then
-                            // makes this line throw.
                             if (LoadDone != null)
-                                LoadDone(this, new DownloadDoneEventArgs(Bitmap.Map.ToString(), ID, Error));
+                                LoadDone(this, new DownloadDoneEventArgs(map, ID, error));
                         });
                     }
                     else
@@ -429,8 +431,8 @@ namespace MyTrax.Model.MapPresentation
         {            
             try
             {
-                // A cancelled request writes nothing and leaves Error true.
-                if (!e.Cancelled)
+                // A cancelled or failed request writes nothing and leaves Error true.
+                if (!e.Cancelled && e.Error == null)
                 {
                     using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
                     {
@@ -465,8 +467,8 @@ namespace MyTrax.Model.MapPresentation
             }
             catch (Exception)
             {
-                // Any failure, including a failed request whose Result throws, removes a partly
-                // written tile so it is never read back as complete.
+                // Any failure while writing removes a partly written tile so it is never read back
+                // as complete.
                 try
                 {
                     using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())

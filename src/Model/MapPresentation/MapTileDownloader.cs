@@ -284,8 +284,7 @@ namespace MyTrax.Model.MapPresentation
 
         void ml_LoadDone(object sender, DownloadDoneEventArgs e)
         {
-            MapBitmap b = Loaders[e.ID].Bitmap;
-            string tile_name = b.Map.ToString();
+            string tile_name = e.MapCode;
 
             // Counted before the stop check, so tiles arriving after Stop are still counted.
             // Writing the field skips the change notification.
@@ -308,7 +307,7 @@ namespace MyTrax.Model.MapPresentation
                     string path = Source.Folder + "\\" + tile_name + "." + Source.FileExtension;
                     if (UpdateMode || !mISF.FileExists(path))
                     {
-                        b = new MapBitmap(m);
+                        MapBitmap b = new MapBitmap(m);
 
                         // Reuses the loader that just finished, so the number of parallel
                         // downloads never exceeds Loaders.Count.
