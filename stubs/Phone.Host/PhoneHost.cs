@@ -255,9 +255,8 @@ namespace MyTrax.Host
                     {
                         Latitude = double.Parse(fix[1], c),
                         Longitude = double.Parse(fix[2], c),
-                        Altitude = fix.Length > 3 ? double.Parse(fix[3], c) : double.NaN,
-                        AltitudeAccuracy = double.NaN,
-                        Speed = double.NaN,
+                        // What the fix does not carry is null, as on the phone.
+                        Altitude = fix.Length > 3 ? double.Parse(fix[3], c) : null,
                         Accuracy = 5,
                         Timestamp = DateTimeOffset.Now
                     });

@@ -37,14 +37,18 @@ namespace MyTrax.Tests
                 host.Execute("gps 49.41 8.69 120");
                 Assert.Equal(0, raised);
                 host.Execute("gps 49.4101 8.6901 121");
+                Assert.True(raised > 0);
+                Assert.Equal(49.4101, App.MapProjection.View.ObserverPosition.Latitude, 6);
+                Assert.Equal(8.6901, App.MapProjection.View.ObserverPosition.Longitude, 6);
+                // A fix without height or speed, as network-based location gives, is taken as well.
+                int withHeight = raised;
+                host.Execute("gps 49.4102 8.6902");
+                Assert.True(raised > withHeight);
             }
             finally
             {
                 App.GPSPositionChanged -= count;
             }
-            Assert.True(raised > 0);
-            Assert.Equal(49.4101, App.MapProjection.View.ObserverPosition.Latitude, 6);
-            Assert.Equal(8.6901, App.MapProjection.View.ObserverPosition.Longitude, 6);
         }
     }
 }

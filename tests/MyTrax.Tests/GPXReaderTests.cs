@@ -16,6 +16,8 @@ namespace MyTrax.Tests
         {
             Track track = new Track();
             track.Name = "Loop";
+            // A link with a query of two parameters, as track portals give.
+            track.Link = "http://tracks.example/show?id=7&lang=en";
             DateTime start = new DateTime(2024, 5, 1, 10, 0, 0, DateTimeKind.Local);
             for (int i = 0; i < 4; i++)
             {
@@ -31,6 +33,7 @@ namespace MyTrax.Tests
 
             Track back = Assert.Single(reader.Tracks);
             Assert.Equal("Loop", back.Name);
+            Assert.Equal(track.Link, back.Link);
             Assert.Equal(new[] { 2, 2 }, back.Path.ConvertAll(s => s.Points.Count));
             for (int i = 0; i < 4; i++)
             {

@@ -618,6 +618,13 @@ namespace MyTrax.Tests
                     Assert.IsType<MyTrax.Pages.PageDetailGeocache2>(host.Page);
                     var saved = (GeocacheWayPoint)MapWaypoints.Load("favorites.xml", 3)["GC1HDB2"];
                     Assert.NotNull(saved.AdditionalWaypoints["Stage 1"]);
+
+                    // A stage selected in the list is deleted with the app bar's button.
+                    host.Execute("select CacheListBoxStations 0");
+                    host.Execute("answer ok");
+                    AppBar(AppResources.String_Delete);
+                    saved = (GeocacheWayPoint)MapWaypoints.Load("favorites.xml", 3)["GC1HDB2"];
+                    Assert.Null(saved.AdditionalWaypoints["Stage 1"]);
                 }
                 finally
                 {

@@ -246,11 +246,37 @@ namespace MyTrax.Tests
                     Assert.Equal("rule_reduction" + speed + ".xml", App.MapOptions.ReductionStyleFile);
                     Assert.NotNull(((MapManagerVMAP)App.MapManager).RulesReduction);
                 }
+
+                // The map file is not there, so the tile fails to render and its renderer is free again.
+                App.MapManager.Load(14, 8580, 5600);
+                host.Run(1);
+                Assert.All(((MapManagerVMAP)App.MapManager).Renderers, renderer => Assert.Null(renderer.Bitmap));
             }
             finally
             {
                 App.ApplyMapSource(code, file, false);
             }
         }
+
+        [Fact]
+        public void ATileMissedWhileOfflineIsDownloadedOnceOnline()
+        {
+            var manager = new MapManager { Source = new MapSourceOSM() };
+            manager.InitLoaders(1);
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                if (store.FileExists("mapquest\\5\\16\\10.jpg"))
+                    store.DeleteFile("mapquest\\5\\16\\10.jpg");
+            manager.OnlineAccessAllowed = false;
+            manager.Load(5, 16, 10);
+            Assert.Single(manager.LocalNotExist);
+
+            manager.OnlineAccessAllowed = true;
+            manager.Load(5, 16, 10);
+            for (int i = 0; i < 20 && manager.LoadDoneCounter == 0; i++)
+                host.Run(0.5);
+            manager.Load(5, 16, 10);
+            Assert.NotNull(manager.Get(5, 16, 10));
+        }
+
     }
 }

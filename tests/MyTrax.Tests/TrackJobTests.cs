@@ -175,6 +175,38 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void ARecordingBeforeItsFirstFixShowsItsPageAndThenEachPointOnAMapWithABorderedStroke()
+        {
+            TrackingManager manager = App.TrackingManager;
+            manager.RecordDynamicMinDistance = false;
+            TrackingStrokeType stroke = App.MapOptions.StrokeType;
+            App.MapOptions.StrokeType = TrackingStrokeType.WhiteBorderline;
+            try
+            {
+                host.Open("/Pages/PageTrackDetails2.xaml?ShowRecord=true");
+                host.Execute("tap CanvasRecordOff");
+                host.Execute("back");
+                host.Open("/Pages/PageTrackDetails2.xaml?ShowRecord=true");
+                Assert.DoesNotContain("unhandled exception", host.Execute("wait 0.1"));
+                host.Open("/Pages/PageMap3.xaml");
+                string shown = string.Concat(Enumerable.Range(90, 3).Select(i => host.Execute(string.Format(CultureInfo.InvariantCulture, "gps {0} 8.5", 49.5 + i * 0.0002))));
+                Assert.DoesNotContain("unhandled exception", shown);
+            }
+            finally
+            {
+                App.MapOptions.StrokeType = stroke;
+                manager.RecordDynamicMinDistance = true;
+                if (manager.RecordTrack != null)
+                {
+                    string file = manager.RecordTrack.FileName;
+                    manager.SetState(TrackingState.Stopped);
+                    if (manager.Tracks[file] != null)
+                        manager.DeleteTrack(manager.Tracks[file], false);
+                }
+            }
+        }
+
+        [Fact]
         public void StatisticsOfASmallTrack()
         {
             var track = new Track();

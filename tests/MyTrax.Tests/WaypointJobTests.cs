@@ -199,6 +199,41 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void AGpxFileWithACacheAndAOneLetterWaypointIsActivatedWhole()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var writer = new StreamWriter(store.CreateFile("gpx\\mill.gpx")))
+            {
+                writer.Write("<?xml version=\"1.0\"?><gpx version=\"1.0\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/0\">"
+                    + "<wpt lat=\"49.41\" lon=\"8.70\"><name>GC1ABCD</name><sym>Geocache</sym><type>Geocache|Multi-cache</type>"
+                    + "<groundspeak:cache xmlns:groundspeak=\"http://www.groundspeak.com/cache/1/0/1\"><groundspeak:name>Old mill</groundspeak:name>"
+                    + "<groundspeak:type>Multi-cache</groundspeak:type></groundspeak:cache></wpt>"
+                    + "<wpt lat=\"49.42\" lon=\"8.71\"><name>X</name></wpt></gpx>");
+            }
+            App.DropboxLocalFiles.Add(new DropboxItem { FileName = "mill.gpx" });
+            bool enabled = App.LocalFileWayPointManager.IsEnabled;
+            try
+            {
+                host.Open("/Pages/PageWaypoints2.xaml");
+                host.Execute("select Pivot 2");
+                host.Execute("select ImportListBox " + (App.DropboxLocalFiles.Count - 1));
+                host.Execute("appbar 1");
+                host.Run(1);
+                Assert.True(App.LocalFileWayPointManager.IsLoaded);
+                Assert.Contains(App.LocalFileWayPointManager, w => w.Name == "X");
+
+                host.Execute("answer ok");
+                host.Execute("answer ok");
+                host.Execute("menu 0");
+            }
+            finally
+            {
+                App.LocalFileWayPointManager.IsEnabled = enabled;
+            }
+            Assert.Null(App.DropboxLocalFiles["mill.gpx"]);
+        }
+
+        [Fact]
         public void AFavouriteAddedOnPageAddFavoriteIsInTheFavoritesAfterARestart()
         {
             Home();
@@ -384,6 +419,9 @@ namespace MyTrax.Tests
         public void PanoramioPhotosOfAnAreaLoadAndOneBecomesAFavouriteFromItsDetailPage()
         {
             Microsoft.Phone.Maps.Controls.Map map = HeidelbergOnTheMap();
+            // A phone set to German writes a decimal comma.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             try
             {
                 host.Execute("appbar 3");
@@ -394,6 +432,7 @@ namespace MyTrax.Tests
             }
             finally
             {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
                 App.PanoramioManager.IsEnabled = false;
             }
             Assert.Equal("Clara", ((PanoramioWayPoint)App.PanoramioManager["Castle from the old bridge"]).UserName);
