@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MyTrax.Tests
 {
-    // Jobs F (import / export / cloud), G (settings, info, purchases) and H (lifecycle), driven through the phone host.
+    // Import, export and the cloud folders, settings, info and purchases, and the lifecycle, driven through the phone host.
     [Collection("Phone")]
     public class ImportSettingsJobTests : IDisposable
     {
@@ -397,7 +397,7 @@ namespace MyTrax.Tests
         [Fact]
         public void AnUnhandledExceptionIsSwallowedAndShownOnlyWithADebugFavorite()
         {
-            Action fail = () => throw new InvalidOperationException("job 68");
+            Action fail = () => throw new InvalidOperationException("test fault");
             int shown = MessageBox.Shown.Count;
             Deployment.Current.Dispatcher.BeginInvoke(fail);
             host.Run(0.2);

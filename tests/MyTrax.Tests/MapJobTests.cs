@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MyTrax.Tests
 {
-    // Jobs of the map area (jobs.md D), driven through the phone host and the loopback services.
+    // The map area, driven through the phone host and the loopback services.
     [Collection("Phone")]
     public class MapJobTests : IDisposable
     {
