@@ -28,114 +28,114 @@ public partial class PageMap : PhoneApplicationPage
 				LegendCanvas.Visibility = Visibility.Collapsed;
 				return;
 			}
-			int num = App.MapProjection.View.ClientWidth / 12;
+			int left = App.MapProjection.View.ClientWidth / 12;
 			PointD worldCoords = GetWorldCoords(new PointD(5.0, App.MapProjection.View.ClientHeight - 30.0));
-			PointD worldCoords2 = GetWorldCoords(new PointD(num, App.MapProjection.View.ClientHeight - 30.0));
+			PointD worldCoords2 = GetWorldCoords(new PointD(left, App.MapProjection.View.ClientHeight - 30.0));
 			WayPoint val = new WayPoint(worldCoords.Longitude, worldCoords.Latitude);
 			WayPoint p = new WayPoint(worldCoords2.Longitude, worldCoords2.Latitude);
-			double num2 = val.Distance(p, false);
-			double[] array = { 1.0, 2.0, 5.0 };
-			int num3 = 0;
-			double num4 = 1.0;
-			double num5 = 1.0;
-			int num6 = 0;
-			while (num6++ < 100)
+			double distance = val.Distance(p, false);
+			double[] pattern = { 1.0, 2.0, 5.0 };
+			int pattern_index = 0;
+			double multiplier = 1.0;
+			double value1 = 1.0;
+			int cnt = 0;
+			while (cnt++ < 100)
 			{
-				if (num2 < array[num3] * num4)
+				if (distance < pattern[pattern_index] * multiplier)
 				{
-					num5 = array[num3] * num4;
+					value1 = pattern[pattern_index] * multiplier;
 					break;
 				}
-				num3++;
-				if (num3 > 2)
+				pattern_index++;
+				if (pattern_index > 2)
 				{
-					num3 = 0;
-					num4 *= 10.0;
+					pattern_index = 0;
+					multiplier *= 10.0;
 				}
 			}
-			num3 = 0;
-			num4 = 1.0;
-			double num7 = 1.0;
-			double num8 = 3.2808399;
-			if (num5 > 1000.0)
+			pattern_index = 0;
+			multiplier = 1.0;
+			double value2 = 1.0;
+			double ft_m = 3.2808399;
+			if (value1 > 1000.0)
 			{
-				num8 = 0.6213711;
+				ft_m = 0.6213711;
 			}
-			double num9 = num2 * num8;
-			num6 = 0;
-			while (num6++ < 100)
+			double distance_in_ft = distance * ft_m;
+			cnt = 0;
+			while (cnt++ < 100)
 			{
-				if (num9 < array[num3] * num4)
+				if (distance_in_ft < pattern[pattern_index] * multiplier)
 				{
-					num7 = array[num3] * num4;
+					value2 = pattern[pattern_index] * multiplier;
 					break;
 				}
-				num3++;
-				if (num3 > 2)
+				pattern_index++;
+				if (pattern_index > 2)
 				{
-					num3 = 0;
-					num4 *= 10.0;
+					pattern_index = 0;
+					multiplier *= 10.0;
 				}
 			}
-			int num10 = num;
-			int num11 = num;
-			bool flag = false;
-			bool flag2 = false;
-			num6 = 0;
+			int x1 = left;
+			int x2 = left;
+			bool not_found_x1 = false;
+			bool not_found_x2 = false;
+			cnt = 0;
 			while (true)
 			{
-				num++;
-				worldCoords2 = GetWorldCoords(new PointD(num, App.MapProjection.View.ClientHeight - 15.0));
+				left++;
+				worldCoords2 = GetWorldCoords(new PointD(left, App.MapProjection.View.ClientHeight - 15.0));
 				p.Longitude = worldCoords2.Longitude;
 				p.Latitude = worldCoords2.Latitude;
-				num2 = val.Distance(p, false);
-				if (num2 <= num5)
+				distance = val.Distance(p, false);
+				if (distance <= value1)
 				{
-					num10 = num;
+					x1 = left;
 				}
 				else
 				{
-					flag = true;
+					not_found_x1 = true;
 				}
-				num9 = num2 * num8;
-				if (num9 <= num7)
+				distance_in_ft = distance * ft_m;
+				if (distance_in_ft <= value2)
 				{
-					num11 = num;
+					x2 = left;
 				}
 				else
 				{
-					flag2 = true;
+					not_found_x2 = true;
 				}
-				if ((flag && flag2) || num6++ >= 1000)
+				if ((not_found_x1 && not_found_x2) || cnt++ >= 1000)
 				{
 					break;
 				}
 			}
-			string text = ((!(num5 > 1000.0)) ? $"{num5} m" : $"{num5 / 1000.0} km");
+			string text = ((!(value1 > 1000.0)) ? $"{value1} m" : $"{value1 / 1000.0} km");
 			LegendTextMeter.Text = text;
 			LegendTextMeterBG1.Text = text;
 			LegendTextMeterBG2.Text = text;
 			LegendTextMeterBG3.Text = text;
 			LegendTextMeterBG4.Text = text;
-			string text2 = ((!(num5 > 1000.0)) ? $"{num7} ft" : $"{num7 / 1000.0} mi");
+			string text2 = ((!(value1 > 1000.0)) ? $"{value2} ft" : $"{value2 / 1000.0} mi");
 			LegendTextFuss.Text = text2;
 			LegendTextFussBG1.Text = text2;
 			LegendTextFussBG2.Text = text2;
 			LegendTextFussBG3.Text = text2;
 			LegendTextFussBG4.Text = text2;
-			LegendTextMeter.Margin = new Thickness(num + 10, LegendTextMeter.Margin.Top, LegendTextMeter.Margin.Right, LegendTextMeter.Margin.Bottom);
-			LegendTextMeterBG1.Margin = new Thickness(num + 9, LegendTextMeterBG1.Margin.Top, LegendTextMeterBG1.Margin.Right, LegendTextMeterBG1.Margin.Bottom);
-			LegendTextMeterBG2.Margin = new Thickness(num + 11, LegendTextMeterBG2.Margin.Top, LegendTextMeterBG2.Margin.Right, LegendTextMeterBG2.Margin.Bottom);
-			LegendTextMeterBG3.Margin = new Thickness(num + 10, LegendTextMeterBG3.Margin.Top, LegendTextMeterBG3.Margin.Right, LegendTextMeterBG3.Margin.Bottom);
-			LegendTextMeterBG4.Margin = new Thickness(num + 10, LegendTextMeterBG4.Margin.Top, LegendTextMeterBG4.Margin.Right, LegendTextMeterBG4.Margin.Bottom);
-			LegendTextFuss.Margin = new Thickness(num + 10, LegendTextFuss.Margin.Top, LegendTextFuss.Margin.Right, LegendTextFuss.Margin.Bottom);
-			LegendTextFussBG1.Margin = new Thickness(num + 9, LegendTextFussBG1.Margin.Top, LegendTextFussBG1.Margin.Right, LegendTextFussBG1.Margin.Bottom);
-			LegendTextFussBG2.Margin = new Thickness(num + 11, LegendTextFussBG2.Margin.Top, LegendTextFussBG2.Margin.Right, LegendTextFussBG2.Margin.Bottom);
-			LegendTextFussBG3.Margin = new Thickness(num + 10, LegendTextFussBG3.Margin.Top, LegendTextFussBG3.Margin.Right, LegendTextFussBG3.Margin.Bottom);
-			LegendTextFussBG4.Margin = new Thickness(num + 10, LegendTextFussBG4.Margin.Top, LegendTextFussBG4.Margin.Right, LegendTextFussBG4.Margin.Bottom);
-			LegendMeter.Margin = new Thickness(num10 - 2, LegendMeter.Margin.Top, num10, LegendMeter.Margin.Bottom);
-			LegendFuss.Margin = new Thickness(num11 - 2, LegendFuss.Margin.Top, num11, LegendFuss.Margin.Bottom);
-			LegendBody.Width = num;
+			LegendTextMeter.Margin = new Thickness(left + 10, LegendTextMeter.Margin.Top, LegendTextMeter.Margin.Right, LegendTextMeter.Margin.Bottom);
+			LegendTextMeterBG1.Margin = new Thickness(left + 9, LegendTextMeterBG1.Margin.Top, LegendTextMeterBG1.Margin.Right, LegendTextMeterBG1.Margin.Bottom);
+			LegendTextMeterBG2.Margin = new Thickness(left + 11, LegendTextMeterBG2.Margin.Top, LegendTextMeterBG2.Margin.Right, LegendTextMeterBG2.Margin.Bottom);
+			LegendTextMeterBG3.Margin = new Thickness(left + 10, LegendTextMeterBG3.Margin.Top, LegendTextMeterBG3.Margin.Right, LegendTextMeterBG3.Margin.Bottom);
+			LegendTextMeterBG4.Margin = new Thickness(left + 10, LegendTextMeterBG4.Margin.Top, LegendTextMeterBG4.Margin.Right, LegendTextMeterBG4.Margin.Bottom);
+			LegendTextFuss.Margin = new Thickness(left + 10, LegendTextFuss.Margin.Top, LegendTextFuss.Margin.Right, LegendTextFuss.Margin.Bottom);
+			LegendTextFussBG1.Margin = new Thickness(left + 9, LegendTextFussBG1.Margin.Top, LegendTextFussBG1.Margin.Right, LegendTextFussBG1.Margin.Bottom);
+			LegendTextFussBG2.Margin = new Thickness(left + 11, LegendTextFussBG2.Margin.Top, LegendTextFussBG2.Margin.Right, LegendTextFussBG2.Margin.Bottom);
+			LegendTextFussBG3.Margin = new Thickness(left + 10, LegendTextFussBG3.Margin.Top, LegendTextFussBG3.Margin.Right, LegendTextFussBG3.Margin.Bottom);
+			LegendTextFussBG4.Margin = new Thickness(left + 10, LegendTextFussBG4.Margin.Top, LegendTextFussBG4.Margin.Right, LegendTextFussBG4.Margin.Bottom);
+			LegendMeter.Margin = new Thickness(x1 - 2, LegendMeter.Margin.Top, x1, LegendMeter.Margin.Bottom);
+			LegendFuss.Margin = new Thickness(x2 - 2, LegendFuss.Margin.Top, x2, LegendFuss.Margin.Bottom);
+			LegendBody.Width = left;
 			if (!App.MapOptions.MapAppBarHide)
 			{
 				LegendCanvas.Margin = new Thickness(12.0, 685.0, 0.0, 0.0);
@@ -153,27 +153,26 @@ public partial class PageMap : PhoneApplicationPage
 
 	protected PointD GetClientCoords(PointD latlon)
 	{
-		double num = App.MapProjection.View.ClientWidth * 0.5;
-		double num2 = App.MapProjection.View.ClientHeight * 0.5;
+		double half_width = App.MapProjection.View.ClientWidth * 0.5;
+		double half_height = App.MapProjection.View.ClientHeight * 0.5;
 		PointD result = App.MapProjection.WorldToClientPosD(latlon.Longitude, latlon.Latitude);
-		result.Add(0.0 - num, 0.0 - num2);
+		result.Add(0.0 - half_width, 0.0 - half_height);
 		result.Scale(App.MapProjection.View.MapScale);
 		result.RotateDegree(App.MapProjection.View.MapRotation);
-		result.Add(num, num2);
+		result.Add(half_width, half_height);
 		return result;
 	}
 
 	protected PointD GetWorldCoords(PointD client)
 	{
-		double num = App.MapProjection.View.ClientWidth * 0.5;
-		double num2 = App.MapProjection.View.ClientHeight * 0.5;
+		double half_width = App.MapProjection.View.ClientWidth * 0.5;
+		double half_height = App.MapProjection.View.ClientHeight * 0.5;
 		PointD pointD = new PointD(client.X, client.Y);
-		pointD.Add(0.0 - num, 0.0 - num2);
+		pointD.Add(0.0 - half_width, 0.0 - half_height);
 		pointD.Scale(1.0 / App.MapProjection.View.MapScale);
 		pointD.RotateDegree(0.0 - App.MapProjection.View.MapRotation);
-		pointD.Add(num, num2);
-		PointD result = App.MapProjection.ClientToWorldPos((int)pointD.X, (int)pointD.Y);
-		return result;
+		pointD.Add(half_width, half_height);
+		return App.MapProjection.ClientToWorldPos((int)pointD.X, (int)pointD.Y);
 	}
 
 	protected void AddWayPointsToVisualTree()
@@ -199,35 +198,35 @@ public partial class PageMap : PhoneApplicationPage
 		}
 		if (App.GeocachingManager.IsEnabled)
 		{
-			foreach (MapWaypoint item2 in App.GeocachingManager)
+			foreach (MapWaypoint item in App.GeocachingManager)
 			{
-				AddWayPointToVisualTree(item2);
+				AddWayPointToVisualTree(item);
 			}
 		}
 		if (App.GPSiesManager.IsEnabled)
 		{
-			foreach (MapWaypoint item3 in App.GPSiesManager)
+			foreach (MapWaypoint item in App.GPSiesManager)
 			{
-				AddWayPointToVisualTree(item3);
+				AddWayPointToVisualTree(item);
 			}
 		}
 		if (App.POIManager.IsEnabled)
 		{
-			foreach (MapWaypoint item4 in App.POIManager)
+			foreach (MapWaypoint item in App.POIManager)
 			{
-				AddWayPointToVisualTree(item4);
+				AddWayPointToVisualTree(item);
 			}
 		}
 		if (App.LocalFileWayPointManager.IsEnabled)
 		{
-			foreach (MapWaypoint item5 in App.LocalFileWayPointManager)
+			foreach (MapWaypoint item in App.LocalFileWayPointManager)
 			{
-				AddWayPointToVisualTree(item5);
+				AddWayPointToVisualTree(item);
 			}
 		}
-		foreach (MapWaypoint item6 in App.StageManager)
+		foreach (MapWaypoint item in App.StageManager)
 		{
-			AddWayPointToVisualTree(item6);
+			AddWayPointToVisualTree(item);
 		}
 		if (App.MapProjection.View.TargetWayPoint != null)
 		{
@@ -299,10 +298,10 @@ public partial class PageMap : PhoneApplicationPage
 			PointD pointD = new PointD();
 			pointD.Set(mwp.ClientPosition);
 			pointD.Add(((CompositeTransform)mwp.Image.RenderTransform).TranslateX, ((CompositeTransform)mwp.Image.RenderTransform).TranslateY);
-			double num = pointD.Distance(new PointD(240.0, 400.0));
-			if (num < mNearestWaypointToCenterDistance)
+			double distance = pointD.Distance(new PointD(240.0, 400.0));
+			if (distance < mNearestWaypointToCenterDistance)
 			{
-				mNearestWaypointToCenterDistance = num;
+				mNearestWaypointToCenterDistance = distance;
 				mNearestWaypointToCenter = mwp;
 			}
 		}
@@ -369,37 +368,37 @@ public partial class PageMap : PhoneApplicationPage
 		}
 		if (App.GeocachingManager.IsEnabled)
 		{
-			foreach (MapWaypoint item2 in App.GeocachingManager)
+			foreach (MapWaypoint item in App.GeocachingManager)
 			{
-				if (item2.Image != null)
+				if (item.Image != null)
 				{
-					((CompositeTransform)item2.Image.RenderTransform).TranslateX += x;
-					((CompositeTransform)item2.Image.RenderTransform).TranslateY += y;
-					CalcNearestWaypointToCenter(item2);
+					((CompositeTransform)item.Image.RenderTransform).TranslateX += x;
+					((CompositeTransform)item.Image.RenderTransform).TranslateY += y;
+					CalcNearestWaypointToCenter(item);
 				}
 			}
 		}
 		if (App.GPSiesManager.IsEnabled)
 		{
-			foreach (MapWaypoint item3 in App.GPSiesManager)
+			foreach (MapWaypoint item in App.GPSiesManager)
 			{
-				if (item3.Image != null)
+				if (item.Image != null)
 				{
-					((CompositeTransform)item3.Image.RenderTransform).TranslateX += x;
-					((CompositeTransform)item3.Image.RenderTransform).TranslateY += y;
-					CalcNearestWaypointToCenter(item3);
+					((CompositeTransform)item.Image.RenderTransform).TranslateX += x;
+					((CompositeTransform)item.Image.RenderTransform).TranslateY += y;
+					CalcNearestWaypointToCenter(item);
 				}
 			}
 		}
 		if (App.POIManager.IsEnabled)
 		{
-			foreach (MapWaypoint item4 in App.POIManager)
+			foreach (MapWaypoint item in App.POIManager)
 			{
-				if (item4.Image != null)
+				if (item.Image != null)
 				{
-					((CompositeTransform)item4.Image.RenderTransform).TranslateX += x;
-					((CompositeTransform)item4.Image.RenderTransform).TranslateY += y;
-					CalcNearestWaypointToCenter(item4);
+					((CompositeTransform)item.Image.RenderTransform).TranslateX += x;
+					((CompositeTransform)item.Image.RenderTransform).TranslateY += y;
+					CalcNearestWaypointToCenter(item);
 				}
 			}
 		}
@@ -411,24 +410,24 @@ public partial class PageMap : PhoneApplicationPage
 			}
 			else
 			{
-				foreach (MapWaypoint item5 in App.LocalFileWayPointManager)
+				foreach (MapWaypoint item in App.LocalFileWayPointManager)
 				{
-					if (item5.Image != null)
+					if (item.Image != null)
 					{
-						((CompositeTransform)item5.Image.RenderTransform).TranslateX += x;
-						((CompositeTransform)item5.Image.RenderTransform).TranslateY += y;
-						CalcNearestWaypointToCenter(item5);
+						((CompositeTransform)item.Image.RenderTransform).TranslateX += x;
+						((CompositeTransform)item.Image.RenderTransform).TranslateY += y;
+						CalcNearestWaypointToCenter(item);
 					}
 				}
 			}
 		}
-		foreach (MapWaypoint item6 in App.StageManager)
+		foreach (MapWaypoint item in App.StageManager)
 		{
-			if (item6.Image != null)
+			if (item.Image != null)
 			{
-				((CompositeTransform)item6.Image.RenderTransform).TranslateX += x;
-				((CompositeTransform)item6.Image.RenderTransform).TranslateY += y;
-				CalcNearestWaypointToCenter(item6);
+				((CompositeTransform)item.Image.RenderTransform).TranslateX += x;
+				((CompositeTransform)item.Image.RenderTransform).TranslateY += y;
+				CalcNearestWaypointToCenter(item);
 			}
 		}
 		TargetLineTransform.TranslateX += x;
