@@ -395,7 +395,6 @@ namespace MyTrax.Model.Track
 
                     using (IsolatedStorageFileStream f = isoStore.OpenFile(fileName, System.IO.FileMode.Open))
                     {
-                        ColorBrushConverter bc = new ColorBrushConverter();
                         XDocument doc = XDocument.Load(f);
                         XElement index = doc.Element("index");
                         XElement trs = index.Element("tracks");

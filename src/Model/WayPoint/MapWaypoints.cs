@@ -461,7 +461,7 @@ namespace MyTrax.Model.WayPoint
                 double minKey = -1;
                 foreach (double key in tempList.Keys)
                 {
-                    double num = (double)key;
+                    double num = key;
                     if ((num < minKey) || (minKey < 0))
                     {
                         minKey = num;
@@ -499,7 +499,7 @@ namespace MyTrax.Model.WayPoint
                 double minKey = -1;
                 foreach (double key in tempList.Keys)
                 {
-                    double num = (double)key;
+                    double num = key;
                     if ((num < minKey) || (minKey < 0))
                     {
                         minKey = num;
@@ -533,7 +533,7 @@ namespace MyTrax.Model.WayPoint
                 double minKey = -1;
                 foreach (double key in tempList.Keys)
                 {
-                    double num = (double)key;
+                    double num = key;
                     if ((num < minKey) || (minKey < 0))
                     {
                         minKey = num;

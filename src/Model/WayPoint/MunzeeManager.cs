@@ -85,7 +85,7 @@ namespace MyTrax.Model.WayPoint
                     min = -1;
                     foreach (double key in temp.Keys)
                     {   
-                        value = (double)key;
+                        value = key;
                         // min < 0 marks "no key seen yet". Distances are never negative, so the
                         // first key always wins.
                         if (value <= min || min<0)

@@ -161,7 +161,7 @@ namespace MyTrax.Model.WayPoint
                 min = -1;
                 foreach (double key in temp.Keys)
                 {
-                    value = (double)key;
+                    value = key;
                     if (value <= min || min<0)
                     {
                         min = value;
