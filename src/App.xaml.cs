@@ -1672,10 +1672,10 @@ namespace MyTrax
                         }
                         try
                         {
-                            WayPointSort.SetFromXmlAttributte(state.Attribute("WayPointSort").Value);
+                            WayPointSort.SetFromXmlAttribute(state.Attribute("WayPointSort").Value);
                             TrackingManager.SortMethod = (TracksSortBy)Enum.Parse(typeof(TracksSortBy), state.Attribute("TracksSortBy").Value, false);
                             TrackingManager.SortDescend = Convert.ToBoolean(state.Attribute("TracksSortByDescend").Value);
-                            FavoriteWayPointSort.SetFromXmlAttributte(state.Attribute("FavoriteWayPointSort").Value);
+                            FavoriteWayPointSort.SetFromXmlAttribute(state.Attribute("FavoriteWayPointSort").Value);
                             ShowHTMLViewForDetails = Convert.ToBoolean(state.Attribute("ShowHTMLViewForDetails").Value);
                             LastRuntime = DateTime.FromOADate(Convert.ToDouble(state.Attribute("LastRuntimeOleDate").Value, culture));
                             POIManager.IsEnabled = Convert.ToBoolean(state.Attribute("POIEnabled").Value, culture);

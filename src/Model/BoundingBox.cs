@@ -90,7 +90,7 @@ namespace MyTrax.Model
         }
 
         /// <summary>Scales the box by factor around center (its own center when null).</summary>
-        public void Scal(double factor, PointD center)
+        public void Scale(double factor, PointD center)
         {
             if (center == null) center = GetCenter();
             Set(center.Latitude + (LatMin - center.Latitude) * factor, center.Latitude + (LatMax - center.Latitude) * factor,

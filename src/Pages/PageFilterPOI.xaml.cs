@@ -19,7 +19,7 @@ namespace MyTrax.Pages
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            App.POIManager.AmentiesLoaded += POIManager_AmentiesLoaded;
+            App.POIManager.AmenitiesLoaded += POIManager_AmenitiesLoaded;
             if (App.POIManager.AmenityIndex == null)
             {
                 App.POIManager.LoadAmenities();
@@ -29,7 +29,7 @@ namespace MyTrax.Pages
 
         private void PhoneApplicationPage_Unloaded(object sender, RoutedEventArgs e)
         {
-            App.POIManager.AmentiesLoaded -= POIManager_AmentiesLoaded;
+            App.POIManager.AmenitiesLoaded -= POIManager_AmenitiesLoaded;
         }
 
         private void PhoneApplicationPage_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
@@ -74,7 +74,7 @@ namespace MyTrax.Pages
             NavigationService.GoBack();
         }
 
-        private void POIManager_AmentiesLoaded(object sender, EventArgs e)
+        private void POIManager_AmenitiesLoaded(object sender, EventArgs e)
         {
             SetList();
         }

@@ -218,7 +218,7 @@ namespace MyTrax.Pages
                     chkFavorite.IsChecked = log.IsFavorite;
                     DatePicker1.Value = log.LogDate;
 
-                    LogType.SelectedIndex = GetInfexOfLogTypeId(log.LogType);
+                    LogType.SelectedIndex = GetIndexOfLogTypeId(log.LogType);
 
                     // An empty PhotoURL means no photo is attached. Otherwise it is a file name in
                     // isolated storage, and OpenFile throws if that file is gone.
@@ -743,7 +743,7 @@ namespace MyTrax.Pages
             }
         }
 
-        protected int GetInfexOfLogTypeId(long logtype)
+        protected int GetIndexOfLogTypeId(long logtype)
         {
             if (logtype == 2)
                 return 0;

@@ -713,7 +713,7 @@ namespace MyTrax.Pages
             else {
                 PointD mapCenter = global::MyTrax.App.MapProjection.View.VisibleWorld.GetCenter();
                 bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
-                bb.Scal(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
+                bb.Scale(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
 
                 mLastUpdateWayPointsCenter.Set(mapCenter);
             }
@@ -751,8 +751,8 @@ namespace MyTrax.Pages
                 else {
                     bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
                     // Unlike the local update, a null pivot is passed here, so the scaling centre
-                    // is whatever BoundingBox.Scal takes for null.
-                    bb.Scal(1.0d / global::MyTrax.App.MapProjection.View.MapScale, null);
+                    // is whatever BoundingBox.Scale takes for null.
+                    bb.Scale(1.0d / global::MyTrax.App.MapProjection.View.MapScale, null);
                 }
 
                 // panoramio update from server
@@ -797,7 +797,7 @@ namespace MyTrax.Pages
                 else {
                     PointD mapCenter = global::MyTrax.App.MapProjection.View.VisibleWorld.GetCenter();
                     bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
-                    bb.Scal(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
+                    bb.Scale(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
                     mLastUpdateWayPointsCenter.Set(mapCenter);
                 }
             }

@@ -53,11 +53,11 @@ namespace MyTrax.Pages
             // The two maps must stay inverse to each other and in the same order as SortMethods,
             // since the combo box index is the shared key; SortMethod becomes index 0 through 4
             // and back.
-            Methos2Index.Add(Model.Track.TracksSortBy.Name, 0);
-            Methos2Index.Add(Model.Track.TracksSortBy.Length, 1);
-            Methos2Index.Add(Model.Track.TracksSortBy.Duration, 2);
-            Methos2Index.Add(Model.Track.TracksSortBy.Date, 3);
-            Methos2Index.Add(Model.Track.TracksSortBy.HeightDifference, 4);
+            Method2Index.Add(Model.Track.TracksSortBy.Name, 0);
+            Method2Index.Add(Model.Track.TracksSortBy.Length, 1);
+            Method2Index.Add(Model.Track.TracksSortBy.Duration, 2);
+            Method2Index.Add(Model.Track.TracksSortBy.Date, 3);
+            Method2Index.Add(Model.Track.TracksSortBy.HeightDifference, 4);
 
             Index2Method.Add(0, Model.Track.TracksSortBy.Name);
             Index2Method.Add(1, Model.Track.TracksSortBy.Length);
@@ -66,7 +66,7 @@ namespace MyTrax.Pages
             Index2Method.Add(4, Model.Track.TracksSortBy.HeightDifference);
         }
 
-        private System.Collections.Generic.Dictionary<Model.Track.TracksSortBy, int> Methos2Index = new System.Collections.Generic.Dictionary<Model.Track.TracksSortBy, int>();
+        private System.Collections.Generic.Dictionary<Model.Track.TracksSortBy, int> Method2Index = new System.Collections.Generic.Dictionary<Model.Track.TracksSortBy, int>();
         private System.Collections.Generic.Dictionary<int, Model.Track.TracksSortBy> Index2Method = new System.Collections.Generic.Dictionary<int, Model.Track.TracksSortBy>();
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
@@ -74,7 +74,7 @@ namespace MyTrax.Pages
             SortBy.DataContext = SortMethods;
             // Throws KeyNotFoundException if the stored sort method is not one of the five mapped
             // values.
-            SortBy.SelectedIndex = Methos2Index[App.TrackingManager.SortMethod];
+            SortBy.SelectedIndex = Method2Index[App.TrackingManager.SortMethod];
             SortDescend.IsChecked = App.TrackingManager.SortDescend;
 
             TracksListBox.DataContext = App.TrackingManager.Tracks;

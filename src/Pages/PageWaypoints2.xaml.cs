@@ -53,7 +53,7 @@ namespace MyTrax.Pages
 
         // Sort By attributes
         protected List<SortByMenuItem> SortMethods = new List<SortByMenuItem>();
-        private Dictionary<WayPointSortMethod, int> Methos2Index = new Dictionary<WayPointSortMethod, int>();
+        private Dictionary<WayPointSortMethod, int> Method2Index = new Dictionary<WayPointSortMethod, int>();
         private Dictionary<int, WayPointSortMethod> Index2Method = new Dictionary<int, WayPointSortMethod>();
 
         #endregion
@@ -67,10 +67,10 @@ namespace MyTrax.Pages
             SortMethods.Add(new SortByMenuItem(AppResources.String_Name));
             SortMethods.Add(new SortByMenuItem(AppResources.String_Difficulty));
             SortMethods.Add(new SortByMenuItem(AppResources.String_Terrain));
-            Methos2Index.Add(WayPointSortMethod.Distance, 0);
-            Methos2Index.Add(WayPointSortMethod.Name, 1);
-            Methos2Index.Add(WayPointSortMethod.Difficulty, 2);
-            Methos2Index.Add(WayPointSortMethod.Terrain, 3);
+            Method2Index.Add(WayPointSortMethod.Distance, 0);
+            Method2Index.Add(WayPointSortMethod.Name, 1);
+            Method2Index.Add(WayPointSortMethod.Difficulty, 2);
+            Method2Index.Add(WayPointSortMethod.Terrain, 3);
             Index2Method.Add(0, WayPointSortMethod.Distance);
             Index2Method.Add(1, WayPointSortMethod.Name);
             Index2Method.Add(2, WayPointSortMethod.Difficulty);
@@ -94,7 +94,7 @@ namespace MyTrax.Pages
             SortBy.DataContext = SortMethods;
             // The picker first shows the waypoint sort; ShowSortBy switches it to the favorites
             // sort when the panel opens on that pivot.
-            SortBy.SelectedIndex = Methos2Index[App.WayPointSort.SortMethod];
+            SortBy.SelectedIndex = Method2Index[App.WayPointSort.SortMethod];
             SortDescend.IsChecked = App.WayPointSort.IsDescend;
             // Select current list item
             int k = 0;
@@ -839,13 +839,13 @@ namespace MyTrax.Pages
                     // panel.
                     FavListBox.Height = 265;
                     SortDescend.IsChecked = App.FavoriteWayPointSort.IsDescend;
-                    SortBy.SelectedIndex = Methos2Index[App.FavoriteWayPointSort.SortMethod];
+                    SortBy.SelectedIndex = Method2Index[App.FavoriteWayPointSort.SortMethod];
                 }
                 else if (Pivot.SelectedIndex == mIndexWaypoints)
                 {
                     WPListBox.Height = 265;
                     SortDescend.IsChecked = App.WayPointSort.IsDescend;
-                    SortBy.SelectedIndex = Methos2Index[App.WayPointSort.SortMethod];
+                    SortBy.SelectedIndex = Method2Index[App.WayPointSort.SortMethod];
                 }
                 CanvasSortBy.Visibility = Visibility.Visible;
             }

@@ -40,11 +40,11 @@ namespace MyTrax.Tests
             list.Add(At("a", 10.2, 50));
             var sort = new WayPointSort();
 
-            sort.SetFromXmlAttributte("Name;ascend");
+            sort.SetFromXmlAttribute("Name;ascend");
             list.ApplyWayPointSort(sort);
             Assert.Equal(new[] { "a", "b", "C" }, list.Select(w => w.Name));
 
-            sort.SetFromXmlAttributte("Distance;ascend");
+            sort.SetFromXmlAttribute("Distance;ascend");
             list.ApplyWayPointSort(sort);
             Assert.Equal(new[] { "C", "a", "b" }, list.Select(w => w.Name));
         }

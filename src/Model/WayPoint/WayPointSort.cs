@@ -54,7 +54,7 @@ namespace MyTrax.Model.WayPoint
         /// unchanged, and a missing or unknown second field leaves IsDescend unchanged. An empty
         /// string still yields one field, so columns[0] always exists.
         /// </summary>
-        public void SetFromXmlAttributte(string attr)
+        public void SetFromXmlAttribute(string attr)
         {
             List<string> columns = new List<string>(attr.Split(';'));
             if (columns[0].Equals("Distance"))

@@ -48,7 +48,7 @@ namespace MyTrax.Model.WayPoint.POI
         protected CultureInfo culEN = new CultureInfo("en-US");
 
         public event EventHandler<EventArgs> DetailUpdateDone;
-        public event EventHandler<EventArgs> AmentiesLoaded;
+        public event EventHandler<EventArgs> AmenitiesLoaded;
         /// <summary>
         /// Storage path of the icon being downloaded. The OpenReadCompleted handler writes to this
         /// path, so only one icon download may run at a time.
@@ -466,7 +466,7 @@ namespace MyTrax.Model.WayPoint.POI
         }
 
         /// <summary>
-        /// Category reply (state 0): builds a new index, raises AmentiesLoaded and requests tags.
+        /// Category reply (state 0): builds a new index, raises AmenitiesLoaded and requests tags.
         /// Tag reply (state 1): merges into the same index and starts icons. Replies in state 2 are
         /// ignored.
         /// </summary>
@@ -483,9 +483,9 @@ namespace MyTrax.Model.WayPoint.POI
                     AmenitiesTagsLoading = 1;
                     AmenityIndex = new AmenityIndex();
                     AmenityIndex.LoadXml(e.Result);
-                    if (AmentiesLoaded != null)
+                    if (AmenitiesLoaded != null)
                     {
-                        AmentiesLoaded(this, new EventArgs());
+                        AmenitiesLoaded(this, new EventArgs());
                     }
                     LoadTags();
                 }
