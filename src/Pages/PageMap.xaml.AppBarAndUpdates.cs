@@ -29,15 +29,15 @@ namespace MyTrax.Pages
         protected void UpdateInfoPanels()
         {
             // update info panels
-            InfoNavigationPanel.UpdateInfoPanels(global::MyTrax.App.MapProjection.View);
-            InfoNavigationPanel.UpdateNavigationInfo(global::MyTrax.App.TrackNavigation.Statistics);
-            InfoNavigationPanel2.UpdateInfoPanels(global::MyTrax.App.MapProjection.View);
-            InfoNavigationPanel2.UpdateNavigationInfo(global::MyTrax.App.TrackNavigation.Statistics);
+            InfoNavigationPanel.UpdateInfoPanels(App.MapProjection.View);
+            InfoNavigationPanel.UpdateNavigationInfo(App.TrackNavigation.Statistics);
+            InfoNavigationPanel2.UpdateInfoPanels(App.MapProjection.View);
+            InfoNavigationPanel2.UpdateNavigationInfo(App.TrackNavigation.Statistics);
 
             // The status bar texts are updated only while the system tray is shown.
-            if (global::MyTrax.App.MapOptions.ShowSystemTray) {
-                mInfoPanel.StatusDistance = MapInfoPanel.UpdateInfoText(MapInfoType.DistanceToTarget, global::MyTrax.App.MapProjection.View, true);
-                mInfoPanel.StatusGPSAccuracy = MapInfoPanel.UpdateInfoText(MapInfoType.GPSAccuracy, global::MyTrax.App.MapProjection.View, true);
+            if (App.MapOptions.ShowSystemTray) {
+                mInfoPanel.StatusDistance = MapInfoPanel.UpdateInfoText(MapInfoType.DistanceToTarget, App.MapProjection.View, true);
+                mInfoPanel.StatusGPSAccuracy = MapInfoPanel.UpdateInfoText(MapInfoType.GPSAccuracy, App.MapProjection.View, true);
             }
         }
 
@@ -74,19 +74,19 @@ namespace MyTrax.Pages
 
         protected void UpdateDownloadInfo(bool set_client_coords = false)
         {
-            if (!global::MyTrax.App.IsMapDownloadMode) {
+            if (!App.IsMapDownloadMode) {
                 return;
             }
 
             if (set_client_coords) {
                 // The collector takes the screen rectangle of the DownloadArea element, from its
                 // margins and size, as client pixel coordinates.
-                mMapTileCollector.SetClientCoords(global::MyTrax.App.MapProjection, (int)DownloadArea.Margin.Left, (int)DownloadArea.Margin.Top, (int)DownloadArea.Margin.Left + (int)DownloadArea.Width, (int)DownloadArea.Margin.Top + (int)DownloadArea.Height);
+                mMapTileCollector.SetClientCoords(App.MapProjection, (int)DownloadArea.Margin.Left, (int)DownloadArea.Margin.Top, (int)DownloadArea.Margin.Left + (int)DownloadArea.Width, (int)DownloadArea.Margin.Top + (int)DownloadArea.Height);
                 // The download range runs from the current zoom plus ZoomDelta, capped at the
                 // source's DownloadMaxZoom; e.g. zoom 14, delta 4, cap 16 gives 16.
                 mMapTileCollector.ZoomTo = mMapTileCollector.Zoom + mMapTileCollector.ZoomDelta;
-                if (mMapTileCollector.ZoomTo > global::MyTrax.App.MapManager.Source.DownloadMaxZoom) {
-                    mMapTileCollector.ZoomTo = global::MyTrax.App.MapManager.Source.DownloadMaxZoom;
+                if (mMapTileCollector.ZoomTo > App.MapManager.Source.DownloadMaxZoom) {
+                    mMapTileCollector.ZoomTo = App.MapManager.Source.DownloadMaxZoom;
                 }
             }
         }
@@ -106,7 +106,7 @@ namespace MyTrax.Pages
         {
             HideButtonsMenu();
             // goto map options
-            MapCodePrevious = global::MyTrax.App.MapCode;
+            MapCodePrevious = App.MapCode;
             NavigationService.Navigate(new Uri("/Pages/PageMapOptions2.xaml", UriKind.Relative));
         }
 
@@ -114,14 +114,14 @@ namespace MyTrax.Pages
         {
             // Only caches now loaded for the map are copied; with none, a hint is shown and no
             // navigation happens.
-            if (global::MyTrax.App.GeocachingManager.Count > 0) {
-                global::MyTrax.App.MapWaypointsForDownload.Clear();
-                foreach (MapWaypoint pnt in global::MyTrax.App.GeocachingManager) {
-                    global::MyTrax.App.MapWaypointsForDownload.Add(pnt);
+            if (App.GeocachingManager.Count > 0) {
+                App.MapWaypointsForDownload.Clear();
+                foreach (MapWaypoint pnt in App.GeocachingManager) {
+                    App.MapWaypointsForDownload.Add(pnt);
                 }
 
                 // The file name carries today's date as yyyyMMdd.
-                global::MyTrax.App.GPXFilenameForDownload = "CachesMap " + String.Format("{0:0000}{1:00}{2:00}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+                App.GPXFilenameForDownload = "CachesMap " + String.Format("{0:0000}{1:00}{2:00}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 
                 // goto download caches page
                 NavigationService.Navigate(new Uri("/Pages/PageDownloadCaches.xaml", UriKind.Relative));
@@ -136,16 +136,16 @@ namespace MyTrax.Pages
             ShowAppBar(false);
 
             // goto download map page
-            global::MyTrax.App.IsMapDownloadMode = false;
-            global::MyTrax.App.MapTileDownloader.Collector = new MapTileCollector();
-            global::MyTrax.App.MapTileDownloader.Collector.MapCode = global::MyTrax.App.MapManager.Source.Key;
-            global::MyTrax.App.MapTileDownloader.Collector.BoundingBox.Set(mMapTileCollector.BoundingBox);
-            global::MyTrax.App.MapTileDownloader.Collector.Zoom = mMapTileCollector.Zoom;
-            global::MyTrax.App.MapTileDownloader.Collector.ZoomTo = mMapTileCollector.ZoomTo;
+            App.IsMapDownloadMode = false;
+            App.MapTileDownloader.Collector = new MapTileCollector();
+            App.MapTileDownloader.Collector.MapCode = App.MapManager.Source.Key;
+            App.MapTileDownloader.Collector.BoundingBox.Set(mMapTileCollector.BoundingBox);
+            App.MapTileDownloader.Collector.Zoom = mMapTileCollector.Zoom;
+            App.MapTileDownloader.Collector.ZoomTo = mMapTileCollector.ZoomTo;
             // The name is made unique among downloaded maps, based on the source name.
-            global::MyTrax.App.MapTileDownloader.Collector.Name = global::MyTrax.App.DownloadedMaps.GetUniqueName(global::MyTrax.App.MapManager.Source.Name);
-            global::MyTrax.App.MapTileDownloader.UpdateMode = false;
-            global::MyTrax.App.MapTileDownloader.IsRefresh = false;
+            App.MapTileDownloader.Collector.Name = App.DownloadedMaps.GetUniqueName(App.MapManager.Source.Name);
+            App.MapTileDownloader.UpdateMode = false;
+            App.MapTileDownloader.IsRefresh = false;
 
             NavigationService.Navigate(new Uri("/Pages/PageDownloadMap.xaml", UriKind.Relative));
         }
@@ -157,12 +157,12 @@ namespace MyTrax.Pages
 
         private void CancelDownloadMode()
         {
-            global::MyTrax.App.IsMapDownloadMode = false;
+            App.IsMapDownloadMode = false;
 
             // When this mode was entered from another page, cancelling goes back there; the map
             // state below is still restored.
-            if (global::MyTrax.App.IsReturnAfterDownloadCancel) {
-                global::MyTrax.App.IsReturnAfterDownloadCancel = false;
+            if (App.IsReturnAfterDownloadCancel) {
+                App.IsReturnAfterDownloadCancel = false;
                 NavigationService.GoBack();
             }
 
@@ -174,21 +174,21 @@ namespace MyTrax.Pages
 
         private void AppBarButton_DownloadMap(object sender, EventArgs e)
         {
-            global::MyTrax.App.IsMapDownloadMode = true;
-            global::MyTrax.App.IsReturnAfterDownloadCancel = false;
+            App.IsMapDownloadMode = true;
+            App.IsReturnAfterDownloadCancel = false;
             TargetLine.Visibility = Visibility.Collapsed;
             TargetLine2.Visibility = Visibility.Collapsed;
             ShowWaypointPreview(null);
             ShowPositionInfo(null);
             ShowInfoCanvas(false);
-            ShowDownloadButtons(global::MyTrax.App.IsMapDownloadMode);
+            ShowDownloadButtons(App.IsMapDownloadMode);
             PositionButtons();
 
             // Waypoints and tracks are hidden and rotation forced to 0, so the selection rectangle
             // lines up with the tile grid.
             WayPointCanvas.Visibility = Visibility.Collapsed;
             TrackCanvas.Visibility = Visibility.Collapsed;
-            global::MyTrax.App.MapProjection.View.MapRotation = 0.0d;
+            App.MapProjection.View.MapRotation = 0.0d;
             // The compass is held off for 80 ticks so it does not rotate the map again right away.
             mCompassAvoidTime = 80;
             SetMapRotation();
@@ -235,21 +235,21 @@ namespace MyTrax.Pages
         private void AppBarButton_Search(object sender, EventArgs e)
         {
             HideButtonsMenu();
-            global::MyTrax.App.SearchPageStartedByMap = true;
+            App.SearchPageStartedByMap = true;
             // goto search page
             NavigationService.Navigate(new Uri("/Pages/PageSearch2.xaml", UriKind.Relative));
         }
 
         private void AppBarButton_StopGo(object sender, EventArgs e)
         {
-            if (global::MyTrax.App.MapProjection.View.TargetWayPoint != null) {
+            if (App.MapProjection.View.TargetWayPoint != null) {
                 // A target is cancelled before track navigation; only one of the two is asked
                 // about per press.
                 if (MessageBox.Show(AppResources.String_Want_cancel_target, AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK) {
                     StopTarget();
                 }
             }
-            else if (global::MyTrax.App.TrackNavigation.ActiveTrack != null) {
+            else if (App.TrackNavigation.ActiveTrack != null) {
                 if (MessageBox.Show(AppResources.String_Want_cancel_Navigation, AppResources.String_Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK) {
                     StopNavigation();
                 }
@@ -268,13 +268,13 @@ namespace MyTrax.Pages
         {
             // Going back to an existing compass page keeps the back stack from growing; otherwise
             // the map entry is marked to be removed from it.
-            if (global::MyTrax.App.IsComeFromCompass) {
-                global::MyTrax.App.IsComeFromMap = false;
+            if (App.IsComeFromCompass) {
+                App.IsComeFromMap = false;
                 NavigationService.GoBack();
             }
             else {
-                global::MyTrax.App.IsComeFromMap = false;
-                global::MyTrax.App.RemoveBackStackEntry = true;
+                App.IsComeFromMap = false;
+                App.RemoveBackStackEntry = true;
                 // goto compass page
                 NavigationService.Navigate(new Uri("/Pages/PageMonitor.xaml", UriKind.Relative));
             }
@@ -282,7 +282,7 @@ namespace MyTrax.Pages
 
         private void AppBarMenu_Waypoints(object sender, EventArgs e)
         {
-            global::MyTrax.App.IsComeFromWaypoints = true;
+            App.IsComeFromWaypoints = true;
             // goto favorites page2
             NavigationService.Navigate(new Uri("/Pages/PageWaypoints2.xaml", UriKind.Relative));
         }
@@ -299,24 +299,24 @@ namespace MyTrax.Pages
 
             // In digital zoom, a map that is shrunk below scale 1 first snaps back to 1 before any
             // real zoom step.
-            if (global::MyTrax.App.MapOptions.MapDigitalZoom && global::MyTrax.App.MapProjection.View.MapScale < 1d) {
-                global::MyTrax.App.MapProjection.View.MapScale = 1d;
+            if (App.MapOptions.MapDigitalZoom && App.MapProjection.View.MapScale < 1d) {
+                App.MapProjection.View.MapScale = 1d;
                 SetMapScale();
-                SetZoomLevelText(((int)(global::MyTrax.App.MapManager.Source.MaxZoom + global::MyTrax.App.MapProjection.View.MapScale - 1d)).ToString());
-                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", global::MyTrax.App.MapProjection.View.MapScale * 100.0));
+                SetZoomLevelText(((int)(App.MapManager.Source.MaxZoom + App.MapProjection.View.MapScale - 1d)).ToString());
+                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", App.MapProjection.View.MapScale * 100.0));
                 do_action = true;
             }
-            else if (global::MyTrax.App.MapManager.Source.MaxZoom > global::MyTrax.App.MapProjection.View.Zoom) {
-                global::MyTrax.App.MapProjection.View.Zoom++;
-                global::MyTrax.App.MapProjection.View.MapScale = 1.0d;
-                SetZoomLevelText(global::MyTrax.App.MapProjection.View.Zoom.ToString());
+            else if (App.MapManager.Source.MaxZoom > App.MapProjection.View.Zoom) {
+                App.MapProjection.View.Zoom++;
+                App.MapProjection.View.MapScale = 1.0d;
+                SetZoomLevelText(App.MapProjection.View.Zoom.ToString());
                 do_action = true;
             }
-            else if (global::MyTrax.App.MapOptions.MapDigitalZoom) {
-                global::MyTrax.App.MapProjection.View.MapScale += 1d;
+            else if (App.MapOptions.MapDigitalZoom) {
+                App.MapProjection.View.MapScale += 1d;
                 SetMapScale();
-                SetZoomLevelText(((int)(global::MyTrax.App.MapManager.Source.MaxZoom + global::MyTrax.App.MapProjection.View.MapScale - 1d)).ToString());
-                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", global::MyTrax.App.MapProjection.View.MapScale * 100.0));
+                SetZoomLevelText(((int)(App.MapManager.Source.MaxZoom + App.MapProjection.View.MapScale - 1d)).ToString());
+                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", App.MapProjection.View.MapScale * 100.0));
                 do_action = true;
             }
 
@@ -325,7 +325,7 @@ namespace MyTrax.Pages
             if (do_action) {
                 TriggerDrawMap(true, true);
                 UpdateDownloadInfo(true);
-                global::MyTrax.App.MapProjection.CalcVisibleWorld();
+                App.MapProjection.CalcVisibleWorld();
                 ShowTrackEditModeMessage();
                 mUpdateTimer.Start();
             }
@@ -337,30 +337,30 @@ namespace MyTrax.Pages
 
             // Digital zoom out steps scale down by one but never below 1; e.g. 1.5 goes straight
             // to 1 and not to 0.5.
-            if (global::MyTrax.App.MapOptions.MapDigitalZoom && global::MyTrax.App.MapProjection.View.MapScale > 1d) {
-                if (global::MyTrax.App.MapProjection.View.MapScale >= 2d) {
-                    global::MyTrax.App.MapProjection.View.MapScale -= 1d;
+            if (App.MapOptions.MapDigitalZoom && App.MapProjection.View.MapScale > 1d) {
+                if (App.MapProjection.View.MapScale >= 2d) {
+                    App.MapProjection.View.MapScale -= 1d;
                 }
                 else {
-                    global::MyTrax.App.MapProjection.View.MapScale = 1d;
+                    App.MapProjection.View.MapScale = 1d;
                 }
 
                 SetMapScale();
-                SetZoomLevelText(((int)(global::MyTrax.App.MapManager.Source.MaxZoom + global::MyTrax.App.MapProjection.View.MapScale - 1d)).ToString());
-                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", global::MyTrax.App.MapProjection.View.MapScale * 100.0));
+                SetZoomLevelText(((int)(App.MapManager.Source.MaxZoom + App.MapProjection.View.MapScale - 1d)).ToString());
+                mLabelStates.SetState("MAP_SCALE", true, String.Format("{0:0}%", App.MapProjection.View.MapScale * 100.0));
                 do_action = true;
             }
-            else if (global::MyTrax.App.MapManager.Source.MinZoom < global::MyTrax.App.MapProjection.View.Zoom) {
-                global::MyTrax.App.MapProjection.View.Zoom--;
-                global::MyTrax.App.MapProjection.View.MapScale = 1.0d;
-                SetZoomLevelText(global::MyTrax.App.MapProjection.View.Zoom.ToString());
+            else if (App.MapManager.Source.MinZoom < App.MapProjection.View.Zoom) {
+                App.MapProjection.View.Zoom--;
+                App.MapProjection.View.MapScale = 1.0d;
+                SetZoomLevelText(App.MapProjection.View.Zoom.ToString());
                 do_action = true;
             }
 
             if (do_action) {
                 TriggerDrawMap(true, true);
                 UpdateDownloadInfo(true);
-                global::MyTrax.App.MapProjection.CalcVisibleWorld();
+                App.MapProjection.CalcVisibleWorld();
                 ShowTrackEditModeMessage();
                 mUpdateTimer.Start();
             }
@@ -371,7 +371,7 @@ namespace MyTrax.Pages
             // The incoming text is used only as an empty-or-not flag; the shown number is
             // recomputed from Zoom plus MapScale minus 1, e.g. zoom 17 at scale 3 shows 19, and
             // truncation makes scale 1.5 at zoom 17 show 17.
-            text = text.Length > 0 ? ((int)(global::MyTrax.App.MapProjection.View.Zoom + global::MyTrax.App.MapProjection.View.MapScale - 1.0d)).ToString() : "";
+            text = text.Length > 0 ? ((int)(App.MapProjection.View.Zoom + App.MapProjection.View.MapScale - 1.0d)).ToString() : "";
 
             ZoomLevel.Text = text;
             ZoomLevelB1.Text = text;
@@ -388,16 +388,16 @@ namespace MyTrax.Pages
 
         protected void AlignToMapOptions(bool is_start_condition = false)
         {
-            bool is_edit_track = global::MyTrax.App.TrackingManager.IsEditMode;
+            bool is_edit_track = App.TrackingManager.IsEditMode;
 
             // compass rose
-            CompassCanvasCenter.Visibility = (global::MyTrax.App.MapOptions.CenterCompass && !is_edit_track && !global::MyTrax.App.IsMapDownloadMode && global::MyTrax.App.MapProjection.View.ObserverCenterMap ? Visibility.Visible : Visibility.Collapsed);
+            CompassCanvasCenter.Visibility = (App.MapOptions.CenterCompass && !is_edit_track && !App.IsMapDownloadMode && App.MapProjection.View.ObserverCenterMap ? Visibility.Visible : Visibility.Collapsed);
 
             // map zoom buttons
-            CanvasZoomManual.Visibility = (global::MyTrax.App.MapOptions.ZoomButtons ? Visibility.Visible : Visibility.Collapsed);
+            CanvasZoomManual.Visibility = (App.MapOptions.ZoomButtons ? Visibility.Visible : Visibility.Collapsed);
 
             // compass view
-            CompassView.Visibility = (global::MyTrax.App.MapOptions.ShowViewAngle && !global::MyTrax.App.IsMapDownloadMode ? Visibility.Visible : Visibility.Collapsed);
+            CompassView.Visibility = (App.MapOptions.ShowViewAngle && !App.IsMapDownloadMode ? Visibility.Visible : Visibility.Collapsed);
 
             // crosshairs
             ShowCrosshairs();
@@ -406,16 +406,16 @@ namespace MyTrax.Pages
 
             InitInfoPanels();
 
-            if (global::MyTrax.App.IsMapDownloadMode) {
-                global::MyTrax.App.MapProjection.View.MapRotation = 0d;
+            if (App.IsMapDownloadMode) {
+                App.MapProjection.View.MapRotation = 0d;
             }
             SetMapRotation();
             AutoHideButtons(false, true);
-            ShowCopyright(global::MyTrax.App.MapManager.Source.Copyright);
-            ShowDownloadButtons(global::MyTrax.App.IsMapDownloadMode);
+            ShowCopyright(App.MapManager.Source.Copyright);
+            ShowDownloadButtons(App.IsMapDownloadMode);
 
             // The app bar is shown only in download mode.
-            ShowAppBar(global::MyTrax.App.IsMapDownloadMode);
+            ShowAppBar(App.IsMapDownloadMode);
 
             UpdateDownloadInfo(true);
         }
@@ -430,11 +430,11 @@ namespace MyTrax.Pages
             int btn_dist = 30;
             mMinInMapButtonY = 800;
 
-            bool use_zoom = global::MyTrax.App.MapOptions.ZoomButtons;
-            bool use_reload = !global::MyTrax.App.IsMapDownloadMode && !global::MyTrax.App.TrackingManager.IsEditMode && 
+            bool use_zoom = App.MapOptions.ZoomButtons;
+            bool use_reload = !App.IsMapDownloadMode && !App.TrackingManager.IsEditMode && 
                               System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
-            bool use_north = !global::MyTrax.App.IsMapDownloadMode && global::MyTrax.App.MapOptions.NorthArrow && global::MyTrax.App.MapOptions.MapAlignment != MapAlignment.AlwaysNorth;
-            bool use_center_observer = !global::MyTrax.App.MapProjection.View.ObserverCenterMap && global::MyTrax.App.MapOptions.GPSLocationServiceUse;
+            bool use_north = !App.IsMapDownloadMode && App.MapOptions.NorthArrow && App.MapOptions.MapAlignment != MapAlignment.AlwaysNorth;
+            bool use_center_observer = !App.MapProjection.View.ObserverCenterMap && App.MapOptions.GPSLocationServiceUse;
 
             InfoNavigationPanel2.Visibility = Visibility.Collapsed;
 
@@ -442,10 +442,10 @@ namespace MyTrax.Pages
             if (!use_zoom) { mRightStackOffset += CanvasZoomManual.Height - 10; }
             else { mRightStackOffset -= btn_dist; }
 
-            ShowRecordButton(((global::MyTrax.App.TrackingManager.TrackingState == TrackingState.Recording) ||
-                              (global::MyTrax.App.TrackingManager.TrackingState == TrackingState.Paused) ||
-                              global::MyTrax.App.MapOptions.RecordButtonInMapAlways),
-                              mRightStackOffset + ((global::MyTrax.App.MapOptions.MapAppBarHide) ? 34 : 0));
+            ShowRecordButton(((App.TrackingManager.TrackingState == TrackingState.Recording) ||
+                              (App.TrackingManager.TrackingState == TrackingState.Paused) ||
+                              App.MapOptions.RecordButtonInMapAlways),
+                              mRightStackOffset + ((App.MapOptions.MapAppBarHide) ? 34 : 0));
 
             ShowRefreshButton(use_reload, mRightStackOffset);
             if (!use_reload) { mRightStackOffset += ButtonRefresh.Height - 10; }
@@ -458,14 +458,14 @@ namespace MyTrax.Pages
             ShowCenterMapButton(use_center_observer, mRightStackOffset);
             mRightStackOffset -= btn_dist;
 
-            if (!global::MyTrax.App.MapOptions.MapAppBarHide) { ApplicationBar.Mode = Microsoft.Phone.Shell.ApplicationBarMode.Default; }
+            if (!App.MapOptions.MapAppBarHide) { ApplicationBar.Mode = Microsoft.Phone.Shell.ApplicationBarMode.Default; }
 
             ShowCrosshairs();
         }
 
         private void ButtonCompass_Click(object sender, RoutedEventArgs e)
         {
-            global::MyTrax.App.MapProjection.View.MapRotation = 0d;
+            App.MapProjection.View.MapRotation = 0d;
             mCompassAvoidTime = 80;
             SetMapRotation();
             TriggerDrawMap();
@@ -475,11 +475,11 @@ namespace MyTrax.Pages
 
         private void ButtonCenterObserver_Click(object sender, RoutedEventArgs e)
         {
-            global::MyTrax.App.MapProjection.View.ObserverCenterMap = true;
-            global::MyTrax.App.MapProjection.SetCenterPosition(global::MyTrax.App.MapProjection.View.ObserverPosition);
-            if (global::MyTrax.App.MapOptions.MapAlignment == MapAlignment.ObserverDirection)
-                global::MyTrax.App.MapProjection.View.MapRotation = 360.0d - global::MyTrax.App.MapProjection.View.ObserverRotation;
-            CompassCanvasCenter.Visibility = (global::MyTrax.App.MapOptions.CenterCompass && !global::MyTrax.App.IsMapDownloadMode && global::MyTrax.App.MapProjection.View.ObserverCenterMap ? Visibility.Visible : Visibility.Collapsed);
+            App.MapProjection.View.ObserverCenterMap = true;
+            App.MapProjection.SetCenterPosition(App.MapProjection.View.ObserverPosition);
+            if (App.MapOptions.MapAlignment == MapAlignment.ObserverDirection)
+                App.MapProjection.View.MapRotation = 360.0d - App.MapProjection.View.ObserverRotation;
+            CompassCanvasCenter.Visibility = (App.MapOptions.CenterCompass && !App.IsMapDownloadMode && App.MapProjection.View.ObserverCenterMap ? Visibility.Visible : Visibility.Collapsed);
             TriggerDrawMap();
             PositionButtons();
 
@@ -519,11 +519,11 @@ namespace MyTrax.Pages
                 // The target-reached prompt fires at most once per target, guarded by
                 // IsTargetDistanceReachedOnce; a reach distance of zero or less turns the check
                 // off.
-                if (global::MyTrax.App.MapProjection.View.TargetWayPoint != null && global::MyTrax.App.MapOptions.TargetReachedDistance > 0d && !global::MyTrax.App.IsTargetDistanceReachedOnce) {
-                    double dist = global::MyTrax.App.MapProjection.View.TargetWayPoint.Distance(global::MyTrax.App.MapProjection.View.ObserverPosition, global::MyTrax.App.MapProjection.View.GPSHeight, global::MyTrax.App.MapOptions.FlatDistance);
-                    if (dist <= global::MyTrax.App.MapOptions.TargetReachedDistance) {
-                        global::MyTrax.App.IsTargetDistanceReachedOnce = true;
-                        if (global::MyTrax.App.MapOptions.ShowTargetReachedMessage) {
+                if (App.MapProjection.View.TargetWayPoint != null && App.MapOptions.TargetReachedDistance > 0d && !App.IsTargetDistanceReachedOnce) {
+                    double dist = App.MapProjection.View.TargetWayPoint.Distance(App.MapProjection.View.ObserverPosition, App.MapProjection.View.GPSHeight, App.MapOptions.FlatDistance);
+                    if (dist <= App.MapOptions.TargetReachedDistance) {
+                        App.IsTargetDistanceReachedOnce = true;
+                        if (App.MapOptions.ShowTargetReachedMessage) {
                             if (MessageBox.Show(AppResources.String_Reached_Target, AppResources.String_Target_reached, MessageBoxButton.OKCancel) == MessageBoxResult.OK) {
                                 StopTarget();
                             }
@@ -532,12 +532,12 @@ namespace MyTrax.Pages
                 }
 
                 // center map to observer position
-                if (global::MyTrax.App.MapProjection.View.ObserverCenterMap && !global::MyTrax.App.IsMapDownloadMode) {
-                    global::MyTrax.App.MapProjection.SetCenterPosition(global::MyTrax.App.MapProjection.View.ObserverPosition);
-                    if (global::MyTrax.App.MapOptions.MapAlignment == MapAlignment.ObserverDirection) {
+                if (App.MapProjection.View.ObserverCenterMap && !App.IsMapDownloadMode) {
+                    App.MapProjection.SetCenterPosition(App.MapProjection.View.ObserverPosition);
+                    if (App.MapOptions.MapAlignment == MapAlignment.ObserverDirection) {
                         // In observer-direction mode the map turns against the GPS course, e.g.
                         // course 30 gives rotation 330.
-                        global::MyTrax.App.MapProjection.View.MapRotation = 360.0d - global::MyTrax.App.MapProjection.View.ObserverRotation;
+                        App.MapProjection.View.MapRotation = 360.0d - App.MapProjection.View.ObserverRotation;
                     }
                     TriggerDrawMap();
                 }
@@ -581,24 +581,24 @@ namespace MyTrax.Pages
                 // Compass rotation is ignored while dragging, moving, in download mode, or during
                 // the avoid window after a manual north reset, so a fresh reading does not undo
                 // the user's reset.
-                if (!global::MyTrax.App.IsMapDownloadMode && !isDraging && !isMoving && mCompassAvoidTime == 0 &&
-                    global::MyTrax.App.IsGPSSignalStable) {
+                if (!App.IsMapDownloadMode && !isDraging && !isMoving && mCompassAvoidTime == 0 &&
+                    App.IsGPSSignalStable) {
 
                     double compassRotation = 0d;
                     // Without an enabled and supported compass the GPS course (ObserverRotation)
                     // stands in as the heading.
-                    if (global::MyTrax.App.MapOptions.CompassEnabled && Microsoft.Devices.Sensors.Compass.IsSupported) {
-                        compassRotation = global::MyTrax.App.CompassAverage.Mean;
+                    if (App.MapOptions.CompassEnabled && Microsoft.Devices.Sensors.Compass.IsSupported) {
+                        compassRotation = App.CompassAverage.Mean;
                     }
                     else {
-                        compassRotation = global::MyTrax.App.MapProjection.View.ObserverRotation;
+                        compassRotation = App.MapProjection.View.ObserverRotation;
                     }
-                    global::MyTrax.App.MapProjection.View.CompassRotation = compassRotation;
+                    App.MapProjection.View.CompassRotation = compassRotation;
 
-                    if (global::MyTrax.App.MapOptions.MapAlignment == MapAlignment.Compass && global::MyTrax.App.MapProjection.View.ObserverCenterMap) {
+                    if (App.MapOptions.MapAlignment == MapAlignment.Compass && App.MapProjection.View.ObserverCenterMap) {
                         // Map rotation is the inverse of the heading, so heading up appears at the
                         // top; e.g. heading 90 gives a map rotation of 270.
-                        global::MyTrax.App.MapProjection.View.MapRotation = 360.0d - global::MyTrax.App.MapProjection.View.CompassRotation;
+                        App.MapProjection.View.MapRotation = 360.0d - App.MapProjection.View.CompassRotation;
                         TriggerDrawMap(false);
                     }
                     else {
@@ -638,22 +638,22 @@ namespace MyTrax.Pages
 
         protected void AddWayPointManagerEventHandlers()
         {
-            global::MyTrax.App.PanoramioManager.UpdateDone += new EventHandler<EventArgs>(PanoramioManager_UpdateDone);
-            global::MyTrax.App.GPSiesManager.UpdateDone += new EventHandler<EventArgs>(GPSiesManager_UpdateDone);
-            global::MyTrax.App.GPSiesManager.TrackLoaded += new EventHandler<EventArgs>(GPSiesManager_TrackLoaded);
-            global::MyTrax.App.POIManager.UpdateDone += new EventHandler<EventArgs>(POIManager_UpdateDone);
-            global::MyTrax.App.GeocachingManager.UpdateDone += new EventHandler<EventArgs>(GeocachingManager_UpdateDone);
-            global::MyTrax.App.LocalFileWayPointManager.UpdateDone += new EventHandler<EventArgs>(LocalFileWayPointManager_UpdateDone);
+            App.PanoramioManager.UpdateDone += new EventHandler<EventArgs>(PanoramioManager_UpdateDone);
+            App.GPSiesManager.UpdateDone += new EventHandler<EventArgs>(GPSiesManager_UpdateDone);
+            App.GPSiesManager.TrackLoaded += new EventHandler<EventArgs>(GPSiesManager_TrackLoaded);
+            App.POIManager.UpdateDone += new EventHandler<EventArgs>(POIManager_UpdateDone);
+            App.GeocachingManager.UpdateDone += new EventHandler<EventArgs>(GeocachingManager_UpdateDone);
+            App.LocalFileWayPointManager.UpdateDone += new EventHandler<EventArgs>(LocalFileWayPointManager_UpdateDone);
         }
 
         protected void DelWayPointManagerEventHandlers()
         {
-            global::MyTrax.App.PanoramioManager.UpdateDone -= new EventHandler<EventArgs>(PanoramioManager_UpdateDone);
-            global::MyTrax.App.GPSiesManager.UpdateDone -= new EventHandler<EventArgs>(GPSiesManager_UpdateDone);
-            global::MyTrax.App.GPSiesManager.TrackLoaded -= new EventHandler<EventArgs>(GPSiesManager_TrackLoaded);
-            global::MyTrax.App.POIManager.UpdateDone -= new EventHandler<EventArgs>(POIManager_UpdateDone);
-            global::MyTrax.App.GeocachingManager.UpdateDone -= new EventHandler<EventArgs>(GeocachingManager_UpdateDone);
-            global::MyTrax.App.LocalFileWayPointManager.UpdateDone -= new EventHandler<EventArgs>(LocalFileWayPointManager_UpdateDone);
+            App.PanoramioManager.UpdateDone -= new EventHandler<EventArgs>(PanoramioManager_UpdateDone);
+            App.GPSiesManager.UpdateDone -= new EventHandler<EventArgs>(GPSiesManager_UpdateDone);
+            App.GPSiesManager.TrackLoaded -= new EventHandler<EventArgs>(GPSiesManager_TrackLoaded);
+            App.POIManager.UpdateDone -= new EventHandler<EventArgs>(POIManager_UpdateDone);
+            App.GeocachingManager.UpdateDone -= new EventHandler<EventArgs>(GeocachingManager_UpdateDone);
+            App.LocalFileWayPointManager.UpdateDone -= new EventHandler<EventArgs>(LocalFileWayPointManager_UpdateDone);
         }
 
         private void mUpdateTimer_Tick(object sender, EventArgs e)
@@ -663,16 +663,16 @@ namespace MyTrax.Pages
             if (!isMoving) {
                 // A leftover non-1 scale, from pinch zoom, is reset once movement stops, unless
                 // digital zoom is meant to keep it.
-                if (global::MyTrax.App.MapProjection.View.MapScale != 1.0d && !global::MyTrax.App.MapOptions.MapDigitalZoom) {
-                    global::MyTrax.App.MapProjection.View.MapScale = 1.0d;
-                    global::MyTrax.App.MapProjection.CalcVisibleWorld();
+                if (App.MapProjection.View.MapScale != 1.0d && !App.MapOptions.MapDigitalZoom) {
+                    App.MapProjection.View.MapScale = 1.0d;
+                    App.MapProjection.CalcVisibleWorld();
                     SetMapScale();
                     do_action = true;
                 }
 
                 // Any number of tile loads since the last tick become a single redraw.
-                if (global::MyTrax.App.MapManager.LoadDoneCounter > 0) {
-                    global::MyTrax.App.MapManager.LoadDoneCounter = 0;
+                if (App.MapManager.LoadDoneCounter > 0) {
+                    App.MapManager.LoadDoneCounter = 0;
                     do_action = true;
                 }
             }
@@ -707,32 +707,32 @@ namespace MyTrax.Pages
 
             BoundingBox bb = null;
             if (center != null) {
-                bb = new BoundingBox(center, global::MyTrax.App.NearbySearchRadius);
+                bb = new BoundingBox(center, App.NearbySearchRadius);
                 mLastUpdateWayPointsCenter.Set(center);
             }
             else {
-                PointD mapCenter = global::MyTrax.App.MapProjection.View.VisibleWorld.GetCenter();
-                bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
-                bb.Scale(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
+                PointD mapCenter = App.MapProjection.View.VisibleWorld.GetCenter();
+                bb = new BoundingBox(App.MapProjection.View.VisibleWorld);
+                bb.Scale(1d / App.MapProjection.View.MapScale, mapCenter);
 
                 mLastUpdateWayPointsCenter.Set(mapCenter);
             }
 
-            if (global::MyTrax.App.LocalFileWayPointManager.IsEnabled) {
-                global::MyTrax.App.LocalFileWayPointManager.Update(bb, mForceWayPointManagerUpdate);
+            if (App.LocalFileWayPointManager.IsEnabled) {
+                App.LocalFileWayPointManager.Update(bb, mForceWayPointManagerUpdate);
             }
 
             UpdateWaypointsActiveTracks(center, mForceWayPointManagerUpdate, bb);
             UpdateWaypointsEditTrack(center, mForceWayPointManagerUpdate, bb);
 
-            if (!mRouteIsActiveTrack && global::MyTrax.App.RouteManager.ActiveRoute != null) {
+            if (!mRouteIsActiveTrack && App.RouteManager.ActiveRoute != null) {
                 // The filter zoom rounds a fractional digital scale up; e.g. zoom 18 at scale 1.2
                 // gives 19.
-                global::MyTrax.App.RouteManager.ActiveRoute.Waypoints.Filter.ZoomLevel = global::MyTrax.App.MapProjection.View.Zoom + (int)(Math.Ceiling(global::MyTrax.App.MapProjection.View.MapScale) - 1);
-                global::MyTrax.App.RouteManager.ActiveRoute.Waypoints.Filter.IsEnabled = true;
-                global::MyTrax.App.RouteManager.ActiveRoute.Waypoints.Filter.ShowWaypoints = true;
-                global::MyTrax.App.RouteManager.ActiveRoute.Waypoints.Filter.ZoomLevelVisibleFrom = 16;
-                global::MyTrax.App.RouteManager.ActiveRoute.Waypoints.Update(bb, mForceWayPointManagerUpdate);
+                App.RouteManager.ActiveRoute.Waypoints.Filter.ZoomLevel = App.MapProjection.View.Zoom + (int)(Math.Ceiling(App.MapProjection.View.MapScale) - 1);
+                App.RouteManager.ActiveRoute.Waypoints.Filter.IsEnabled = true;
+                App.RouteManager.ActiveRoute.Waypoints.Filter.ShowWaypoints = true;
+                App.RouteManager.ActiveRoute.Waypoints.Filter.ZoomLevelVisibleFrom = 16;
+                App.RouteManager.ActiveRoute.Waypoints.Update(bb, mForceWayPointManagerUpdate);
             }
 
             mForceWayPointManagerUpdate = false;
@@ -746,41 +746,41 @@ namespace MyTrax.Pages
                 // if not nearby search use visible world
                 BoundingBox bb = null;
                 if (center != null) {
-                    bb = new BoundingBox(center, global::MyTrax.App.NearbySearchRadius);
+                    bb = new BoundingBox(center, App.NearbySearchRadius);
                 }
                 else {
-                    bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
+                    bb = new BoundingBox(App.MapProjection.View.VisibleWorld);
                     // Unlike the local update, a null pivot is passed here, so the scaling centre
                     // is whatever BoundingBox.Scale takes for null.
-                    bb.Scale(1.0d / global::MyTrax.App.MapProjection.View.MapScale, null);
+                    bb.Scale(1.0d / App.MapProjection.View.MapScale, null);
                 }
 
                 // panoramio update from server
-                global::MyTrax.App.PanoramioManager.MaxResults = global::MyTrax.App.NearbySearchResults;
+                App.PanoramioManager.MaxResults = App.NearbySearchResults;
                 // The list holds up to five times the per-request results, e.g. 20 results allow
                 // 100 entries.
-                global::MyTrax.App.PanoramioManager.MaxListCount = global::MyTrax.App.NearbySearchResults * 5;
-                global::MyTrax.App.PanoramioManager.Update(bb, false);
+                App.PanoramioManager.MaxListCount = App.NearbySearchResults * 5;
+                App.PanoramioManager.Update(bb, false);
 
                 // gpsies update from server
-                if (global::MyTrax.App.IsOutdoorVersion) {
-                    global::MyTrax.App.GPSiesManager.MaxResults = global::MyTrax.App.NearbySearchResults;
-                    global::MyTrax.App.GPSiesManager.MaxListCount = global::MyTrax.App.NearbySearchResults * 5;
-                    global::MyTrax.App.GPSiesManager.Update(bb, false);
+                if (App.IsOutdoorVersion) {
+                    App.GPSiesManager.MaxResults = App.NearbySearchResults;
+                    App.GPSiesManager.MaxListCount = App.NearbySearchResults * 5;
+                    App.GPSiesManager.Update(bb, false);
                 }
 
                 // osm update from server
-                if (global::MyTrax.App.IsOutdoorVersion) {
-                    global::MyTrax.App.POIManager.MaxResults = global::MyTrax.App.NearbySearchResults;
-                    global::MyTrax.App.POIManager.MaxListCount = global::MyTrax.App.NearbySearchResults * 5;
-                    global::MyTrax.App.POIManager.Update(bb, false);
+                if (App.IsOutdoorVersion) {
+                    App.POIManager.MaxResults = App.NearbySearchResults;
+                    App.POIManager.MaxListCount = App.NearbySearchResults * 5;
+                    App.POIManager.Update(bb, false);
                 }
 
                 // geocaching live update from server
-                if (global::MyTrax.App.IsGeocachingVersion && global::MyTrax.App.GCLiveSettings.AccessToken.Length > 0) {
-                    global::MyTrax.App.GeocachingManager.MaxResults = global::MyTrax.App.NearbySearchResults;
-                    global::MyTrax.App.GeocachingManager.MaxListCount = global::MyTrax.App.NearbySearchResults * 5;
-                    global::MyTrax.App.GeocachingManager.Update(bb, false);
+                if (App.IsGeocachingVersion && App.GCLiveSettings.AccessToken.Length > 0) {
+                    App.GeocachingManager.MaxResults = App.NearbySearchResults;
+                    App.GeocachingManager.MaxListCount = App.NearbySearchResults * 5;
+                    App.GeocachingManager.Update(bb, false);
                 }
 
                 PerformanceProgressBar.IsIndeterminate = true;
@@ -791,24 +791,24 @@ namespace MyTrax.Pages
         {
             if (bb == null) {
                 if (center != null) {
-                    bb = new BoundingBox(center, global::MyTrax.App.NearbySearchRadius);
+                    bb = new BoundingBox(center, App.NearbySearchRadius);
                     mLastUpdateWayPointsCenter.Set(center);
                 }
                 else {
-                    PointD mapCenter = global::MyTrax.App.MapProjection.View.VisibleWorld.GetCenter();
-                    bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
-                    bb.Scale(1d / global::MyTrax.App.MapProjection.View.MapScale, mapCenter);
+                    PointD mapCenter = App.MapProjection.View.VisibleWorld.GetCenter();
+                    bb = new BoundingBox(App.MapProjection.View.VisibleWorld);
+                    bb.Scale(1d / App.MapProjection.View.MapScale, mapCenter);
                     mLastUpdateWayPointsCenter.Set(mapCenter);
                 }
             }
 
             // realtime update from track manager, if tracking
-            if (global::MyTrax.App.TrackingManager.EditTrack != null && global::MyTrax.App.TrackingManager.IsNewTrack) {
-                global::MyTrax.App.TrackingManager.EditTrack.Waypoints.Filter.ZoomLevel = global::MyTrax.App.MapProjection.View.Zoom + (int)(Math.Ceiling(global::MyTrax.App.MapProjection.View.MapScale) - 1);
-                global::MyTrax.App.TrackingManager.EditTrack.Waypoints.Filter.IsEnabled = true;
-                global::MyTrax.App.TrackingManager.EditTrack.Waypoints.Filter.ShowWaypoints = true;
-                global::MyTrax.App.TrackingManager.EditTrack.Waypoints.Filter.ZoomLevelVisibleFrom = 12;
-                global::MyTrax.App.TrackingManager.EditTrack.Waypoints.Update(bb, force);
+            if (App.TrackingManager.EditTrack != null && App.TrackingManager.IsNewTrack) {
+                App.TrackingManager.EditTrack.Waypoints.Filter.ZoomLevel = App.MapProjection.View.Zoom + (int)(Math.Ceiling(App.MapProjection.View.MapScale) - 1);
+                App.TrackingManager.EditTrack.Waypoints.Filter.IsEnabled = true;
+                App.TrackingManager.EditTrack.Waypoints.Filter.ShowWaypoints = true;
+                App.TrackingManager.EditTrack.Waypoints.Filter.ZoomLevelVisibleFrom = 12;
+                App.TrackingManager.EditTrack.Waypoints.Update(bb, force);
             }
         }
 
@@ -820,19 +820,19 @@ namespace MyTrax.Pages
         {
             if (bb == null) {
                 if (center != null) {
-                    bb = new BoundingBox(center, global::MyTrax.App.NearbySearchRadius);
+                    bb = new BoundingBox(center, App.NearbySearchRadius);
                     mLastUpdateWayPointsCenter.Set(center);
                 }
                 else {
-                    PointD mapCenter = global::MyTrax.App.MapProjection.View.VisibleWorld.GetCenter();
-                    bb = new BoundingBox(global::MyTrax.App.MapProjection.View.VisibleWorld);
+                    PointD mapCenter = App.MapProjection.View.VisibleWorld.GetCenter();
+                    bb = new BoundingBox(App.MapProjection.View.VisibleWorld);
                     mLastUpdateWayPointsCenter.Set(mapCenter);
                 }
             }
 
             // active track update
-            foreach (Track track in global::MyTrax.App.TrackingManager.ActiveTracks) {
-                track.Waypoints.Filter.ZoomLevel = global::MyTrax.App.MapProjection.View.Zoom + (int)(Math.Ceiling(global::MyTrax.App.MapProjection.View.MapScale) - 1);
+            foreach (Track track in App.TrackingManager.ActiveTracks) {
+                track.Waypoints.Filter.ZoomLevel = App.MapProjection.View.Zoom + (int)(Math.Ceiling(App.MapProjection.View.MapScale) - 1);
                 track.Waypoints.Filter.IsEnabled = true;
                 track.Waypoints.Filter.ShowWaypoints = track.ShowTrackPoints;
                 track.Waypoints.Filter.ZoomLevelVisibleFrom = 16;
@@ -873,7 +873,7 @@ namespace MyTrax.Pages
         private void GeocachingManager_UpdateDone(object sender, EventArgs e)
         {
             UpdateProgressStatus();
-            ShowAppBar(global::MyTrax.App.IsMapDownloadMode);
+            ShowAppBar(App.IsMapDownloadMode);
 
             isWaypointsUpdated = true;
             if (!isMoving) {
