@@ -30,7 +30,12 @@ namespace Microsoft.Phone.Controls
 
 	public static class GestureService
 	{
-		public static void SetGestureListener(DependencyObject obj, GestureListener value) => obj.Attached["GestureService.GestureListener"] = value;
+		public static void SetGestureListener(DependencyObject obj, GestureListener value)
+		{
+			obj.Attached["GestureService.GestureListener"] = value;
+			if (obj is UIElement element)
+				value.Listen(element);
+		}
 	}
 
 	public class GestureListener : DependencyObject
@@ -47,6 +52,22 @@ namespace Microsoft.Phone.Controls
 		public event EventHandler<PinchStartedGestureEventArgs> PinchStarted;
 		public event EventHandler<PinchGestureEventArgs> PinchDelta;
 		public event EventHandler<PinchGestureEventArgs> PinchCompleted;
+
+		// The host's touches on the element reach the listener as the toolkit's gestures: a finger down begins one,
+		// a tap, double tap or hold completes it.
+		internal void Listen(UIElement element)
+		{
+			element.MouseLeftButtonDown += (sender, e) => GestureBegin?.Invoke(element, new GestureEventArgs { Position = e.Position });
+			element.Tap += (sender, e) => Complete(Tap, element, e.Position);
+			element.DoubleTap += (sender, e) => Complete(DoubleTap, element, e.Position);
+			element.Hold += (sender, e) => Complete(Hold, element, e.Position);
+		}
+
+		void Complete(EventHandler<GestureEventArgs> gesture, UIElement element, Point at)
+		{
+			gesture?.Invoke(element, new GestureEventArgs { Position = at });
+			GestureCompleted?.Invoke(element, new GestureEventArgs { Position = at });
+		}
 	}
 
 	public class GestureEventArgs : EventArgs
