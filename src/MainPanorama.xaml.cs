@@ -297,13 +297,12 @@ namespace MyTrax
         {
             App.IsReturnAfterDownloadCancel = false;
             // The VMAP map code needs current system files. If the user agrees, the app goes to
-            // the downloader. The map page is then still opened after that navigation.
+            // the downloader instead of the map page.
             if (App.MapOptions.MapCode.Equals("VMAP") && App.SystemFilesNeedUpdate())
             {
                 if (MessageBox.Show(AppResources.String_SystemFilesUpdateNeeded, AppResources.String_Info, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                     NavigationService.Navigate(new Uri("/Pages/PageFileDownloader.xaml", UriKind.Relative));
-                else
-                    return;
+                return;
             }
             App.NavigateToMapPage(NavigationService);
         }

@@ -154,12 +154,9 @@ namespace MyTrax.Pages
 
             SetPositionText(wp.Position);
             Description.Text = wp.Description;
-            // When the comment equals the description it is neither copied to the edit boxes nor
-            // shown, so the same text does not appear twice.
-            if (!wp.Description.Equals(wp.Comment))
-            {
-                Comment.Text = wp.Comment;
-            }
+            // The edit box always holds the comment, so committing keeps it. When the comment
+            // equals the description it is not shown, so the same text does not appear twice.
+            Comment.Text = wp.Comment;
 
             txtDescription.Text = wp.Description;
             if (!wp.Description.Equals(wp.Comment))

@@ -24,6 +24,9 @@ namespace MyTrax.Pages
         {
             App.PositionInfoWaypoint = new MapWaypoint();
             App.PositionInfoWaypoint.Position.Set(PositionInfoWaypoint);
+
+            ShowPositionInfo(null);
+            ShowWayPointDetails(App.PositionInfoWaypoint);
         }
 
         private void MapPositionInfoButtons_AddWaypointButtonPressed(object sender, EventArgs e)

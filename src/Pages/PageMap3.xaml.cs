@@ -3018,6 +3018,10 @@ namespace MyTrax.Pages
 
         private void MapPositionInfoButtons_InfoButtonPressed(object sender, EventArgs e)
         {
+            App.PositionInfoWaypoint = new MyTrax.Model.WayPoint.MapWaypoint();
+            App.PositionInfoWaypoint.Position.Set(PositionInfoWaypoint);
+            ShowPositionInfo(null);
+            ShowWayPointDetails(App.PositionInfoWaypoint);
         }
 
         private void MapPositionInfoButtons_AddWaypointButtonPressed(object sender, EventArgs e)

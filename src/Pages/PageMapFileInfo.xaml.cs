@@ -37,27 +37,28 @@ namespace MyTrax.Pages
         // Page Events
         bool mIsLoaded = false;
         /// <summary>
-        /// Loaded can fire again when the user navigates back, so the flag keeps handlers from
-        /// being attached twice and the labels from being filled again.
+        /// Loaded can fire again when the user navigates back, so the flag keeps the labels from
+        /// being filled again. The handlers are attached on every Loaded, because Unloaded removes
+        /// them each time.
         /// </summary>
         void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             if (!mIsLoaded)
             {
-                MapManager.ReadyForUsage += new EventHandler<EventArgs>(MapManager_ReadyForUsage);
-                App.ImportedMaps.DeleteDone += new EventHandler<DeleteDoneEventArgs>(ImportedMaps_DeleteDone);
-                App.DownloadedMaps.DeleteFilesDone += new EventHandler<DeleteDoneEventArgs>(DownloadedMaps_DeleteFilesDone);
                 FileInfos();
             }
 
             mIsLoaded = true;
+
+            MapManager.ReadyForUsage += new EventHandler<EventArgs>(MapManager_ReadyForUsage);
+            App.ImportedMaps.DeleteDone += new EventHandler<DeleteDoneEventArgs>(ImportedMaps_DeleteDone);
+            App.DownloadedMaps.DeleteFilesDone += new EventHandler<DeleteDoneEventArgs>(DownloadedMaps_DeleteFilesDone);
         }
 
         void PhoneApplicationPage_Unloaded(object sender, RoutedEventArgs e)
         {
             // Removing a new delegate works because delegate equality compares the target and the
-            // method, so the handler attached in Loaded is removed. After a later Loaded the
-            // handlers are not attached again, because the flag is already set.
+            // method, so the handler attached in Loaded is removed.
             MapManager.ReadyForUsage -= new EventHandler<EventArgs>(MapManager_ReadyForUsage);
             App.ImportedMaps.DeleteDone -= new EventHandler<DeleteDoneEventArgs>(ImportedMaps_DeleteDone);
             App.DownloadedMaps.DeleteFilesDone -= new EventHandler<DeleteDoneEventArgs>(DownloadedMaps_DeleteFilesDone);

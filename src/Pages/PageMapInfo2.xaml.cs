@@ -36,7 +36,7 @@ namespace MyTrax.Pages
         bool mIsLoaded = false;
 
         /// <summary>
-        /// Unlike the map file page, the handlers are attached on every Loaded, because Unloaded
+        /// As on the map file page, the handlers are attached on every Loaded, because Unloaded
         /// removes them each time.
         /// </summary>
         void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)

@@ -162,6 +162,40 @@ namespace MyTrax.Tests
         }
 
         [Fact]
+        public void TheMapFileInfoPageLeftAndReturnedToStillClearsTheCache()
+        {
+            App.MapFileInfo = new MyTrax.Model.MapFile.MapFileInfo { FileName = "none.gemf" };
+            host.Open("/Pages/PageMapFileInfo.xaml");
+            // Another page over it and back, as when the user leaves the app and returns.
+            host.Open("/MainPanorama.xaml");
+            host.Execute("back");
+            host.Execute("tap Clear cache");
+            host.Run(1);
+            Assert.EndsWith("tiles deleted", System.Windows.MessageBox.Shown.Last());
+            Assert.False(((Microsoft.Phone.Controls.PerformanceProgressBar)host.Find("PerformanceProgressBar")).IsIndeterminate);
+        }
+
+        [Fact]
+        public void AVectorMapDownloadTellsItsEndAlsoWhenItFails()
+        {
+            var downloader = new MyTrax.Model.MapVector.MapVectorFileDownloader();
+            int done = 0;
+            downloader.DownloadDone += (sender, e) => done++;
+            Assert.True(downloader.Download(new MyTrax.Model.MapVector.MapVectorFile { FileURL = "http://www.trackstats.example/vfiles/none.map", FileName = "none.map" }));
+            for (int i = 0; i < 20 && done == 0; i++)
+                host.Run(0.5);
+            Assert.Equal(1, done);
+            Assert.True(downloader.Error);
+
+            Assert.True(downloader.Download(new MyTrax.Model.MapVector.MapVectorFile { FileURL = "http://www.trackstats.example/vfiles/styles/MTB.xml", FileName = "MTB.xml" }));
+            for (int i = 0; i < 20 && done == 1; i++)
+                host.Run(0.5);
+            Assert.False(downloader.Error);
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                Assert.True(store.FileExists("vmaps\\MTB.xml"));
+        }
+
+        [Fact]
         public void TheImportSectionOpensTheMapFilePicker()
         {
             host.Open("/Pages/PageMapManager2.xaml");
@@ -223,20 +257,24 @@ namespace MyTrax.Tests
         [Fact]
         public void TheVectorStyleFilesDownloadSignTheSystemFilesDateAndServeEverySpeedOption()
         {
-            host.Open("/Pages/PageFileDownloader.xaml");
-            for (int i = 0; i < 20 && App.SystemFilesNeedUpdate(); i++)
-                host.Run(0.5);
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
-            {
-                Assert.False(App.SystemFilesNeedUpdate());
-                Assert.True(store.FileExists("vfiles\\styles\\MTB.xml"));
-                store.DeleteFile("system_files_20260101.txt");
-            }
-            host.Execute("back");
             string code = App.MapOptions.MapCode, file = App.MapOptions.MapFile;
-            App.ApplyMapSource("VMAP", "none.map", true);
             try
             {
+                // The map of a vector map code asks for the style files first, and the downloader fetches them.
+                App.MapOptions.MapCode = "VMAP";
+                host.Open("/MainPanorama.xaml");
+                host.Execute("tap Map");
+                Assert.IsType<PageFileDownloader>(host.Page);
+                for (int i = 0; i < 20 && App.SystemFilesNeedUpdate(); i++)
+                    host.Run(0.5);
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    Assert.False(App.SystemFilesNeedUpdate());
+                    Assert.True(store.FileExists("vfiles\\styles\\MTB.xml"));
+                    store.DeleteFile("system_files_20260101.txt");
+                }
+                host.Execute("back");
+                App.ApplyMapSource("VMAP", "none.map", true);
                 foreach (int speed in new[] { 1, 3, 2 })
                 {
                     host.Open("/Pages/PageMapOptions2.xaml");

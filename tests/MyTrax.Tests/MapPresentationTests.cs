@@ -63,7 +63,7 @@ namespace MyTrax.Tests
             Assert.Equal("http://ecn.t1.tiles.virtualearth.net/tiles/h13.jpeg?g=470&mkt=en", new MapSourceBing().GetUrl(tile, 1));
             Assert.Equal("http://mt1.google.com/vt/lyrs=m&x=3&y=1&z=2", new MapSourceGoogle().GetUrl(tile, 1));
             Assert.Equal("http://maps3.yimg.com/ae/ximg?v=1.9&t=a&s=256&.intl=en&x=3&y=0&z=3&r=1", new MapSourceYahoo().GetUrl(tile, 1));
-            Assert.Equal("http://mapserver.mapy.cz/turist_trail/15_0006000_fffc000", new MapSourceMapy().GetUrl(tile, 1));
+            Assert.Equal("http://mapserver.mapy.cz/turist_trail/15_c000000_8000000", new MapSourceMapy().GetUrl(tile, 1));
         }
 
         [Fact]

@@ -140,6 +140,8 @@ namespace MyTrax.Tests
         public void AFavouriteIsEditedOnItsDetailPage()
         {
             AddFavorites("Well");
+            // A comment equal to the description is not shown, and is kept.
+            App.MapWaypointFavorites["Well"].Description = App.MapWaypointFavorites["Well"].Comment = "spring";
             host.Open("/Pages/PageWaypoints2.xaml");
             SelectFavorite("Well");
             host.Execute("appbar 2");
@@ -153,6 +155,7 @@ namespace MyTrax.Tests
             {
                 Restart();
                 Assert.Equal("dry since 1990", App.MapWaypointFavorites["Old well"].Description);
+                Assert.Equal("spring", App.MapWaypointFavorites["Old well"].Comment);
                 Assert.Equal("dry since 1990", App.Notes["Old well"].Text);
             }
             finally
@@ -353,6 +356,24 @@ namespace MyTrax.Tests
             host.Execute("select AdressListBox " + found.FindIndex(w => w.Name == "Heidelberg"));
             host.Execute("appbar 0");
             Assert.Same(App.WayPointTypes["address"], App.MapWaypointFavorites["Heidelberg"].WayPointType);
+        }
+
+        [Fact]
+        public void TheInfoButtonOfATappedPositionShowsItsDetails()
+        {
+            // PageMap and PageMap3 each show the position info for a tap away from the waypoints.
+            foreach (string map in new[] { "MapImage_MouseLeftButtonDown", "HereMap" })
+            {
+                host.Open(map == "HereMap" ? "/Pages/PageMap3.xaml" : "/Pages/PageMap.xaml");
+                host.Execute("tap " + map + " 240 300");
+                host.Execute("wait 0.5");
+                host.Execute("tap MapPositionInfo.ButtonInfo");
+                host.Execute("tap MapPositionInfoButtons.ButtonInfo_Click");
+                Assert.IsType<PageDetailNormal>(host.Page);
+                Assert.Same(App.PositionInfoWaypoint, App.CurrentWaypointForDetail);
+                host.Execute("back");
+                Assert.Equal(Visibility.Collapsed, ((FrameworkElement)host.Find("MapPositionInfo")).Visibility);
+            }
         }
 
         [Fact]

@@ -22,16 +22,16 @@ namespace MyTrax.Model.MapPresentation
 
         public override string GetUrl(Map map)
         {
-            // The provider's zoom counts downward: map zoom 14 becomes 3. Y is flipped within that
-            // range, e.g. 2^3 - 1 - Y.
+            // The provider's zoom counts downward: map zoom 14 becomes 3. Y is flipped within the
+            // map zoom's range, e.g. 2^14 - 1 - Y.
             int mapyZoom = 17 - map.Zoom;
-            int mapyYDec = (int)Math.Pow(2, mapyZoom) - 1 - map.Y;
+            int mapyYDec = (int)Math.Pow(2, map.Zoom) - 1 - map.Y;
             int mapyX = map.X;
 
-            // Each coordinate is shifted left by 28 - scale and written as at least 7 lowercase
-            // hex digits. Example: 5 with scale 3 gives 5 << 25 = "a000000".
-            string mapyYOct = decToHex(mapyYDec.ToString(), mapyZoom);
-            string mapyXOct = decToHex(mapyX.ToString(),mapyZoom);
+            // Each coordinate is shifted left by 28 - map zoom and written as at least 7 lowercase
+            // hex digits. Example: 5 at map zoom 3 gives 5 << 25 = "a000000".
+            string mapyYOct = decToHex(mapyYDec.ToString(), map.Zoom);
+            string mapyXOct = decToHex(mapyX.ToString(), map.Zoom);
 
             return "http://mapserver.mapy.cz/turist_trail/" + mapyZoom.ToString() + "_" + mapyXOct + "_" + mapyYOct;
         }

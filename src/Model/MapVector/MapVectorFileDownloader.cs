@@ -19,6 +19,10 @@ namespace MyTrax.Model.MapVector
         /// Event to signal file has been downloaded
         /// </summary>
         public event EventHandler<EventArgs> DownloadDone;
+        /// <summary>
+        /// True when the last download failed or was cancelled; DownloadDone handlers must check it.
+        /// </summary>
+        public bool Error { get; protected set; }
 
         protected WebClient mWC = new WebClient();
 
@@ -75,10 +79,11 @@ namespace MyTrax.Model.MapVector
         /// <param name="e"></param>
         private void mWC_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
+            // Error stays true until the file has been fully written.
+            Error = true;
             try
             {
-                // On an error nothing is written, so an existing file stays, and DownloadDone is
-                // not raised.
+                // On an error nothing is written, so an existing file stays.
                 if (!e.Cancelled && e.Error == null)
                 {
                     using (IsolatedStorageFile isoFile = IsolatedStorageFile.GetUserStoreForApplication())
@@ -114,16 +119,17 @@ namespace MyTrax.Model.MapVector
                         }
                     }
                     e.Result.Close();
-
-                    // Raised only after the file has been fully written and the response stream
-                    // closed.
-                    if (DownloadDone != null)
-                        DownloadDone(this, new EventArgs());
+                    Error = false;
                 }
             }
             catch
             {
             }
+
+            // Raised after every download, a failed one too, once the file has been written and
+            // the response stream closed.
+            if (DownloadDone != null)
+                DownloadDone(this, new EventArgs());
         }
     }
 }
